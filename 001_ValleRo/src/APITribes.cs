@@ -1,0 +1,7 @@
+using IO.Swagger.Api;
+using IO.Swagger.Model;
+using Xamarin.Auth;
+
+namespace ValleRo
+{
+}
