@@ -53,6 +53,8 @@ namespace ValleRo
         public static string NotifiedGroupId { get; set; }
         //Save AWS ip
         public static AwsDetail AWSCurrentDetails { get; set; }
+        //The app's own server
+        public static string ServerUrl { get; set; } = "https://app.example";
 
         /// <summary>
         /// Valid only once this App is the running Application.Current.
@@ -66,6 +68,7 @@ namespace ValleRo
         public App()
         {
             InitializeComponent();
+            ServiceRegistrar.Startup();
 
             // Wrapped in a NavigationPage so pages can be pushed.
             MainPage = new NavigationPage(new StartPage());
@@ -88,7 +91,7 @@ namespace ValleRo
         }
 
         //Check When APP Closed Or Back by External link
-        public async void AppLinkRequestReceived(Uri uri)
+        protected override async void OnAppLinkRequestReceived(Uri uri)
         {
             string prefix = Device.OS == TargetPlatform.Android ? "http://" : "veibapp://";
             // The link is lowercased before the ordinal prefix check, so a scheme in any case is

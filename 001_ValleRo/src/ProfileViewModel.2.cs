@@ -792,7 +792,7 @@ namespace ValleRo
         /// This does the same as GetSmartUsersList but can be awaited. It returns true only on a
         /// 200 response, after the list has been built.
         /// </summary>
-        public async Task<bool> GetSmartUsers()
+        public async Task<bool> GetSmartUsersViaService()
         {
             try
             {
@@ -894,7 +894,7 @@ namespace ValleRo
                 IsLoading = false;
             }
         }
-        public async Task AddMemberToTribe(List<Tribe> tribeList, int userId)
+        public async Task AddMemberToTribeViaService(List<Tribe> tribeList, int userId)
         {
         }
         /// <summary>

@@ -198,7 +198,7 @@ namespace ValleRo
             }
 
         }
-        async Task<bool> GetSmartUsers()
+        public async Task<bool> GetSmartUsers()
         {
 			// Unlike GetUserInformation, an empty token is treated the same as a missing one.
 			if (!string.IsNullOrEmpty(SessionManager.AccessToken))

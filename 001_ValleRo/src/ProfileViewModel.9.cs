@@ -128,7 +128,7 @@ namespace ValleRo
 		/// </summary>
 		/// <param name="tribeList">Tribes to add the user to.</param>
 		/// <param name="userId">User identifier.</param>
-		async Task AddMemberToTribe(List<Tribe> tribeList, int userId)
+		public async Task AddMemberToTribe(List<Tribe> tribeList, int userId)
 		{
 			try
 			{

@@ -712,7 +712,7 @@ namespace ValleRo
 
 
         }
-        async void CreateGroup()
+        async void CreateGroupViaApi()
         {
 			try
 			{
@@ -1004,7 +1004,7 @@ namespace ValleRo
         /// <returns>The events.</returns>
         /// <param name="pageNo">Page no.</param>
         /// <param name="pageTypes">It can be 'My Events' or 'My Groups'.</param>
-        private async Task<bool> GetEvents(int pageNo, string pageTypes)
+        private async Task<bool> GetEventsViaApi(int pageNo, string pageTypes)
         {
             bool result = false;
             try
@@ -1056,7 +1056,7 @@ namespace ValleRo
                 {
                     eventFirstTime = false;
                     IsLoading = true;
-                    await GetEvents(pageNo, "Upcoming");
+                    GetMyEvents();
                 }
             }
             catch(Exception ex)
