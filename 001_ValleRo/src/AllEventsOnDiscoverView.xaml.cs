@@ -69,7 +69,7 @@ namespace ValleRo
 		{
 			TabPageGesture(tab1, lblSimilarInterestEvents, SimilarInterestGroupsEventsBox);
 			pageNo = 1;
-			eventType = "https://events-app.example/api/getinterests/";
+			eventType = App.ServerUrl + "/api/getinterests/";
 			isLastValueEmty = false;
 			eventLists.Clear();
 			tabSelected = "similarInterest";
@@ -217,7 +217,7 @@ namespace ValleRo
 						// Each event tab restarts paging: page 1, a new endpoint, end-of-data
 						// cleared, items cleared, and then the load.
 						pageNo = 1;
-						eventType = "https://events-app.example/api/recommendedevents/?page=";
+						eventType = App.ServerUrl + "/api/recommendedevents/?page=";
 						isLastValueEmty = false;
 						eventLists.Clear();
 						// This load runs before tabSelected and the headers change. Because the
@@ -230,7 +230,7 @@ namespace ValleRo
 						break;
 					case EventListType.FreeTimeEvents:
 						pageNo = 1;
-						eventType = "https://events-app.example/api/freetimeevents/?page=";
+						eventType = App.ServerUrl + "/api/freetimeevents/?page=";
 						isLastValueEmty = false;
 						eventLists.Clear();
 						GetEventsList();
@@ -263,7 +263,7 @@ namespace ValleRo
 						break;
 					default:
 						pageNo = 1;
-						eventType = "https://events-app.example/api/allevents/?page=";
+						eventType = App.ServerUrl + "/api/allevents/?page=";
 						isLastValueEmty = false;
 						eventLists.Clear();
 						GetEventsList();

@@ -320,7 +320,7 @@ namespace ValleRo
                         return;
                     }
                     ResponseData<ServiceResponse<SocialSignUpUserResponse>> responseData =
-                        await userService.SocialSignUpService("https://backend.example/api/sociallogin/", user);
+                        await userService.SocialSignUpService(App.ServerUrl + "/api/sociallogin/", user);
                     if (responseData.Success && responseData.ResponseObject.StatusCode == 200)
                     {
                         SessionManager.AccessToken = responseData.ResponseObject.Data.access_token;
@@ -339,7 +339,7 @@ namespace ValleRo
                             App.UserLocation = responseData.ResponseObject.Data.city + "," + responseData.ResponseObject.Data.state + "," + responseData.ResponseObject.Data.country;
                             string cityState = responseData.ResponseObject.Data.city + responseData.ResponseObject.Data.state + responseData.ResponseObject.Data.country;
 
-                            ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests("https://backend.example/api/getuserinterests/");
+                            ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
                             App.Current.MainPage = userInterestRes.Success && userInterestRes.ResponseObject.StatusCode == 200 && userInterestRes.ResponseObject.Data.Count > 0 ? (cityState.Length > 5 ? new NavigationPage(new MainPage()) as Page : new NavigationPage(new SearchLocationPage("UserLocation", false))) : new NavigationPage(new SelectInterestPage());
                             cityState = null;
                         }
@@ -552,7 +552,7 @@ namespace ValleRo
                             return;
                         }
                         ResponseData<ServiceResponse<SignInUserResponse>> responseData =
-                        await userService.SignInService("https://backend.example/api/signin/", GetLoginUserData());
+                        await userService.SignInService(App.ServerUrl + "/api/signin/", GetLoginUserData());
 
                         if (responseData.Success && responseData.ResponseObject.StatusCode == 200)
                         {
@@ -567,7 +567,7 @@ namespace ValleRo
                                 SessionManager.UserFreeTime = responseData.ResponseObject.Data.user_free_time[0];
                             }
                             string cityState = !string.IsNullOrEmpty(responseData.ResponseObject.Data.city) && !string.IsNullOrEmpty(responseData.ResponseObject.Data.state) && !string.IsNullOrEmpty(responseData.ResponseObject.Data.country) ? (responseData.ResponseObject.Data.city.Trim() + responseData.ResponseObject.Data.state.Trim() + responseData.ResponseObject.Data.country.Trim()) : string.Empty;
-                            ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests("https://backend.example/api/getuserinterests/");
+                            ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
                             App.Current.MainPage = userInterestRes.Success && userInterestRes.ResponseObject.StatusCode == 200 && userInterestRes.ResponseObject.Data.Count > 0 ? (cityState.Length > 4 ? new NavigationPage(new MainPage()) as Page : new NavigationPage(new SearchLocationPage("UserLocation", false))) : new NavigationPage(new SelectInterestPage());
                             _tapCount = 0;
                             cityState = null;
@@ -734,7 +734,7 @@ namespace ValleRo
                             return;
                         }
                         ResponseData<ServiceResponse<CheckUserResponse>> chk =
-                                                 await userService.CheckUserExistService("https://backend.example/api/checkemail/", user);
+                                                 await userService.CheckUserExistService(App.ServerUrl + "/api/checkemail/", user);
                         if (chk != null && chk.Success)
                         {
                             if (chk.ResponseObject.StatusCode == 200)
@@ -890,14 +890,14 @@ namespace ValleRo
                     return;
                 }
                 ResponseData<ServiceResponse<CustonSignUpUserResponse>> responseData =
-                    await userService.CustomSignUpService("https://backend.example/api/signup/", GetSignUpUserData());
+                    await userService.CustomSignUpService(App.ServerUrl + "/api/signup/", GetSignUpUserData());
                 if (responseData.Success && responseData.ResponseObject.StatusCode == 200)
                 {
                     SessionManager.AccessToken = responseData.ResponseObject.Data.access_token;
                     AppSettings.AddOrUpdateValue<string>("CustomUserAccessToken", SessionManager.AccessToken);
                     SessionManager.UserId = responseData.ResponseObject.Data.id;
                     SessionManager.UserName = responseData.ResponseObject.Data.firstname + ' ' + responseData.ResponseObject.Data.lastname;
-                    await Navigation.PushModalAsync(new WebPage("https://backend.example/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use", true));
+                    await Navigation.PushModalAsync(new WebPage(App.ServerUrl + "/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use", true));
                 }
                 else if (responseData.Success && responseData.ResponseObject.StatusCode == 111)
                 {
@@ -952,7 +952,7 @@ namespace ValleRo
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
                         ResponseData<ServiceResponse<ForgotPasswordResponse>> responseData =
-                        await userService.ForgotPasswordService("https://backend.example/api/forgotpassword/", user);
+                        await userService.ForgotPasswordService(App.ServerUrl + "/api/forgotpassword/", user);
                         
                         if (responseData.Success && responseData.ResponseObject.StatusCode == 200)
                         {
@@ -1002,7 +1002,7 @@ namespace ValleRo
                 {
                     IsLoading = true;
                     ResponseData<ServiceResponse<string>> responseData =
-                        await userService.SignOutService("https://backend.example/api/signout/");
+                        await userService.SignOutService(App.ServerUrl + "/api/signout/");
 
                     AppSettings.AddOrUpdateValue<string>("CustomUserAccessToken", string.Empty);
                     SessionManager.UserId = 0;
@@ -1079,7 +1079,7 @@ namespace ValleRo
                                 SessionManager.UserFreeTime = freeTimeEventResponse;
                             }
                             cityState = (!string.IsNullOrEmpty(item.city) && !string.IsNullOrEmpty(item.state) && !string.IsNullOrEmpty(item.country)) ? (item.city.Trim() + item.state.Trim() + item.country.Trim()) : string.Empty;
-                                ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests("https://backend.example/api/getuserinterests/");
+                                ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
                                 App.Current.MainPage = userInterestRes.Success && userInterestRes.ResponseObject.StatusCode == 200 && userInterestRes.ResponseObject.Data.Count > 0 ? (cityState.Length > 4 ? new NavigationPage(new MainPage()) as Page : new NavigationPage(new SearchLocationPage("UserLocation", false))) : new NavigationPage(new SelectInterestPage());
                                 cityState = null;
                         }
@@ -1128,7 +1128,7 @@ namespace ValleRo
             {
                 return () =>
                 {
-                    App.Current.MainPage = new NavigationPage(new WebPage("https://backend.example/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use", true));
+                    App.Current.MainPage = new NavigationPage(new WebPage(App.ServerUrl + "/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use", true));
                 };
             }
         }
@@ -1162,7 +1162,7 @@ namespace ValleRo
 
                 if (SessionManager.AccessToken != null)
                 {
-                    UpdateUserResponse responseData = await new MainServices().Put<UpdateUserResponse>("https://backend.example/api/updateuser/", body);
+                    UpdateUserResponse responseData = await new MainServices().Put<UpdateUserResponse>(App.ServerUrl + "/api/updateuser/", body);
                     if (responseData.status == 200 && responseData.response != null)
                     {
                         IsSwitchActiveVisible = !IsSwitchActiveVisible;
@@ -1220,7 +1220,7 @@ namespace ValleRo
                 if (SessionManager.AccessToken != null)
                 {
                     ResponseData<ServiceResponse<UpdateUserResponse>> updateUserResponseData =
-                       await userService.UpdateUserInfo("https://backend.example/api/updateuser/", user);
+                       await userService.UpdateUserInfo(App.ServerUrl + "/api/updateuser/", user);
 
                     if (updateUserResponseData.Success && updateUserResponseData.ResponseObject != null)
                     {
@@ -1273,7 +1273,7 @@ namespace ValleRo
                 if (SessionManager.AccessToken != null)
                 {
                     ResponseData<ServiceResponse<UpdateUserResponse>> updateUserResponseData =
-                       await userService.UpdateUserInfo("https://backend.example/api/updateuser/", user);
+                       await userService.UpdateUserInfo(App.ServerUrl + "/api/updateuser/", user);
 
                     if (updateUserResponseData.Success && updateUserResponseData.ResponseObject != null)
                     {
@@ -1332,7 +1332,7 @@ namespace ValleRo
                 }
 
                 httpClient.MaxResponseContentBufferSize = 256000;
-                var uri = new Uri(string.Format("{0}{1}", "https://backend.example", "/api/app-config/"));
+                var uri = new Uri(string.Format("{0}{1}", App.ServerUrl, "/api/app-config/"));
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", SessionManager.AccessToken);
                 HttpResponseMessage response = await httpClient.GetAsync(uri);
                 if (response != null && response.IsSuccessStatusCode)
@@ -1378,7 +1378,7 @@ namespace ValleRo
                         return;
                     }
                     HttpClient httpClient = new HttpClient();
-                    var uri = new Uri(string.Format("{0}", "https://backend.example/api/verifytoken/"));
+                    var uri = new Uri(string.Format("{0}", App.ServerUrl + "/api/verifytoken/"));
                     try
                     {
                         var content = new StringContent(JsonConvert.SerializeObject(verifyingUser), System.Text.Encoding.UTF8, "application/json");

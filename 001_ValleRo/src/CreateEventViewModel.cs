@@ -897,7 +897,7 @@ namespace ValleRo
                     {
                         this.IsLoading = true;
 
-                        NSServiceManager.ResponseData<ServiceResponse<List<SetInterestResponse>>> serviceResponse = await this.userService.SetUserInterest("https://service.example/api/setuserinterests/", list);
+                        NSServiceManager.ResponseData<ServiceResponse<List<SetInterestResponse>>> serviceResponse = await this.userService.SetUserInterest(App.ServerUrl + "/api/setuserinterests/", list);
 
                         if (serviceResponse.Success && serviceResponse.ResponseObject.StatusCode == 200)
                         {
@@ -1098,7 +1098,7 @@ namespace ValleRo
                             // TappedEventId.
                             if (App.CurrentActivePageName == ActivePage.Create)
                             {
-                                NSServiceManager.ResponseData<ServiceResponse<EventResponse>> response = await this.userService.CreateEventService("https://service.example/api/event/", this.GetEventData());
+                                NSServiceManager.ResponseData<ServiceResponse<EventResponse>> response = await this.userService.CreateEventService(App.ServerUrl + "/api/event/", this.GetEventData());
 
                                 if (response.Success && response.ResponseObject.StatusCode == 200)
                                 {
@@ -1257,7 +1257,7 @@ namespace ValleRo
                     {
                         this.IsLoading = true;
 
-                        NSServiceManager.ResponseData<ServiceResponse<string>> response = await this.userService.SignOutService("https://service.example/api/signout/");
+                        NSServiceManager.ResponseData<ServiceResponse<string>> response = await this.userService.SignOutService(App.ServerUrl + "/api/signout/");
 
                         // The local session is cleared whatever the sign-out response says. The
                         // response is awaited but never inspected.
@@ -1305,7 +1305,7 @@ namespace ValleRo
                         // create, later saves go to update and need isValueUpdated set.
                         if (!App.IsSetFreeTime)
                         {
-                            NSServiceManager.ResponseData<ServiceResponse<FreeTimeEventResponse>> serviceResponse = await this.userService.SetFreeTimeEventService("https://service.example/api/setfreetime/", this.GetFreeTimeEventData());
+                            NSServiceManager.ResponseData<ServiceResponse<FreeTimeEventResponse>> serviceResponse = await this.userService.SetFreeTimeEventService(App.ServerUrl + "/api/setfreetime/", this.GetFreeTimeEventData());
 
                             if (serviceResponse.Success && serviceResponse.ResponseObject.StatusCode == 200)
                             {
@@ -1363,7 +1363,7 @@ namespace ValleRo
                         {
                             if (App.IsSetFreeTime && this.isValueUpdated)
                             {
-                                NSServiceManager.ResponseData<ServiceResponse<FreeTimeEventResponse>> serviceResponse = await this.userService.UpdateFreeTimeEventService("https://service.example/api/updatefreetime/", this.GetFreeTimeEventData());
+                                NSServiceManager.ResponseData<ServiceResponse<FreeTimeEventResponse>> serviceResponse = await this.userService.UpdateFreeTimeEventService(App.ServerUrl + "/api/updatefreetime/", this.GetFreeTimeEventData());
 
                                 if (serviceResponse.Success && serviceResponse.ResponseObject.StatusCode == 200)
                                 {
@@ -1710,7 +1710,7 @@ namespace ValleRo
                     try
                     {
                         this.IsLoading = true;
-                        NSServiceManager.ResponseData<ServiceResponse<List<GroupsResponse>>> response = await this.userService.GetAllGroups("https://service.example/api/allgroups/?page=" + pageNo);
+                        NSServiceManager.ResponseData<ServiceResponse<List<GroupsResponse>>> response = await this.userService.GetAllGroups(App.ServerUrl + "/api/allgroups/?page=" + pageNo);
 
                         if (response != null)
                         {
@@ -2469,7 +2469,7 @@ namespace ValleRo
         {
             if (!string.IsNullOrEmpty(SessionManager.AccessToken))
             {
-                NSServiceManager.ResponseData<ServiceResponse<List<NotificationResponseObject>>> serviceResponse = await this.userService.GetNotificationList("https://service.example/api/notifications/?page=" + this.pageNotifications);
+                NSServiceManager.ResponseData<ServiceResponse<List<NotificationResponseObject>>> serviceResponse = await this.userService.GetNotificationList(App.ServerUrl + "/api/notifications/?page=" + this.pageNotifications);
 
                 if (serviceResponse.Success && serviceResponse.ResponseObject != null && serviceResponse.ResponseObject.Data != null)
                 {

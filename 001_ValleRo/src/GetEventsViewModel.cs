@@ -71,7 +71,7 @@ namespace ValleRo
 					if (!string.IsNullOrEmpty(SessionManager.AccessToken))
 					{
 						IsLoading = true;
-						await userService.SignOutService("https://events.example/api/signout/");
+						await userService.SignOutService(App.ServerUrl + "/api/signout/");
 						Settings.AppSettings.AddOrUpdateValue("CustomUserAccessToken", string.Empty);
 						SessionManager.UserFreeTime = null;
 						SessionManager.UserId = 0;
@@ -132,7 +132,7 @@ namespace ValleRo
 			{
 				// searchData goes into the query unencoded, so spaces or '&' in the term change
 				// the URL.
-				var searchUrl = string.Concat("https://events.example/api/searchevent/?page=", pageNo, "&search_term=", searchData);
+				var searchUrl = string.Concat(App.ServerUrl + "/api/searchevent/?page=", pageNo, "&search_term=", searchData);
 				var eventResponse = await userService.SearchEvents(searchUrl);
 				if (eventResponse != null && eventResponse.ResponseObject.Data.Count > 0)
 				{
@@ -183,7 +183,7 @@ namespace ValleRo
 						// Responses longer than 256000 bytes fail inside the try and are dropped
 						// silently.
 						_Client.MaxResponseContentBufferSize = 256000;
-						var uri = new Uri(string.Format("{0}{1}", "https://events.example", "/api/notification-count/"));
+						var uri = new Uri(string.Format("{0}{1}", App.ServerUrl, "/api/notification-count/"));
 						_Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
 																  "Bearer", SessionManager.AccessToken);
 						var response = await _Client.GetAsync(uri);

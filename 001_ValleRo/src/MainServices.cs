@@ -40,7 +40,7 @@ namespace ValleRo
         {
             Token token = new Token();
 
-            var uri = new Uri(string.Format("{0}", "https://app.example/api/o/token/"));
+            var uri = new Uri(string.Format("{0}", App.ServerUrl + "/api/o/token/"));
 
             var content = new FormUrlEncodedContent(new Dictionary<string, string>
             {
@@ -90,7 +90,7 @@ namespace ValleRo
         {
             T result;
 
-            var uri = new Uri(string.Format("{0}{1}", "https://app.example", methodName));
+            var uri = new Uri(string.Format("{0}{1}", App.ServerUrl, methodName));
             var postDataString = JsonConvert.SerializeObject(postData);
 
             var requestMessage = new StringContent(postDataString, Encoding.UTF8, "application/json");
@@ -117,7 +117,7 @@ namespace ValleRo
         {
             T result;
 
-            var uri = new Uri(string.Format("{0}{1}", "https://app.example", methodName));
+            var uri = new Uri(string.Format("{0}{1}", App.ServerUrl, methodName));
             var postDataString = JsonConvert.SerializeObject(postData);
 
             var requestMessage = new StringContent(postDataString, Encoding.UTF8, "application/json");
@@ -145,7 +145,7 @@ namespace ValleRo
         {
             T result;
 
-            var uri = new Uri(string.Format("{0}{1}", "https://app.example", methodName));
+            var uri = new Uri(string.Format("{0}{1}", App.ServerUrl, methodName));
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", SessionManager.AccessToken);
 

@@ -111,7 +111,7 @@ namespace ValleRo
 				if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
 						createEventViewModel.IsLoading = true;
-                    var response = await userService.GetAllInterests("https://interests.example/api/getinterests/");
+                    var response = await userService.GetAllInterests(App.ServerUrl + "/api/getinterests/");
 
                     if (response.Success && (response.ResponseObject.StatusCode == 200))
                     {
@@ -233,7 +233,7 @@ namespace ValleRo
 			if (!string.IsNullOrEmpty(SessionManager.AccessToken))
 			{
 				createEventViewModel.IsLoading = true;
-				var response = await userService.GetUserInterests("https://interests.example/api/getuserinterests/");
+				var response = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
 				if (response.Success && response.ResponseObject.StatusCode == 200)
 				{
 					var tempList = new List<InterestActivity>();

@@ -109,7 +109,7 @@ namespace ValleRo
                 {
                     createEventViewModel.IsLoading = true;
                     createEventViewModel.UserIntrestsList.Clear();
-                    var response = await userService.GetUserInterests("https://api.example/api/getuserinterests/");
+                    var response = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
                     if (response.Success && response.ResponseObject.StatusCode == 200)
                     {
                         foreach (var item in response.ResponseObject.Data)
@@ -337,7 +337,7 @@ namespace ValleRo
                         profileViewModel.IsLoading = true;
                         App.UserPageType = "UserIntrestPage";
                         createEventViewModel.UserIntrestsList.Clear(); ;
-                        var response = await userService.GetUserInterests("https://api.example/api/getuserinterests/");
+                        var response = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
                         if (response.Success && response.ResponseObject.StatusCode == 200)
                         {
                             foreach (var item in response.ResponseObject.Data)

@@ -206,7 +206,7 @@ namespace ValleRo
 					UsersList = new List<SearchUserObject>();
 					// UsersList is cleared before the request, so a failed or empty search leaves
 					// an empty list rather than the previous results.
-					NSServiceManager.ResponseData<ServiceResponse<List<SearchUserObject>>> users = await userService.SearchUsers("https://app.example/api/searchuser/?page=" + pageNoUser + "&search_term=" + searchKeyword);
+					NSServiceManager.ResponseData<ServiceResponse<List<SearchUserObject>>> users = await userService.SearchUsers(App.ServerUrl + "/api/searchuser/?page=" + pageNoUser + "&search_term=" + searchKeyword);
 
 					if (users.Success && users.ResponseObject != null && users.ResponseObject.Data != null)
 					{

@@ -53,7 +53,7 @@ namespace ValleRo
                     // member fields sit directly on the user.
                     if (this.groupsMenuType == GroupsMenu.CustomGroups)
                     {
-                        var data = await userService.GetGroupDetail("https://portal.example/api/detailsgroup/" + TappedGroupId + "/");
+                        var data = await userService.GetGroupDetail(App.ServerUrl + "/api/detailsgroup/" + TappedGroupId + "/");
                         if (data.Success && data.ResponseObject != null && data.ResponseObject.Data != null)
                         {
                             // Data is a list, but every item overwrites GroupName, GroupId,
@@ -243,7 +243,7 @@ namespace ValleRo
                 }
                 else if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                 {
-                    var data = await userService.GetGroupDetail("https://portal.example/api/detailsgroup/" + TappedGroupId + "/");
+                    var data = await userService.GetGroupDetail(App.ServerUrl + "/api/detailsgroup/" + TappedGroupId + "/");
                     // The extra Count > 0 check splits an empty result from a failed one. An empty
                     // list means the group has been removed, and the next branch reports that.
                     if (data.Success && data.ResponseObject != null && data.ResponseObject.Data != null && data.ResponseObject.Data.Count > 0)
@@ -357,7 +357,7 @@ namespace ValleRo
                     // sends the request.
                     if (SessionManager.AccessToken != null)
                     {
-                        var IsShowProfileInGroupResponse = await userService.GetUserDetails("https://portal.example/api/detailsuser/");
+                        var IsShowProfileInGroupResponse = await userService.GetUserDetails(App.ServerUrl + "/api/detailsuser/");
 
                         if (IsShowProfileInGroupResponse.Success && IsShowProfileInGroupResponse.ResponseObject != null && IsShowProfileInGroupResponse.ResponseObject.Data != null)
                         {

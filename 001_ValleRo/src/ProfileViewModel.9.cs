@@ -142,7 +142,7 @@ namespace ValleRo
                     tribes = tribeList,
                     user_id = userId
                 };
-					ResponseData<ServiceResponse<CustomServiceResponse>> addMemberResponse = await userService.AddMemberToTribe("https://app.example/api/tribememberadd/", members);
+					ResponseData<ServiceResponse<CustomServiceResponse>> addMemberResponse = await userService.AddMemberToTribe(App.ServerUrl + "/api/tribememberadd/", members);
 					if (addMemberResponse.Success && addMemberResponse.ResponseObject.StatusCode == 200) {
 						await App.Instance.Alert ("Member added successfully", "Alert", "OK");
 						// Replacing MainPage resets the navigation stack to the Groups page, so

@@ -653,7 +653,7 @@ namespace ValleRo
                 // The blob endpoint, container and SAS query string are rewritten on every
                 // sign-out before the URL is built. combinedUrl is base, container, file name and
                 // token concatenated in that order, so the token must start with "?".
-                PageHelper.BlobUri = "https://blobstorage.example/";
+                PageHelper.BlobUri = App.ServerUrl + "/";
                 PageHelper.Container = "vnmpushuserimages/";
                 PageHelper.AccessToken = "?p=a&st=2017-07-30T14%3A22%3A00Z&se=2050-01-01T15%3A22%3A00Z&spr=https&sv=2015-04-05&sig=YOUR_SAS_SIGNATURE&sr=c";
                 string file;

@@ -309,7 +309,7 @@ namespace ValleRo
 				        {
 					        IsLoading = true;
 
-					        var response = await userService.ResetPasswordservice("https://service.example/api/resetpassword/", GetData());
+					        var response = await userService.ResetPasswordservice(App.ServerUrl + "/api/resetpassword/", GetData());
 
 
 
@@ -395,7 +395,7 @@ namespace ValleRo
                     {
                         IsLoading = true;
 
-                        var response = await userService.SignOutService("https://service.example/api/signout/");
+                        var response = await userService.SignOutService(App.ServerUrl + "/api/signout/");
 
 
 

@@ -182,7 +182,7 @@ namespace ValleRo
 
 					IsLoading = true;
 
-					ResponseData<ServiceResponse<UpdateUserLocation>> response = await userService.UpdateUserLocation("https://api.example/api/updateuser/", userLocation);
+					ResponseData<ServiceResponse<UpdateUserLocation>> response = await userService.UpdateUserLocation(App.ServerUrl + "/api/updateuser/", userLocation);
 
 					if (response.Success && response.ResponseObject.StatusCode == 200)
 					{

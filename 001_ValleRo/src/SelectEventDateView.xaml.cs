@@ -48,7 +48,7 @@ namespace ValleRo
                 TabPageGesture(tab1, lblRecommendedEvents, RecommendedEventsBox);
                 pageNo = 1;
                 // The URL ends in "?page=" and is passed to GetEvents together with pageNo.
-                eventType = "https://events.example/api/recommendedevents/?page=";
+                eventType = App.ServerUrl + "/api/recommendedevents/?page=";
                 isLastValueEmty = false;
                 eventLists.Clear();
                 tabSelected = "recommended";
@@ -66,7 +66,7 @@ namespace ValleRo
         {
             TabPageGesture(tab1, lblAllEvents, AllEventsBox);
             pageNo = 1;
-            eventType = "https://events.example/api/allevents/?page=";
+            eventType = App.ServerUrl + "/api/allevents/?page=";
             isLastValueEmty = false;
             // Clearing the shared collection with pageNo at 1 starts the new list from the first
             // page. Without it, rows from the previous tab stay above the new rows.
@@ -235,7 +235,7 @@ namespace ValleRo
                         // Recommended does not call GetEventsList. SetHeadersAndMessages hides the
                         // list and shows the create-event panel instead.
                         pageNo = 1;
-                        eventType = "https://events.example/api/recommendedevents/?page=";
+                        eventType = App.ServerUrl + "/api/recommendedevents/?page=";
                         isLastValueEmty = false;
                         eventLists.Clear();
                         tabSelected = "recommended";
@@ -246,7 +246,7 @@ namespace ValleRo
                         if (stackList.EventListType != CurrentEventListType)
                             TabPageGesture(tab1, lblFreeTimeEvents, FreeTimeEventsBox);
                         pageNo = 1;
-                        eventType = "https://events.example/api/freetimeevents/?page=";
+                        eventType = App.ServerUrl + "/api/freetimeevents/?page=";
                         isLastValueEmty = false;
                         eventLists.Clear();
                         GetEventsList();
@@ -258,7 +258,7 @@ namespace ValleRo
                         if (stackList.EventListType != CurrentEventListType)
                             TabPageGesture(tab1, lblAllEvents, AllEventsBox);
                         pageNo = 1;
-                        eventType = "https://events.example/api/allevents/?page=";
+                        eventType = App.ServerUrl + "/api/allevents/?page=";
                         isLastValueEmty = false;
                         eventLists.Clear();
                         // GetEventsList is called before tabSelected is set. Its paging state is

@@ -52,7 +52,7 @@ namespace ValleRo
 			{
 				createEventViewModel.IsLoading = true;
 				ResponseData<ServiceResponse<List<Interest>>> response = await userService.GetAllInterests(
-						 "https://app.example/api/getinterests/");
+						 App.ServerUrl + "/api/getinterests/");
 				if (response.Success && response.ResponseObject.StatusCode == 200)
 				{
 					allInterests = response.ResponseObject.Data;

@@ -75,7 +75,7 @@ namespace ValleRo
                 }
                 else
                 {
-                    await Navigation.PushModalAsync(new WebPage("https://app.example/api/staicpagescontent/about", "About Us"));
+                    await Navigation.PushModalAsync(new WebPage(App.ServerUrl + "/api/staicpagescontent/about", "About Us"));
                     // Reset after the push completes; without it every guarded item would stay
                     // dead for the life of this page.
                     _tapCount = 0;
@@ -148,7 +148,7 @@ namespace ValleRo
                 }
                 else
                 {
-                    await Navigation.PushModalAsync(new WebPage("https://app.example/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use"));
+                    await Navigation.PushModalAsync(new WebPage(App.ServerUrl + "/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use"));
                     _tapCount = 0;
                 }
             }

@@ -58,7 +58,7 @@ namespace ValleRo
                     return;
                 }
 
-                await Navigation.PushModalAsync(new WebPage("https://app.example/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use"));
+                await Navigation.PushModalAsync(new WebPage(App.ServerUrl + "/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use"));
                 _tapCount = 0;
             }
         }
