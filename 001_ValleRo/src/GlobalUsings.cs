@@ -1,0 +1,2 @@
+// SelectInterestPage.cs names ResponseData<T> without importing NSServiceManager.
+global using NSServiceManager;
