@@ -54,7 +54,7 @@ namespace ValleRo
         //Save AWS ip
         public static AwsDetail AWSCurrentDetails { get; set; }
         //The app's own server
-        public static string ServerUrl { get; set; } = App.ServerUrl;
+        public static string ServerUrl { get; set; } = "https://app.example";
 
         /// <summary>
         /// Valid only once this App is the running Application.Current.

@@ -21,22 +21,34 @@ namespace IO.Swagger.Model
 
         /// <summary>
         /// Lets the group-detail reply of IUserService.GetGroupDetail be read in this shape too
-        /// (ProfileViewModel.2.cs): same JSON names, so the rows are carried over through JSON.
+        /// (ProfileViewModel.2.cs); the rows have the same JSON names.
         /// </summary>
         public static implicit operator ResponseWrapper(ResponseData<ServiceResponse<List<GroupDetailObject>>> data)
         {
-            var body = new ResponseDataBody();
-            if (data != null && data.Success && data.ResponseObject != null)
-            {
-                body.StatusCode = data.ResponseObject.StatusCode;
-                if (data.ResponseObject.Data != null)
-                    body.ResponseArray = JToken.FromObject(data.ResponseObject.Data).ToObject<ObservableCollection<ResponseArray>>();
-            }
+            bool ok = data != null && data.Success && data.ResponseObject != null;
+            return FromReply(ok ? data.ResponseObject.StatusCode : 0,
+                ok && data.ResponseObject.Data != null ? JToken.FromObject(data.ResponseObject.Data) : null);
+        }
+
+        /// <summary>
+        /// The ResponseData/ResponseObject shape of a backend reply: a list response fills
+        /// ResponseArray, a single object is a one-row list; its first row is also
+        /// SecondaryResponse, ResponseObject and Response.
+        /// </summary>
+        internal static ResponseWrapper FromReply(int status, JToken response)
+        {
+            var body = new ResponseDataBody { StatusCode = status, ResponseArray = new ObservableCollection<ResponseArray>() };
+            if (response is JArray)
+                body.ResponseArray = response.ToObject<ObservableCollection<ResponseArray>>();
+            else if (response is JObject)
+                body.ResponseArray.Add(response.ToObject<ResponseArray>());
+            body.SecondaryResponse = body.ResponseArray.Count > 0 ? body.ResponseArray[0] : null;
             return new ResponseWrapper
             {
-                Status = body.StatusCode,
+                Status = status,
+                Response = body.SecondaryResponse,
                 ResponseData = new ResponseDataWrapper { Response = body },
-                ResponseObject = body.ResponseArray != null && body.ResponseArray.Count > 0 ? body.ResponseArray[0] : null
+                ResponseObject = body.SecondaryResponse
             };
         }
     }

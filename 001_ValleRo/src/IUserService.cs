@@ -75,5 +75,31 @@ namespace ValleRo
         Task<ResponseData<ServiceResponse<List<GroupDetailObject>>>> GetGroupDetail(string URL);
 
         Task<ResponseData<ServiceResponse<List<SimilarGroupDetailObject>>>> GetSimilarGroupDetail(string URL);
+
+        /// <summary>
+        /// These take a "{token}/{id}" or "{token}/{page}/{size}" path, not a URL, and return the
+        /// ResponseData/ResponseObject shape of ResponseWrapper.
+        /// </summary>
+        Task<IO.Swagger.Model.ResponseWrapper> DeleteGroup(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> LeaveSmartGroup(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> LeaveCustomGroup(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> GetMygroups(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> GetGroupByType(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> GetFriendsPrivacyByGroupId(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> GetMyuser(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> UpdateUser(string path, IO.Swagger.Model.Bodydata body);
+
+        Task<IO.Swagger.Model.ResponseWrapper> GetSuggestedUsers(string path);
+
+        Task<IO.Swagger.Model.ResponseWrapper> GetTribeDetail(string path);
+
+        Task SaveLoginStateAsync(bool isLoggedIn);
     }
 }

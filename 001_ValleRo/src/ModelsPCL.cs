@@ -16,7 +16,9 @@ namespace ValleRo
     {
         SimilarGroups,
         CustomGroups,
-        SuggestedGroups
+        SuggestedGroups,
+        SmartGroup = SimilarGroups,
+        Joined = SimilarGroups
     }
 
     public enum EventType
@@ -41,6 +43,7 @@ namespace ValleRo
         Profile,
         Create,
         Tribes, 
-        Groups
+        Groups,
+        None
     }
 }

@@ -691,7 +691,7 @@ namespace ValleRo
 					Settings.NotificationCounter = 0;
 					// Local state is cleared and the root page is swapped only after the blob
 					// delete. A network failure keeps the user signed in and shows an alert.
-					Application.Current.MainPage = new NavigationPage(new WelcomePage());
+					Application.Current.MainPage = new NavigationPage(new StartPage());
 					// SaveLoginStateAsync is not awaited. Navigation has already happened by the
 					// time the login state is persisted.
 					userService.SaveLoginStateAsync(false);
@@ -749,7 +749,7 @@ namespace ValleRo
                         ClearFields();
                         isUpdateGroup = false;
                         await PageHelper.DisplayAlert("Updation Successful!", "This group has been updated.", "Close");
-                        App.Current.MainPage = new NavigationPage(new AddPolarisPage());
+                        App.Current.MainPage = new NavigationPage(new MainPage(ActivePage.Groups));
                     }
                     else if (result.StatusCode == HttpStatusCode.PartialContent)
 					{
@@ -777,7 +777,7 @@ namespace ValleRo
 						IsLoading = false;
                         ClearFields();
                         await PageHelper.DisplayAlert("Creation Successful!","The group has been created. It will be added on 'My Group' once approved by the Admin.","Close");
-                        App.Current.MainPage = new NavigationPage(new AddPolarisPage());
+                        App.Current.MainPage = new NavigationPage(new MainPage(ActivePage.Groups));
 
                     }
                     else if (result.StatusCode == HttpStatusCode.PartialContent)
@@ -824,7 +824,7 @@ namespace ValleRo
                         PageHelper.AddTribeSuccess = "UpdatedTribe";
                         PageHelper.AddTribeName = UpdateTribeDetails.name;
                         PageHelper.AddEventIntrests = UpdateTribeDetails.intrests;
-                        App.Current.MainPage = new NavigationPage(new AddPolarisPage());
+                        App.Current.MainPage = new NavigationPage(new MainPage(ActivePage.Tribes));
                     }
                     else if (result.StatusCode == HttpStatusCode.PartialContent)
                     {
@@ -854,7 +854,7 @@ namespace ValleRo
                         IsLoading = false;
                         ClearFields();
                         await PageHelper.DisplayAlert("Creation Successful!", "The Tribe has been created successfully. It will be added on 'My Tribe' once approved by the Admin.", "Close");
-                        App.Current.MainPage = new NavigationPage(new AddPolarisPage());
+                        App.Current.MainPage = new NavigationPage(new MainPage(ActivePage.Tribes));
                     }
                     else if (result.StatusCode == HttpStatusCode.PartialContent)
                     {
@@ -1433,7 +1433,7 @@ namespace ValleRo
 
                     // MainPage is replaced before the fields are reset. The reset still runs
                     // because the view model is not tied to the page that was replaced.
-                    App.Current.MainPage = new NavigationPage(new MyEventListPage());
+                    App.Current.MainPage = new NavigationPage(new MainPage(ActivePage.Profile));
 
                     IsLoading = false;
                     IsReasonToCancelVisible = false;

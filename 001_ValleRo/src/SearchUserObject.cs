@@ -20,5 +20,11 @@ namespace ValleRo
         public bool is_email_display { get; set; }
         public bool is_mobile_display { get; set; }
         public List<Activities> activities { get; set; }
+
+        /// <summary>
+        /// ProfileViewModel.GetSearchedUsers reads the id under this name.
+        /// </summary>
+        [JsonIgnore]
+        public int Id => id;
     }
 }

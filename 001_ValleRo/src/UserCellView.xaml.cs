@@ -49,6 +49,12 @@ namespace ValleRo
 
         public string GroupIcon { get; set; }
 
+        // Names the bulk delete in ProfileViewModel uses.
+        public int id { get { return GroupId; } set { GroupId = value; } }
+        public string name { get { return GroupName; } set { GroupName = value; } }
+        public string image { get { return GroupIcon; } set { GroupIcon = value; } }
+        public string type { get; set; }
+
         bool isGroupDeleteIconVisible;
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace ValleRo
     /// <summary>
     /// User service.
     /// </summary>
-    public class UserService : IUserService
+    public partial class UserService : IUserService
     {
         /// <summary>
         /// The WMS.
@@ -333,6 +333,7 @@ namespace ValleRo
                 headers.Clear();
             headers.Add(new RequestHeaderItem { HeaderItemType = HeaderItemType.Body, Key = "Authorization", Value = "Bearer " + SessionManager.AccessToken });
             // Group detail also comes back as a list; an empty list is a valid reply.
+            URL = TokenPathToUrl(URL, "/api/detailsgroup/{0}/", 1);
             return await this.webServiceManager.Get<ServiceResponse<List<GroupDetailObject>>>(URL, headers);
         }
 

@@ -379,7 +379,6 @@ namespace ValleRo.Host
             switch (FindElement(name))
             {
                 case InputView input: input.Text = text; break;
-                case SearchBar bar: bar.Text = text; break;
                 default: throw new InvalidOperationException(name + " takes no text");
             }
         }
