@@ -1162,7 +1162,7 @@ namespace ValleRo
 
                 if (SessionManager.AccessToken != null)
                 {
-                    UpdateUserResponse responseData = await new MainServices().Put<UpdateUserResponse>(App.ServerUrl + "/api/updateuser/", body);
+                    UpdateUserResponse responseData = await new MainServices().Put<UpdateUserResponse>("/api/updateuser/", body);
                     if (responseData.status == 200 && responseData.response != null)
                     {
                         IsSwitchActiveVisible = !IsSwitchActiveVisible;
