@@ -32,7 +32,7 @@ public static class BackendAuth
                 s3_bucket = Bucket, s3_host = host,
                 images_path = new { user_profile = "profile", events = "events", groups = "groups", interests = "interests" }
             });
-        }, Auth.Client);
+        }, Auth.Client, list: false);
 
         app.MapGet("/api/staicpagescontent/{page}", (string page) =>
             Pages.TryGetValue(page, out var html) ? Results.Content(html, "text/html") : Results.NotFound());
@@ -189,11 +189,12 @@ public static class BackendAuth
 
         app.Api("POST", "/api/setuserinterests/", s, r =>
         {
-            var ids = s.ValidActivities(r.Body.Ids("interests", "activity", "activity_id"));
-            if (ids.Count == 0) return r.Fail(111, "Select at least one interest.");
+            var ids = r.Body.Ids("interests", "activity", "activity_id") ?? new();
+            if (ids.Count == 0 || s.ValidActivities(ids).Count != ids.Distinct().Count()) return r.Fail(111, "Select at least one interest, from the list.");
+            ids = ids.Distinct().ToList();
             r.User.Activities = ids;
             return r.Ok(ids.Select(a => new { user = r.User.Id, activity = a }));
-        });
+        }, list: true);
 
         app.Api("POST", "/api/setfreetime/", s, r => SetFreeTime(s, r));
         app.Api("PUT", "/api/updatefreetime/", s, r => SetFreeTime(s, r));
@@ -250,10 +251,12 @@ public static class BackendAuth
         if (start == null || end == null) return r.Fail(111, "Start and end date/time are required.");
         if (end <= start) return r.Fail(111, "End time must be after start time.");
         var me = r.User;
+        var ids = r.Body.Ids("interests", "activity_id", "activity") ?? new();
+        if (s.ValidActivities(ids).Count != ids.Distinct().Count()) return r.Fail(111, "Unknown interest.");
         me.FreeTime ??= new FreeTime { Id = s.NextId() };
         me.FreeTime.Start = start.Value.UtcDateTime;
         me.FreeTime.End = end.Value.UtcDateTime;
-        me.FreeTime.Activities = s.ValidActivities(r.Body.Ids("interests", "activity_id", "activity"));
+        me.FreeTime.Activities = ids.Distinct().ToList();
         return r.Ok(s.FreeTimeJson(me, me.FreeTime));
     }
 }

@@ -23,7 +23,7 @@ public static class BackendEvents
         {
             if (!s.Events.TryGetValue(r.Id(), out var e) || e.OwnerId != r.User.Id) return r.Fail(404, "Event not found.");
             if (e.Cancelled) return r.Fail(111, "A cancelled event can't be changed.");
-            var copy = Clone(e);
+            var copy = e.Clone();
             var error = Apply(s, r.User, copy, r.Body, create: false);
             if (error != null) return r.Fail(111, error);
             s.Events[e.Id] = copy;
@@ -77,7 +77,7 @@ public static class BackendEvents
 
         app.Api("GET", "/api/geteventcomments/{id}/", s, r =>
         {
-            if (!s.Events.TryGetValue(r.Id(), out var e) || !s.CanSee(r.User, e)) return r.Fail(404, "Event not found.", Array.Empty<object>());
+            if (!s.Events.TryGetValue(r.Id(), out var e) || !s.CanSee(r.User, e)) return r.Fail(404, "Event not found.");
             return r.Ok(r.Paged(CommentsOf(s, e).Select(c => CommentJson(s, c))));
         }, listMessage: true);
 
@@ -118,7 +118,7 @@ public static class BackendEvents
 
         app.Api("GET", "/api/attedees/{id}/", s, r =>
         {
-            if (!s.Events.TryGetValue(r.Id(), out var e) || !s.CanSee(r.User, e)) return r.Fail(404, "Event not found.", Array.Empty<object>());
+            if (!s.Events.TryGetValue(r.Id(), out var e) || !s.CanSee(r.User, e)) return r.Fail(404, "Event not found.");
             return r.Ok(r.Paged(e.Going.Select(u => new { user_info = s.UserRow(s.Users[u]) })));
         });
 
@@ -139,7 +139,8 @@ public static class BackendEvents
                 e.Rsvp[r.User.Id] = 3;
             else
                 return r.Fail(400, "status must be 2 (going) or 3 (not going).");
-            return r.Ok(RsvpState(e, r.User));
+            var (check, going, over) = RsvpState(e, r.User);
+            return r.Ok(new { rsvp_check = check, is_going = going, is_going_notgoing = over });
         });
     }
 
@@ -147,8 +148,8 @@ public static class BackendEvents
         app.Api("GET", $"/api/{name}/", s, r =>
         {
             var found = s.Events.Values.Where(e => filter(r.User, e));
-            found = newestFirst ? found.OrderByDescending(e => e.Start) : found.OrderBy(e => e.Start);
-            return r.Ok(r.Paged(found.ThenBy(e => e.Id).Select(s.EventListing)));
+            var ordered = newestFirst ? found.OrderByDescending(e => e.Start) : found.OrderBy(e => e.Start);
+            return r.Ok(r.Paged(ordered.ThenBy(e => e.Id).Select(s.EventListing)));
         });
 
     static bool Visible(Store s, User me, Event e) => !e.Cancelled && s.CanSee(me, e);
@@ -157,12 +158,8 @@ public static class BackendEvents
         DateTimeOffset.UtcNow > e.RsvpClose || (e.RsvpLimit > 0 && e.Going.Count >= e.RsvpLimit);
 
     /// <summary>rsvp_check: RSVP closed (date passed or full); is_going_notgoing: cancelled or over (no more answers).</summary>
-    static object RsvpState(Event e, User me) => new
-    {
-        rsvp_check = RsvpClosed(e),
-        is_going = e.Rsvp.GetValueOrDefault(me.Id) == 2,
-        is_going_notgoing = e.Cancelled || e.End < DateTimeOffset.UtcNow
-    };
+    static (bool check, bool going, bool over) RsvpState(Event e, User me) =>
+        (RsvpClosed(e), e.Rsvp.GetValueOrDefault(me.Id) == 2, e.Cancelled || e.End < DateTimeOffset.UtcNow);
 
     static IEnumerable<Comment> CommentsOf(Store s, Event e) =>
         s.Comments.Values.Where(c => c.EventId == e.Id && !c.Deleted).OrderByDescending(c => c.Created).ThenByDescending(c => c.Id);
@@ -179,9 +176,9 @@ public static class BackendEvents
 
     static IResult Detail(Store s, Req r)
     {
-        if (!s.Events.TryGetValue(r.Id(), out var e) || !s.CanSee(r.User, e)) return r.Fail(404, "Event not found.", Array.Empty<object>());
+        if (!s.Events.TryGetValue(r.Id(), out var e) || !s.CanSee(r.User, e)) return r.Fail(404, "Event not found.");
         var (start, end) = (e.Start.UtcDateTime, e.End.UtcDateTime);
-        dynamic rsvp = RsvpState(e, r.User);
+        var (check, going, over) = RsvpState(e, r.User);
         return r.Ok(new[]
         {
             new
@@ -195,7 +192,7 @@ public static class BackendEvents
                 users = e.Going.Select(u => new { user_info = s.UserRow(s.Users[u]) }).ToList(),
                 comments = CommentsOf(s, e).Select(c => CommentJson(s, c)).ToList(),
                 likes_count = e.Likes.Count,
-                rsvp_check = (bool)rsvp.rsvp_check, is_going = (bool)rsvp.is_going, is_going_notgoing = (bool)rsvp.is_going_notgoing,
+                rsvp_check = check, is_going = going, is_going_notgoing = over,
                 is_like = e.Likes.Contains(r.User.Id),
                 users_count = e.Going.Count,
                 event_groups = e.Groups.Where(s.Groups.ContainsKey).Select(g => new { group_info = s.GroupRow(s.Groups[g]) }).ToList(),
@@ -203,14 +200,6 @@ public static class BackendEvents
                 comment = e.CancelReason, is_cancelled = e.Cancelled
             }
         });
-    }
-
-    static Event Clone(Event e)
-    {
-        var c = (Event)typeof(Event).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(e, null)!;
-        c.Activities = new(e.Activities);
-        c.Groups = new(e.Groups);
-        return c;
     }
 
     /// <summary>

@@ -39,6 +39,15 @@ public sealed class Event
     /// <summary>User id -> 2 going / 3 not going, in answer order.</summary>
     public Dictionary<int, int> Rsvp = new();
     public List<int> Going => Rsvp.Where(r => r.Value == 2).Select(r => r.Key).ToList();
+
+    /// <summary>A copy to edit (likes and answers stay shared).</summary>
+    public Event Clone()
+    {
+        var c = (Event)MemberwiseClone();
+        c.Activities = new(Activities);
+        c.Groups = new(Groups);
+        return c;
+    }
 }
 
 public sealed class Comment
