@@ -7,6 +7,14 @@ namespace ValleRo.Host
         {
             server = server.TrimEnd('/');
             App.ServerUrl = server;
+            CommonService.GoogleApiUrl = server;
+            CommonService.MeetupApiUrl = server;
+            CommonService.FacebookApiUrl = server;
+            NexmoManager.BaseUrl = server;
+            PlacesService.BaseUrl = server;
+            // The real AWS SDK sends the picture uploads wherever this names.
+            if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3")))
+                System.Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", server);
         }
     }
 }

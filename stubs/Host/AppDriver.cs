@@ -115,8 +115,14 @@ namespace ValleRo.Host
             return Settle();
         }
 
+        /// <summary>The target and the rest; a target with spaces (a placeholder, a text) is written in quotes.</summary>
         static (string, string) Split(string rest)
         {
+            if (rest.StartsWith("\""))
+            {
+                var end = rest.IndexOf('"', 1);
+                if (end > 0) return (rest.Substring(1, end - 1), rest.Substring(end + 1).Trim());
+            }
             var i = rest.IndexOf(' ');
             return i < 0 ? (rest, "") : (rest.Substring(0, i), rest.Substring(i + 1));
         }
@@ -328,18 +334,19 @@ namespace ValleRo.Host
             return found;
         }
 
-        Element FindElement(string nameOrText)
+        Element FindElement(string nameOrText, Func<Element, bool> kind = null)
         {
-            var all = Visible();
+            var all = Visible().Where(kind ?? (e => true)).ToList();
             var byName = all.FirstOrDefault(e => names.TryGetValue(e, out var n) && n == nameOrText);
             if (byName != null) return byName;
-            var wanted = nameOrText.Trim();
-            return all.FirstOrDefault(e => string.Equals(Text(e)?.Trim(), wanted, StringComparison.OrdinalIgnoreCase))
+            var wanted = nameOrText.Trim().Trim('"');
+            return all.FirstOrDefault(e => string.Equals(Text(e)?.Trim(), wanted, StringComparison.OrdinalIgnoreCase)
+                    || e is Entry entry && entry.Placeholder == wanted || e is Editor editor && editor.Placeholder == wanted || e is SearchBar bar && bar.Placeholder == wanted)
                 ?? all.FirstOrDefault(e => (Text(e) ?? "").IndexOf(wanted, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing named or showing '" + nameOrText + "'");
         }
 
-        T Find<T>(string name) where T : Element => FindElement(name) as T ?? throw new InvalidOperationException(name + " is not a " + typeof(T).Name);
+        T Find<T>(string name) where T : Element => FindElement(name, e => e is T) as T ?? throw new InvalidOperationException(name + " is not a " + typeof(T).Name);
 
         // ---- actions -----------------------------------------------------------------------------------
 
@@ -376,7 +383,7 @@ namespace ValleRo.Host
 
         void TypeText(string name, string text)
         {
-            switch (FindElement(name))
+            switch (FindElement(name, e => e is InputView))
             {
                 case InputView input: input.Text = text; break;
                 default: throw new InvalidOperationException(name + " takes no text");
@@ -385,7 +392,7 @@ namespace ValleRo.Host
 
         void Toggle(string name)
         {
-            switch (FindElement(name))
+            switch (FindElement(name, e => e is Switch || e is CheckBox))
             {
                 case Switch sw: sw.IsToggled = !sw.IsToggled; break;
                 case CheckBox cb: cb.IsChecked = !cb.IsChecked; break;

@@ -58,10 +58,17 @@ public static class BackendGroups
             return r.Ok(s.GroupRow(g));
         });
 
+        // The owner removes a member; a member may remove only themself (leaving).
         app.Api("PUT", "/api/removegroupmember/{id}", s, r =>
         {
-            if (!s.Groups.TryGetValue(r.Id(), out var g) || g.OwnerId != r.User.Id) return r.Fail(404, "Group not found.");
-            var userId = r.Body.Int("user_id") ?? 0;
+            var (id, me, userId) = (r.Id(), r.User.Id, r.Body.Int("user_id") ?? 0);
+            if (id > Store.SimilarGroupBase && userId == me && r.User.Activities.Contains(id - Store.SimilarGroupBase))
+            {
+                s.LeftSimilarGroups.Add((me, id - Store.SimilarGroupBase));
+                return r.Ok(s.GroupRow(s.SimilarGroup(id - Store.SimilarGroupBase)));
+            }
+            if (!s.Groups.TryGetValue(id, out var g) || (g.OwnerId != me && !(userId == me && g.Members.Contains(me))))
+                return r.Fail(404, "Group not found.");
             if (userId == g.OwnerId) return r.Fail(111, "The owner can't be removed.");
             if (!g.Members.Remove(userId)) return r.Fail(111, "The user is not a member.");
             return r.Ok(s.GroupRow(g));

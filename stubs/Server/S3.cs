@@ -21,8 +21,7 @@ public static class S3
         app.MapPut(route, async (HttpContext http, string key) =>
         {
             var q = http.Request;
-            if (!q.Headers.Authorization.ToString().Contains("Credential=" + BackendAuth.AccessKey + "/"))
-                return Error(403, "InvalidAccessKeyId", "The AWS Access Key Id you provided does not exist in our records.");
+            if (!Signed(q)) return Error(403, "InvalidAccessKeyId", "The AWS Access Key Id you provided does not exist in our records.");
             using var buffer = new MemoryStream();
             await q.Body.CopyToAsync(buffer);
             var bytes = buffer.ToArray();
@@ -50,12 +49,16 @@ public static class S3
             return Results.Bytes(item.Bytes, item.ContentType);
         });
 
-        app.MapDelete(route, (string key) =>
+        app.MapDelete(route, (HttpRequest q, string key) =>
         {
+            if (!Signed(q)) return Error(403, "InvalidAccessKeyId", "The AWS Access Key Id you provided does not exist in our records.");
             Objects.TryRemove(key, out _);
             return Results.NoContent();
         });
     }
+
+    /// <summary>Signed with app-config's access key (the signature itself is not checked).</summary>
+    static bool Signed(HttpRequest q) => q.Headers.Authorization.ToString().Contains("Credential=" + BackendAuth.AccessKey + "/");
 
     /// <summary>"hex-size[;chunk-signature=...]\r\n data \r\n" ... "0...\r\n" [trailers]; null when malformed.</summary>
     static byte[]? Dechunk(byte[] body)
