@@ -19,6 +19,7 @@ namespace ValleRo.Host
         readonly List<string> output = new List<string>();
         readonly List<object> dialogs = new List<object>();
         Page shown;
+        static int started;
 
         public App App { get; private set; }
         public TimeSpan Quiet { get; set; } = TimeSpan.FromMilliseconds(300);
@@ -52,7 +53,8 @@ namespace ValleRo.Host
                 App = new App();
                 App.SendStart();
             });
-            return Settle();
+            // The first start in a process also waits out the loading of the code it runs.
+            return Settle(started++ == 0 ? TimeSpan.FromSeconds(3) : (TimeSpan?)null);
         }
 
         public void Stop()

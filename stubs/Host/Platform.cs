@@ -42,7 +42,7 @@ namespace ValleRo.Host
                     Run(a);
                     idle.Restart();
                 }
-                else if (HttpWatch.InFlight > 0)
+                else if (HttpWatch.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0)
                     idle.Restart();
                 else if (idle.Elapsed >= quiet)
                     return;
