@@ -63,7 +63,6 @@ namespace ValleRo
         /// This is for User Id     
         /// </summary>
         public int UserId { get; set; }
-        [Newtonsoft.Json.JsonIgnore] public int id { get { return UserId; } set { UserId = value; } } // name ProfileViewModel uses
 
         /// <summary>
         /// This is for visibility of delete icon

@@ -880,16 +880,16 @@ namespace ValleRo
                     UsersList.Clear();
                     List<SearchUserObject> u = new List<SearchUserObject>();
                     // The search results replace UsersList. Users already in SelectedUsersList are
-                    // then removed, matching the numeric Id's string form against the string id.
+                    // then removed, matching their ids.
                     // Removal is done in a second pass because removing inside the foreach over
                     // UsersList would throw.
                     UsersList.AddRange(results);
                     foreach (var detail in UsersList)
                     {
-                        var id1 = detail.Id;
+                        var id1 = detail.id;
                         foreach (var selecteUser in SelectedUsersList)
                         {
-                            if (id1.ToString().Equals(selecteUser.id))
+                            if (id1 == selecteUser.UserId)
                             {
                                 u.Add(detail);
                             }
@@ -1390,7 +1390,7 @@ namespace ValleRo
 					// finds nothing.
 					foreach (var user in listUsersOnDetail)
 					{
-						if (user.id.Equals(TappedUserToRemoveId))
+						if (user.UserId.Equals(TappedUserToRemoveId))
 						{
 							ListUsersOnDetail.Remove(user);
 							listUsersOnDetail.Remove(user);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Newtonsoft.Json;
 
 namespace ValleRo
 {
@@ -20,11 +19,5 @@ namespace ValleRo
         public bool is_email_display { get; set; }
         public bool is_mobile_display { get; set; }
         public List<Activities> activities { get; set; }
-
-        /// <summary>
-        /// ProfileViewModel.GetSearchedUsers reads the id under this name.
-        /// </summary>
-        [JsonIgnore]
-        public int Id => id;
     }
 }
