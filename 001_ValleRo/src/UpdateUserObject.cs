@@ -1,12 +1,9 @@
 namespace ValleRo
 {
     /// <summary>
-    /// The user as /api/updateuser/ returns it (UpdateUserResponse.response); only the notification
-    /// flag is read.
+    /// The user as /api/updateuser/ returns it (UpdateUserResponse.response).
     /// </summary>
-    public class UpdateUserObject
+    public class UpdateUserObject : UserDetailObject
     {
-        public int id { get; set; }
-        public bool notification_status { get; set; }
     }
 }
