@@ -47,7 +47,7 @@ namespace ValleRo
             profileViewModel.pageNoTribe = 1;
             profileViewModel.TribesList.Clear();
             profileViewModel.tempTribeList.Clear();
-            profileViewModel.GetTribesList();
+            profileViewModel.LoadTribes();
         }
 
         async void Cross_Icon_Tapped(object sender, EventArgs e)
@@ -76,8 +76,10 @@ namespace ValleRo
             if (_tapCount < 1)
             {
                 _tapCount = 1;
+                // Built first: its "Create" set-up empties SelectedUsersList, and the user being added must stay.
+                var addTribePage = new AddTribePage("Create");
                 profileViewModel.SelectedUsersList.Add(new UserInfo() { UserId = selectedUser_Id });
-                await Navigation.PushModalAsync(new AddTribePage("Create"));
+                await Navigation.PushModalAsync(addTribePage);
                 _tapCount = 0;
             }
         }

@@ -503,7 +503,7 @@ namespace ValleRo
                     if (!string.IsNullOrEmpty(searchvalue))
                     {
                         //SearchUser
-                        SetUserList(await profileViewModel.GetSearchedUsers(searchvalue), profileViewModel.UsersList);
+                        SetUserList(await profileViewModel.SearchUsersFromAPI(searchvalue), profileViewModel.UsersList);
                     }
                 }
                 else

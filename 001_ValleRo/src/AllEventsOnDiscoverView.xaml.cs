@@ -375,7 +375,7 @@ namespace ValleRo
 				}
 				else
 				{
-					var isSuccess = await getEventViewModel.profileViewModel.GetGroups();
+					var isSuccess = await getEventViewModel.profileViewModel.GetProfileGroupsListData();
 					getEventViewModel.profileViewModel.SetGroupList(isSuccess, getEventViewModel.profileViewModel.GroupsList);
 					_tapCount = 0;
 				}

@@ -1226,6 +1226,7 @@ namespace ValleRo
                     {
                         IsEmailSwitchActiveVisible = !IsEmailSwitchActiveVisible;
                         IsEmailSwitchInActiveVisible = !IsEmailSwitchInActiveVisible;
+                        profileViewModel.IsDisplayEmailEnabled = isActive;
                         IsLoading = false;
                     }
                     else
@@ -1279,6 +1280,7 @@ namespace ValleRo
                     {
                         IsContactSwitchActiveVisible = !IsContactSwitchActiveVisible;
                         IsContactSwitchInActiveVisible = !IsContactSwitchInActiveVisible;
+                        profileViewModel.IsDisplayContactEnabled = isActive;
                         IsLoading = false;
                     }
                     else

@@ -296,10 +296,9 @@ namespace ValleRo
                     pageNo = 1;
                     GetCommentsAfterDeletion();
 
-                    // Single throws if no cached comment or more than one has this id; the catch
-                    // below turns that into the generic alert.
+                    // The cached detail may not hold the comment (one posted after the detail loaded).
                     if(createEventViewModel.EventDetailList[0].comments != null && createEventViewModel.EventDetailList[0].comments.Count > 0)
-                        createEventViewModel.EventDetailList[0].comments.Remove(createEventViewModel.EventDetailList[0].comments.Single(x => x.id == commentId));
+                        createEventViewModel.EventDetailList[0].comments.Remove(createEventViewModel.EventDetailList[0].comments.SingleOrDefault(x => x.id == commentId));
                     
                 }
                 else

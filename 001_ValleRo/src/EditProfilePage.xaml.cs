@@ -204,7 +204,7 @@ namespace ValleRo
                             // The direct save sends the phone in the same "+code-number" form that
                             // GetUserDetails parses on the next load.
                             profileViewModel.mobileUser = mobileNo.Append("+" + txtCountryCode.Text + "-" + txtMobile.Text).ToString();
-                            profileViewModel.UpdateUser();
+                            profileViewModel.SaveUserDetails();
                             grdOverlayDialog.IsVisible = false;
                             _tapCount = 0;
                             

@@ -21,10 +21,5 @@ namespace ValleRo
         public string bgColor { get; set; }
         [JsonIgnore]
         public bool IsCrossVisible { get; set; }
-        /// <summary>
-        /// The list XAML binds title; it is the event's name.
-        /// </summary>
-        [JsonIgnore]
-        public string title => name;
     }
 }

@@ -21,7 +21,7 @@ namespace ValleRo
             BindingContext = profileViewModel;
             // Runs after the view model is resolved because it reads the view model's groupType.
             SetDefaultValues();
-            profileViewModel.GetGroupDetail();
+            profileViewModel.SelectedGroupMemberDetail();
         }
         //Created to open Group from notifications
         public GroupDetailPage(int groupId)
@@ -37,7 +37,7 @@ namespace ValleRo
             profileViewModel.TappedGroupId = groupId;
             // Clears the pending notification group id now that this page has taken it over.
             App.NotifiedGroupId = string.Empty;
-            profileViewModel.GetNotifiedGroupDetail();
+            profileViewModel.RefreshGroupDetail();
 
         }
 

@@ -38,7 +38,7 @@ namespace ValleRo
             profileViewModel.GroupsList.Clear();
             profileViewModel.pageNoGroup = 1;
             profileViewModel.TapCount = 0;
-            profileViewModel.GetGroupsList();
+            profileViewModel.LoadMoreGroups.Execute(null);
             GetSuggestedUsers();
             // GetSuggestedUsers is async void and is not awaited, so this runs before the
             // suggestions have finished loading.
@@ -101,8 +101,7 @@ namespace ValleRo
 
         /// <summary>
         /// Reloads smart user suggestions from page 1 and builds a row of controls for each of the
-        /// first three users. The rows are assembled here but are not added to any visible
-        /// container in this method.
+        /// first three users, shown in stkSmartUsers.
         /// </summary>
         async void GetSuggestedUsers()
         {
@@ -164,11 +163,11 @@ namespace ValleRo
                             TextColor = Color.FromHex("#434343")
                         };
                         //for dynamic creation of Interest label
+                        activityStringBuilder.Length = 0;
                         if (profileViewModel.SuggestedTribeUserList[i].Activities != null && profileViewModel.SuggestedTribeUserList[i].Activities.Count > 0)
                         {
-                            // The builder is created once before the loop and never cleared, so
-                            // each row's interests text also carries the activities of every
-                            // earlier row; every title is followed by ", ", including the last.
+                            // The builder is shared by the rows and emptied for each; every title
+                            // is followed by ", ", including the last.
                             foreach (UserActivity item in profileViewModel.SuggestedTribeUserList[i].Activities)
                             {
                                 activityStringBuilder.Append(item.Activity.Title + ", ");
@@ -236,6 +235,7 @@ namespace ValleRo
                         cdlbobHorizontal.Children.Add(cdlblLocationbobHorizontal);
                         cdlbobHorizontal.Children.Add(cdlblinterestsbobHorizontal);
                         cdlbobHorizontal.Children.Add(cdbtnAddTotribebobHorizontal);
+                        stkSmartUsers.Children.Add(cdlbobHorizontal);
 
                         //for maximum 3 records only
                         if (i == 2)
@@ -246,8 +246,7 @@ namespace ValleRo
                 }
                 else
                 {
-                    // The no-results label is created but not attached to the layout; only the
-                    // see-all flag below changes what the view shows.
+                    // The no-results label takes the rows' place and the see-all link is hidden.
                     var cdlblnoUsersFound = new ExtendedLabel
                     {
                         FontFace = FontFace.London1960,
@@ -257,6 +256,7 @@ namespace ValleRo
                         FontSize = 13,
                         TextColor = Color.FromHex("#000")
                     };
+                    stkSmartUsers.Children.Add(cdlblnoUsersFound);
                     profileViewModel.IsSmartSeeAllUsersVisible = false;
 
                 }
@@ -293,10 +293,10 @@ namespace ValleRo
                             profileViewModel.SuggestedUserList.Clear();
                             profileViewModel.SuggestedTribeUserList.Clear();
                             profileViewModel.pageNoSuggestedGroups = 1;
-                            profileViewModel.GetSmartUsersList();
+                            profileViewModel.LoadSmartUsers();
                             // ToList forces the Where/Select pipelines to run; without it the
                             // assignments inside Select would never execute. These resets act on
-                            // whatever SuggestedUserList holds right after GetSmartUsersList is
+                            // whatever SuggestedUserList holds right after LoadSmartUsers is
                             // called.
                             profileViewModel.SuggestedUserList.Where(w => w.IsUnchecked == true).Select(w => w.IsUnchecked = false).ToList();
                             profileViewModel.SuggestedUserList.Where(w => w.IsTribeBtnVisible == false).Select(w => w.IsTribeBtnVisible = true).ToList();
@@ -318,7 +318,7 @@ namespace ValleRo
                             profileViewModel.GroupsList.Clear();
                             profileViewModel.pageNoGroup = 1;
 
-                            profileViewModel.GetGroupsList();
+                            profileViewModel.LoadMoreGroups.Execute(null);
                             lblHeading1.Text = "My Groups";
                             lblHeading2.Text = "Groups I made";
                             break;
@@ -334,7 +334,7 @@ namespace ValleRo
                             profileViewModel.pageNoGroup = 1;
                             TabPageGesture(lblCustomGroups, CustomGroupBox);
 
-                            profileViewModel.GetGroupsList();
+                            profileViewModel.LoadMoreGroups.Execute(null);
                             lblHeading1.Text = "Group Invites";
                             lblHeading2.Text = "Groups to which I am invited";
                             break;

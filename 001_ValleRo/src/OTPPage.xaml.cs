@@ -193,7 +193,7 @@ namespace ValleRo
                             // The stored number has the form "+<country code>-<mobile>"; for
                             // example code 91 and mobile 9876543210 give "+91-9876543210".
                             profileViewModel.mobileUser = data.Append("+" + authenticationViewModel.CountryCode + "-" + authenticationViewModel.Mobile).ToString();
-                            profileViewModel.UpdateUser();
+                            profileViewModel.SaveUserDetails();
                             authenticationViewModel.IsLoading = false;
                             profileViewModel.IsLoading = false;
                         }
@@ -201,7 +201,7 @@ namespace ValleRo
                         {
                             authenticationViewModel.SignUp();
                         }
-                        // UpdateUser and SignUp are not awaited, so the flags are cleared as soon
+                        // SaveUserDetails and SignUp are not awaited, so the flags are cleared as soon
                         // as they return.
                         authenticationViewModel.IsLoading = false;
                         profileViewModel.IsLoading = false;

@@ -58,10 +58,10 @@ namespace ValleRo
 
         async void SetUserDetails()
         {
-            var response = await profileViewModel.GetUserDetails();
+            var response = await profileViewModel.GetUserInformation();
             // Called without await, so privacy details may still be loading when the labels below
             // are set.
-            profileViewModel.GetUserPrivacyDetails();
+            profileViewModel.GetProfilePreference();
             if (response && profileViewModel.UserDetailsList != null && profileViewModel.UserDetailsList.Count > 0)
             {
                 lblUserName.Text = profileViewModel.UserDetailsList[0].Firstname + " " + profileViewModel.UserDetailsList[0].Lastname ;

@@ -209,7 +209,7 @@ namespace ValleRo
 
         private async Task<bool> GetTribes()
         {
-            return false;
+            return await GetProfileTribesListData();
         }
         /// <summary>
         /// This follows the same paging rules as SetGroupList, but for tribes, using pageNoTribe

@@ -197,7 +197,7 @@ namespace ValleRo
 			}
 		}
 
-		async Task<bool> SearchUsersFromAPI(string searchKeyword)
+		public async Task<bool> SearchUsersFromAPI(string searchKeyword)
 		{
 			try
 			{

@@ -319,14 +319,14 @@ namespace ValleRo
 
                 case "AllGroup":
                     // Groups under "Other Groups" are only left, while any other group type is
-                    // deleted.
+                    // deleted; cancelgroup does either (the owner deletes, a member leaves).
                     if (this.groupType == "Other Groups")
                     {
-                        await this.LeaveCustomGroup();
+                        await this.ConfirmToDeleteBtnClick();
                     }
                     else
                     {
-                        await this.DeleteMyGroup();
+                        await this.ConfirmToDeleteBtnClick();
                     }
 
                     break;

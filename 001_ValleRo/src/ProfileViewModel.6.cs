@@ -49,7 +49,7 @@ namespace ValleRo
                             pageNoGroup = 1;
                             tempGroupList.Clear();
                             GroupsList.Clear();
-                            GetGroupsList();
+                            LoadMoreGroups.Execute(null);
                         }
                         else
                         {
@@ -57,7 +57,7 @@ namespace ValleRo
                             pageNoTribe = 1;
                             tempTribeList.Clear();
                             TribesList.Clear();
-                            GetTribesList();
+                            LoadTribes();
                         }
                     }
                     else

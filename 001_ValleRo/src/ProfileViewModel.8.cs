@@ -16,7 +16,7 @@ namespace ValleRo
     /// </summary>
     public partial class ProfileViewModel : BaseViewModel
     {
-        async Task<bool> GetUserInformation()
+        public async Task<bool> GetUserInformation()
         {
             if (!CrossConnectivity.Current.IsConnected)
             {

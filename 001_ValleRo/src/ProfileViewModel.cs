@@ -609,12 +609,12 @@ namespace ValleRo
             // Each load-more command points at a method that keeps its own page counter in the
             // pageNo fields below. All counters start at 1.
             LoadMore = new Command(GetEventList);
-            LoadMoreGroups = new Command(GetGroupsList);
-            LoadMoreTribes = new Command(GetTribesList);
-            LoadMoreSuggestedUsers = new Command(GetSmartUsersList);
-            DeleteUserClick = new Command(RemoveUserFromGroup);
-            ContactUsClick = new Command(PostContactData);
-            CreateTribeClick = new Command(CreateTribe);
+            LoadMoreGroups = new Command(async () => SetGroupList(await GetProfileGroupsListData(), GroupsList));
+            LoadMoreTribes = new Command(LoadTribes);
+            LoadMoreSuggestedUsers = new Command(LoadSmartUsers);
+            DeleteUserClick = new Command(ConfirmToDeleteMemberBtnClick);
+            ContactUsClick = new Command(ContactUsCommand);
+            CreateTribeClick = new Command(Done);
             templist = new ObservableCollection<EventListing>();
             tempGroupList = new ObservableCollection<Groups>();
             MyEventsList = new ObservableCollection<ResponseArray>();
@@ -625,7 +625,7 @@ namespace ValleRo
             tempTribeList = new ObservableCollection<TribeDetail>();
             LabelSmallIntrestTextColor = Color.Transparent;
             LabelSmallUserTextColor = Color.Transparent;
-			DeleteClick = new Command(DeleteOperation);
+			DeleteClick = new Command(DeleteMyOrganizedEventCommand);
 			CreateGroupClick = new Command(CreateGroup);
             StkSmartGrpTapped = new Command(SmartGrpSuggestions);
             // CreateEventViewModel is resolved from the container once, at construction.

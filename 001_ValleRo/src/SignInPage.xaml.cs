@@ -128,7 +128,7 @@ namespace ValleRo
                                                     "YOUR_FACEBOOK_APP_ID",
                                                     string.Empty,
                                                     new Uri("https://www.facebook.com/v2.9/dialog/oauth"),
-                                                    new Uri("fbYOUR_FACEBOOK_APP_ID://authorize"),
+                                                    new Uri("fbyour-facebook-app-id://authorize"),
                                                     null, true)
             { AllowCancel = true };
         }
@@ -159,10 +159,10 @@ namespace ValleRo
                 string redirect = null; switch (Device.OS)
                 {
                     case TargetPlatform.iOS:
-                        redirect = "com.googleusercontent.apps.YOUR_GOOGLE_IOS_CLIENT_ID:/oauth2redirect";
+                        redirect = "com.googleusercontent.apps.your-google-ios-client-id:/oauth2redirect";
                         break;
                     default:
-                        redirect = "com.googleusercontent.apps.YOUR_GOOGLE_ANDROID_CLIENT_ID:/oauth2redirect";
+                        redirect = "com.googleusercontent.apps.your-google-android-client-id:/oauth2redirect";
                         break;
                 }
                 return new Uri(redirect);

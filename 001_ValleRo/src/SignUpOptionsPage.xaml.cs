@@ -286,11 +286,11 @@ namespace ValleRo
             Exception dialogException = null;
             if (e.Account != null && e.Account.Properties != null)
             {
-                // These reads sit outside the try below. A missing key therefore does not lead to
-                // the "Cannot fetch" alert; only failures from the profile fetch or the sign-up
-                // do.
+                // These reads sit outside the try below. Facebook's token comes in the redirect
+                // itself, with no refresh token, so that key is read only when it is present
+                // (a missing key would throw here, outside the try).
                 Settings.AccessToken = e.Account.Properties["access_token"];
-                Settings.RefreshToken = e.Account.Properties["refresh_token"];
+                Settings.RefreshToken = e.Account.Properties.TryGetValue("refresh_token", out var refreshToken) ? refreshToken : string.Empty;
 
                 try
                 {

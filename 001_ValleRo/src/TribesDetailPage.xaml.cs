@@ -29,7 +29,7 @@ namespace ValleRo
             BindingContext = profileViewModel;
             // Runs before the page appears, against the shared ProfileViewModel instance that the
             // list view also binds to.
-            profileViewModel.GetTribeDetail();
+            profileViewModel.GetTribeDetails();
         }
         #endregion
 

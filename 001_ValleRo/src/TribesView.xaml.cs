@@ -24,7 +24,7 @@ namespace ValleRo
             profileViewModel.pageNoTribe = 1;
             profileViewModel.TribesList.Clear();
             profileViewModel.tempTribeList.Clear();
-            profileViewModel.GetTribesList();
+            profileViewModel.LoadTribes();
         }
         #endregion
 

@@ -18,9 +18,9 @@ namespace ValleRo
             profileViewModel.SuggestedUserList.Clear();
             profileViewModel.SuggestedTribeUserList.Clear();
             profileViewModel.pageNoSuggestedGroups = 1;
-            profileViewModel.GetSmartUsersList();
+            profileViewModel.LoadSmartUsers();
             // ToList forces the lazy Select to run, so the assignments take effect. Each of these
-            // lines resets one flag on every item the list holds once GetSmartUsersList returns.
+            // lines resets one flag on every item the list holds once LoadSmartUsers returns.
             profileViewModel.SuggestedUserList.Where(w => w.IsUnchecked == true).Select(w => w.IsUnchecked = false).ToList();
             profileViewModel.SuggestedUserList.Where(w => w.IsTribeBtnVisible == false).Select(w => w.IsTribeBtnVisible = true).ToList();
             profileViewModel.SuggestedUserList.Where(w => w.IsDeleteIconVisible == true).Select(w => w.IsDeleteIconVisible = false).ToList();

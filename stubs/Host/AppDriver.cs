@@ -51,6 +51,8 @@ namespace ValleRo.Host
             main.Invoke(() =>
             {
                 App = new App();
+                // As a phone's platform does, a new main page starts with no modal pages over it.
+                App.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) while (App.NavigationProxy.ModalStack.Count > 0) App.NavigationProxy.PopModalAsync(false); };
                 App.SendStart();
             });
             // The first start in a process also waits out the loading of the code it runs.
@@ -369,6 +371,11 @@ namespace ValleRo.Host
                     sendTapped.Invoke(tap, new object[] { v });
                     return;
                 }
+                if (x.Parent is Grid grid && x is View under && Covering(grid, under) is Button over)
+                {
+                    ((IButtonController)over).SendClicked();
+                    return;
+                }
                 if (x is Cell cell && cell.Parent is ListView list)
                 {
                     list.NotifyRowTapped(Cells(list).IndexOf(cell), cell);
@@ -382,6 +389,10 @@ namespace ValleRo.Host
             }
             throw new InvalidOperationException("'" + target + "' can't be tapped");
         }
+
+        /// <summary>A later, visible, transparent Button in the same Grid cell lies over the view (a card's overlay): a touch there is the button's.</summary>
+        static Button Covering(Grid grid, View view) => grid.Children.Skip(grid.Children.IndexOf(view) + 1).OfType<Button>()
+            .FirstOrDefault(b => b.IsVisible && b.BackgroundColor == Color.Transparent && Grid.GetRow(b) == Grid.GetRow(view) && Grid.GetColumn(b) == Grid.GetColumn(view));
 
         void TypeText(string name, string text)
         {

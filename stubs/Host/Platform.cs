@@ -115,7 +115,7 @@ namespace ValleRo.Host
             using (var client = new HttpClient())
                 return new MemoryStream(await client.GetByteArrayAsync(uri));
         }
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new NoStore();
         public void OpenUriAction(Uri uri) => Print("OPEN " + uri);
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
@@ -127,6 +127,17 @@ namespace ValleRo.Host
         }
         public void QuitApplication() => Print("QUIT");
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 20));
+    }
+
+    /// <summary>The image cache's store (UriImageSource asks for it when first used): holds nothing, there is no screen to draw on.</summary>
+    class NoStore : IIsolatedStorageFile
+    {
+        public Task CreateDirectoryAsync(string path) => Task.CompletedTask;
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(true);
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(false);
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(DateTimeOffset.MinValue);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(new MemoryStream());
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new MemoryStream());
     }
 
     /// <summary>Animations run to their end at once: there is no screen to draw their frames on.</summary>

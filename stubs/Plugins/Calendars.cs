@@ -50,10 +50,11 @@ namespace Plugin.Calendars
             lock (store) return Task.FromResult<IList<Calendar>>(store.Keys.ToList());
         }
 
-        public Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end)
+        public async Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end)
         {
+            await Task.Yield(); // as on a phone, the calendar query answers after the caller's current turn
             lock (store)
-                return Task.FromResult<IList<CalendarEvent>>(EventsOf(calendar).Where(e => e.Start <= end && e.End >= start).ToList());
+                return EventsOf(calendar).Where(e => e.Start <= end && e.End >= start).ToList();
         }
 
         public Task AddOrUpdateCalendarAsync(Calendar calendar)

@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Auth (+ Xamarin.Auth.Presenters): not the real library; no browser and no provider call.
-// Presenting an authenticator completes it at once with an Account holding access_token and refresh_token
-// derived from the provider (authorize URL host), so each provider gives one distinct, stable user.
+// Presenting an authenticator completes it at once with an Account holding access_token (and, where the code is
+// exchanged at a token URL, refresh_token) derived from the provider (authorize URL host) and the person who signs
+// in (VALLERO_SOCIAL_ACCOUNT, default none), so each provider and person gives one distinct, stable user.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -43,6 +44,7 @@ namespace Xamarin.Auth
     {
         readonly string clientId;
         readonly Uri authorizeUrl;
+        readonly Uri accessTokenUrl;
 
         public OAuth2Authenticator(string clientId, string scope, Uri authorizeUrl, Uri redirectUrl,
             GetUsernameAsyncFunc getUsernameAsync = null, bool isUsingNativeUI = false)
@@ -55,6 +57,7 @@ namespace Xamarin.Auth
             Uri accessTokenUrl, GetUsernameAsyncFunc getUsernameAsync = null, bool isUsingNativeUI = false)
             : this(clientId, scope, authorizeUrl, redirectUrl, getUsernameAsync, isUsingNativeUI)
         {
+            this.accessTokenUrl = accessTokenUrl;
         }
 
         internal override Account StandInAccount()
@@ -62,9 +65,12 @@ namespace Xamarin.Auth
             // "accounts.google.com" -> "google", "www.facebook.com" -> "facebook", "secure.meetup.com" -> "meetup".
             var parts = (authorizeUrl?.Host ?? clientId ?? "provider").Split('.');
             var provider = parts.Length >= 2 ? parts[parts.Length - 2] : parts[0];
+            var person = Environment.GetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT");
+            if (!string.IsNullOrEmpty(person)) provider += "-" + person;
             var account = new Account();
             account.Properties["access_token"] = "standin-" + provider + "-access";
-            account.Properties["refresh_token"] = "standin-" + provider + "-refresh";
+            // The implicit grant (no token URL, e.g. Facebook's) returns no refresh token.
+            if (accessTokenUrl != null) account.Properties["refresh_token"] = "standin-" + provider + "-refresh";
             account.Properties["token_type"] = "Bearer";
             return account;
         }

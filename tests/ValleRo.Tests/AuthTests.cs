@@ -1,0 +1,274 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using ValleRo.Host;
+using Xunit;
+
+namespace ValleRo.Tests
+{
+    /// <summary>Start, sign in, sign up with a texted PIN, forgot/reset password, social sign-in, sign out.</summary>
+    public class AuthTests : AppTest, IDisposable
+    {
+        AppDriver again;
+
+        public AuthTests()
+        {
+            // A fresh app process starts with no one signed in (the session's user id lives in memory).
+            SessionManager.UserId = 0;
+            Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", null);
+        }
+
+        static string Unique(string name) => name + "." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+
+        static string UniqueMobile() => "55" + new Random().Next(10000000, 99999999);
+
+        /// <summary>The last line of the server's console that matches, waiting briefly for it to arrive.</summary>
+        string Logged(string pattern)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                lock (Server.Log)
+                {
+                    var hit = Server.Log.LastOrDefault(l => Regex.IsMatch(l, pattern));
+                    if (hit != null) return Regex.Match(hit, pattern).Groups[1].Value;
+                }
+                Thread.Sleep(100);
+            }
+            throw new InvalidOperationException("not logged: " + pattern);
+        }
+
+        string Pin(string mobile) => Logged(@"\[sms\] to \+1" + mobile + @": Your Veib PIN is (\d{4})");
+
+        static string[] TypeCode(string code) => new[]
+        {
+            "type txtFirst " + code[0], "type txtSecond " + code[1], "type txtThird " + code[2], "type txtFourth " + code[3]
+        };
+
+        /// <summary>Closes the app and starts it again with the same stored settings; returns the first screen.</summary>
+        string Restart()
+        {
+            Driver.Stop();
+            var instances = typeof(ServiceContainer).GetField("instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ((IDictionary)instances).Clear();
+            SessionManager.UserId = 0;
+            again = new AppDriver();
+            again.Start(Server.Url);
+            return again.Run("screen");
+        }
+
+        void IDisposable.Dispose()
+        {
+            again?.Stop();
+            Dispose();
+        }
+
+        string Again(params string[] lines) => string.Concat(lines.Select(l => again.Run(l) + "\n"));
+
+        string[] FillSignUp(string email, string mobile, string password = "abc123", string confirm = null) => new[]
+        {
+            "type \"First Name\" Sue", "type \"Last Name\" Newman", "type Email " + email, "type entry " + mobile,
+            "type Password " + password, "type \"Confirm Password\" " + (confirm ?? password), "tap \"Sign Up\""
+        };
+
+        // ---- 1. start -------------------------------------------------------------------------------
+
+        [Fact]
+        public void A_stored_sign_in_with_interests_but_no_city_opens_the_location_picker()
+        {
+            SignedInUser(location: false);
+            Start();
+            Assert.Contains("== SearchLocationPage", Run("screen"));
+        }
+
+        [Fact]
+        public void A_stored_sign_in_without_interests_opens_the_interest_picker()
+        {
+            SignedInUser(interests: false);
+            Start();
+            Assert.Contains("== SelectInterestPage", Run("screen"));
+        }
+
+        [Fact]
+        public void A_stored_sign_in_the_server_no_longer_knows_stays_on_the_start_page()
+        {
+            File.WriteAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE"), "{\"CustomUserAccessToken\":\"revoked-token\"}");
+            Start();
+            var screen = Run("screen");
+            Assert.Contains("== StartPage", screen);
+            Assert.DoesNotContain("ALERT", screen);
+        }
+
+        // ---- 2. sign in -----------------------------------------------------------------------------
+
+        [Fact]
+        public void Sign_in_with_email_and_password_lands_on_the_main_page_and_the_next_start_signs_in_again()
+        {
+            var email = Server.NewUser("Sam", "secret12", true, true, out _);
+            Start();
+            Assert.Contains("== MainPage", Run("tap Sign In", "type Email " + email, "type txtPassword secret12", "tap Login", "screen"));
+            Assert.Contains("== MainPage", Restart());
+        }
+
+        [Fact]
+        public void Sign_in_with_a_wrong_password_is_refused()
+        {
+            var email = Server.NewUser("Wes", "secret12", true, true, out _);
+            Start();
+            var text = Run("tap Sign In", "type Email " + email, "type txtPassword secret13", "tap Login", "answer OK", "screen");
+            Assert.Contains("ALERT Alert: Invalid Credentials. Please try again [OK]", text);
+            Assert.Contains("== SignInPage", text);
+        }
+
+        [Fact]
+        public void Sign_in_checks_its_fields_before_calling_the_server()
+        {
+            Start();
+            Run("tap Sign In");
+            Assert.Contains("ALERT Alert: All fields are required", Run("type Email someone@example.com", "tap Login"));
+            Assert.Contains("ALERT Alert: Invalid email ID", Run("answer OK", "type Email someone", "type txtPassword secret12", "tap Login"));
+            Assert.Contains("ALERT Alert: Password should be atleast 6 and less than 15 characters",
+                Run("answer OK", "type Email someone@example.com", "type txtPassword abc", "tap Login"));
+        }
+
+        // ---- 3. sign up with email ------------------------------------------------------------------
+
+        [Fact]
+        public void Sign_up_with_email_and_the_texted_pin_makes_the_account_and_goes_through_the_terms_to_onboarding()
+        {
+            var (email, mobile) = (Unique("sue"), UniqueMobile());
+            Start();
+            var otp = Run(new[] { "tap Sign Up", "tap \"Sign up with Email\"" }.Concat(FillSignUp(email, mobile)).Append("screen").ToArray());
+            Assert.Contains("== OTPPage", otp);
+            Assert.Contains("lblPhoneNo Label: +1-" + mobile, otp);
+            Assert.Contains("== WebPage", Run(TypeCode(Pin(mobile)).Append("tap Verify").Append("screen").ToArray()));
+            Assert.Contains("== OnBoardPage", Run("tap Accept", "screen"));
+            Assert.Contains("== SelectInterestPage", Restart());
+        }
+
+        [Fact]
+        public void A_wrong_pin_is_refused_and_resend_texts_a_new_one_that_works()
+        {
+            var (email, mobile) = (Unique("pia"), UniqueMobile());
+            Start();
+            Run(new[] { "tap Sign Up", "tap \"Sign up with Email\"" }.Concat(FillSignUp(email, mobile)).ToArray());
+            var first = Pin(mobile);
+            var wrong = first == "0000" ? "1111" : "0000";
+            Assert.Contains("ALERT Oops!: OTP is incorrect [Done]", Run(TypeCode(wrong).Append("tap Verify").ToArray()));
+            Assert.Contains("ALERT Message: OTP resent to you.", Run("answer Done", "tap Resend"));
+            lock (Server.Log) Assert.Equal(2, Server.Log.Count(l => l.Contains("[sms] to +1" + mobile + ":")));
+            Assert.Contains("== WebPage", Run(TypeCode(Pin(mobile)).Prepend("answer OK").Append("tap Verify").Append("screen").ToArray()));
+        }
+
+        [Fact]
+        public void Sign_up_with_an_email_already_taken_is_refused_before_any_pin_is_sent()
+        {
+            var email = Server.NewUser("Tim", "secret12", true, true, out _);
+            var mobile = UniqueMobile();
+            Start();
+            var text = Run(new[] { "tap Sign Up", "tap \"Sign up with Email\"" }.Concat(FillSignUp(email, mobile)).Append("screen").ToArray());
+            Assert.Contains("ALERT Alert: User with this email already exists [OK]", text);
+            Assert.Contains("== SignUpPage", text);
+            lock (Server.Log) Assert.DoesNotContain(Server.Log, l => l.Contains("[sms] to +1" + mobile + ":"));
+        }
+
+        [Fact]
+        public void Sign_up_checks_its_fields_before_calling_the_server()
+        {
+            Start();
+            Run("tap Sign Up", "tap \"Sign up with Email\"");
+            Assert.Contains("ALERT Alert: Invalid Mobile No.", Run(FillSignUp(Unique("val"), "12345")));
+            Assert.Contains("ALERT Alert: Password should be alphanumeric", Run(FillSignUp(Unique("val"), UniqueMobile(), "abcdefg").Prepend("answer OK").ToArray()));
+            Assert.Contains("ALERT Oops!: Password and Confirm Password does not match",
+                Run(FillSignUp(Unique("val"), UniqueMobile(), "abc123", "abc124").Prepend("answer OK").ToArray()));
+        }
+
+        // ---- 4. forgot and reset password -----------------------------------------------------------
+
+        [Fact]
+        public void Forgot_password_the_emailed_code_sets_a_new_password_that_then_signs_in()
+        {
+            var email = Server.NewUser("Rae", "secret12", true, true, out _);
+            Start();
+            var otp = Run("tap Sign In", "tap \"Forgot Password?\"", "type \"Registered Email\" " + email, "tap Submit", "screen");
+            Assert.Contains("lblPhoneNo Label: " + email, otp);
+            var code = Logged(@"\[email\] to " + Regex.Escape(email) + @": your ValleRo password reset code is (\d{4})");
+            Assert.Contains("== ResetPasswordPage", Run(TypeCode(code).Append("tap Verify").Append("screen").ToArray()));
+            var done = Run("type \"New Password\" fresh123", "type \"Confirm Password\" fresh123", "tap Submit", "answer OK", "screen");
+            Assert.Contains("ALERT Alert: Password Reset Successfully", done);
+            Assert.Contains("== StartPage", done);
+            Assert.Contains("== MainPage", Run("tap Sign In", "type Email " + email, "type txtPassword fresh123", "tap Login", "screen"));
+        }
+
+        [Fact]
+        public void A_wrong_reset_code_shows_incorrect_otp()
+        {
+            var email = Server.NewUser("Ida", "secret12", true, true, out _);
+            Start();
+            Run("tap Sign In", "tap \"Forgot Password?\"", "type \"Registered Email\" " + email, "tap Submit");
+            var code = Logged(@"\[email\] to " + Regex.Escape(email) + @": your ValleRo password reset code is (\d{4})");
+            var text = Run(TypeCode(code == "0000" ? "1111" : "0000").Append("tap Verify").Append("answer OK").Append("screen").ToArray());
+            Assert.Contains("ALERT Alert: Incorrect OTP [OK]", text);
+            Assert.Contains("== OTPPage", text);
+        }
+
+        [Fact]
+        public void Forgot_password_for_an_unknown_email_shows_the_servers_reason()
+        {
+            Start();
+            var text = Run("tap Sign In", "tap \"Forgot Password?\"", "type \"Registered Email\" " + Unique("nobody"), "tap Submit");
+            Assert.Contains("ALERT Alert: No account is registered with this email.", text);
+        }
+
+        // ---- 5. social sign-in and sign-up ----------------------------------------------------------
+
+        [Fact]
+        public void Google_sign_up_of_a_new_person_reaches_the_terms_and_a_later_google_sign_in_lands_them()
+        {
+            Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", Guid.NewGuid().ToString("N"));
+            Start();
+            var terms = Run("tap Sign Up", "tap \"Sign up with Google\"", "screen");
+            Assert.Contains("== WebPage", terms);
+            Assert.Contains("Privacy Policy & Terms of Use", terms);
+            Restart();
+            Assert.Contains("== SelectInterestPage", Again("tap Sign In", "tap \"Login with Google\"", "screen"));
+        }
+
+        [Fact]
+        public void Facebook_sign_in_of_a_new_person_reaches_the_terms_and_facebook_sign_up_then_lands_them()
+        {
+            Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", Guid.NewGuid().ToString("N"));
+            Start();
+            Assert.Contains("== WebPage", Run("tap Sign In", "tap \"Login with Facebook\"", "screen"));
+            Restart();
+            var text = Again("tap Sign Up", "tap \"Sign up with Facebook\"", "screen");
+            Assert.Contains("== SelectInterestPage", text);
+            Assert.DoesNotContain("ERROR", text);
+        }
+
+        [Fact]
+        public void Meetup_sign_in_of_a_new_person_reaches_the_terms()
+        {
+            Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", Guid.NewGuid().ToString("N"));
+            Start();
+            Assert.Contains("== WebPage", Run("tap Sign In", "tap \"Login with Meetup\"", "screen"));
+            Restart();
+            Assert.Contains("== SelectInterestPage", Again("tap Sign Up", "tap \"Sign up with Meetup\"", "screen"));
+        }
+
+        // ---- 6. sign out ----------------------------------------------------------------------------
+
+        [Fact]
+        public void Sign_out_from_settings_goes_back_to_the_start_page_and_a_restart_stays_there()
+        {
+            SignedInUser();
+            Start();
+            Assert.Contains("== SettingsPage", Run("tap Profile", "tap Settings", "screen"));
+            Assert.Contains("== StartPage", Run("tap \"Sign Out\"", "screen"));
+            Assert.Contains("== StartPage", Restart());
+        }
+    }
+}
