@@ -17,6 +17,7 @@ namespace ValleRo
             // Must be set before GetEventData, since the cancelled-event fetch reads this id from
             // the view model.
             createEventViewModel.TappedEventId = id;
+            App.EventFromCalendarId = string.Empty;
             GetEventData();
             // Fixed to 60% of screen width, e.g. 216 on a 360-wide screen, so long names wrap
             // rather than push other layout.

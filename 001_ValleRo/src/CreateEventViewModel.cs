@@ -1085,8 +1085,8 @@ namespace ValleRo
                             {
                                 App.ImageStream = new MemoryStream(App.ImageByteStream);
                                 // The image name is the first 7 characters of a new GUID. It is
-                                // generated only when an image is picked, so uniqueImageName keeps
-                                // its earlier value otherwise.
+                                // generated only when an image is picked; ClearFields empties it,
+                                // so a later event without a photo sends no image name.
                                 this.uniqueImageName = Guid.NewGuid().ToString().Substring(0, 7);
                                 // The image is uploaded before the event is sent. If the service
                                 // call then fails, the object remains in the bucket.
@@ -1513,6 +1513,7 @@ namespace ValleRo
                     // The result looks like "FRI, MAY  10, 2:30 PM - FRI, MAY  10, 4:30 PM". The
                     // double space inside the format comes through as written.
                     this.EventDateTimeInfo = this.EventFromDate.ToString("ddd, MMM  dd").ToUpperInvariant() + ", " + fromTime + " - " + this.EventToDate.ToString("ddd, MMM  dd").ToUpperInvariant() + ", " + toTime;
+                    this.MaxRSVPDate = this.EventFromDate;
 
                     // The pop is not awaited, so the modal closes in the background.
                     this.Navigation.PopModalAsync();
@@ -1771,12 +1772,14 @@ namespace ValleRo
             this.isEndDateSelected = true;
             this.isStartTimeSelected = true;
             this.isEndTimeSelected = true;
+            this.isValueUpdated = false;
             
             this.EventName = string.Empty;
             this.RsvpLimit = string.Empty;
             this.isRsvpDateSelected = false;
             this.Description = string.Empty;
             this.eventImage = string.Empty;
+            this.uniqueImageName = string.Empty;
             this.LabelSmallInterestTextColor = Color.Transparent;
             this.LabelInterests = "Interests";
             this.UserIntrestsList.Clear();
@@ -2471,7 +2474,7 @@ namespace ValleRo
             {
                 NSServiceManager.ResponseData<ServiceResponse<List<NotificationResponseObject>>> serviceResponse = await this.userService.GetNotificationList(App.ServerUrl + "/api/notifications/?page=" + this.pageNotifications);
 
-                if (serviceResponse.Success && serviceResponse.ResponseObject != null && serviceResponse.ResponseObject.Data != null)
+                if (serviceResponse.Success && serviceResponse.ResponseObject != null && serviceResponse.ResponseObject.Data != null && serviceResponse.ResponseObject.Data.Count > 0)
                 {
                     foreach (NotificationResponseObject data in serviceResponse.ResponseObject.Data)
                     {

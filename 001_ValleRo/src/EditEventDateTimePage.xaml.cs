@@ -8,12 +8,15 @@ namespace ValleRo
     public partial class EditEventDateTimePage : BaseContentPage
     {
         readonly CreateEventViewModel createEventViewModel;
+        // The dates and times on opening, put back when the page is closed without Set.
+        readonly (DateTime, TimeSpan, DateTime, TimeSpan) opened;
 
         public EditEventDateTimePage()
         {
             InitializeComponent();
             createEventViewModel = ServiceContainer.Resolve<CreateEventViewModel>();
             BindingContext = createEventViewModel;
+            opened = (createEventViewModel.EventFromDate, createEventViewModel.EventFromTime, createEventViewModel.EventToDate, createEventViewModel.EventToTime);
             // Dates cannot go back before today.
             dtPkrFromDate.MinimumDate = DateTime.Now.Date;
             dtPkrToDate.MinimumDate = DateTime.Now.Date;
@@ -157,6 +160,7 @@ namespace ValleRo
 
         void Cross_Tapped(object sender, EventArgs e)
         {
+            (createEventViewModel.EventFromDate, createEventViewModel.EventFromTime, createEventViewModel.EventToDate, createEventViewModel.EventToTime) = opened;
             Navigation.PopModalAsync();
         }
     }

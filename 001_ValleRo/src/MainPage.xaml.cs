@@ -29,7 +29,7 @@ namespace ValleRo
         /// <summary>
         /// The view for profile.
         /// </summary>
-        private readonly ProfileView profileView;
+        private ProfileView profileView;
 
         /// <summary>
         /// The groups view.
@@ -39,7 +39,7 @@ namespace ValleRo
         /// <summary>
         /// The tribes view.
         /// </summary>
-        private readonly TribesView tribesView;
+        private TribesView tribesView;
 
         /// <summary>
         /// Discover tab view; it is recreated on every tap that reaches the default tab branch.
@@ -324,7 +324,7 @@ namespace ValleRo
 							{
 								// Reuses one date view for the life of the page, so Create keeps
 								// its state between visits.
-								this.TabPageGesture(this.selectEventDateView, this.createActiveImage, this.createInActiveImage, this.lblCreate, this.CreateBox);
+								this.TabPageGesture(this.selectEventDateView = this.selectEventDateView ?? new SelectEventDateView(), this.createActiveImage, this.createInActiveImage, this.lblCreate, this.CreateBox);
 							}
 							App.CurrentActivePageName = view.ActivePage;
 							this.CurrentActivePage = view.ActivePage;
@@ -349,8 +349,8 @@ namespace ValleRo
 							if (view.ActivePage != this.CurrentActivePage)
 							{
 								// tribesView is null if the page was built with the Create,
-								// Profile or Groups tab.
-								this.TabPageGesture(this.tribesView, this.myTribesActiveImage, this.myTribesInActiveImage, this.lblTribes, this.TribesBox);
+								// Profile or Groups tab; it is built on the first visit then.
+								this.TabPageGesture(this.tribesView = this.tribesView ?? new TribesView(), this.myTribesActiveImage, this.myTribesInActiveImage, this.lblTribes, this.TribesBox);
 							}
 
 							var pageName = ActivePage.Tribes;
@@ -361,8 +361,8 @@ namespace ValleRo
 							if (view.ActivePage != this.CurrentActivePage)
 							{
 								// profileView is null if the page was built with the Create,
-								// Groups or Tribes tab.
-								this.TabPageGesture(this.profileView, this.profileActiveImage, this.profileInActiveImage, this.lblProfile, this.ProfileBox);
+								// Groups or Tribes tab; it is built on the first visit then.
+								this.TabPageGesture(this.profileView = this.profileView ?? new ProfileView(), this.profileActiveImage, this.profileInActiveImage, this.lblProfile, this.ProfileBox);
 							}
 							App.CurrentActivePageName = view.ActivePage;
 							this.CurrentActivePage = view.ActivePage;

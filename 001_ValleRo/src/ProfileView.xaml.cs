@@ -603,7 +603,8 @@ namespace ValleRo
                 {
                     createEventViewModel.eventImage = !string.IsNullOrEmpty(item.image) ? PageHelper.GetEventImage(item.image) : "eventDefaultImage.png";
                     createEventViewModel.EventName = item.name;
-                    App.EventLocation = createEventViewModel.EventLocation = item.event_location;
+                    createEventViewModel.EventLocation = item.event_location;
+                    App.EventLocation = item.city + ", " + item.state + ", " + item.country;
                     // The summary text is set only when all four date and time parts are present.
                     // The DateTime.Parse calls below still run even without them.
                     if (!string.IsNullOrEmpty(item.start_date) && !string.IsNullOrEmpty(item.start_time) && !string.IsNullOrEmpty(item.end_date) && !string.IsNullOrEmpty(item.end_time))

@@ -208,7 +208,8 @@ namespace ValleRo
 					// an empty list rather than the previous results.
 					NSServiceManager.ResponseData<ServiceResponse<List<SearchUserObject>>> users = await userService.SearchUsers(App.ServerUrl + "/api/searchuser/?page=" + pageNoUser + "&search_term=" + searchKeyword);
 
-					if (users.Success && users.ResponseObject != null && users.ResponseObject.Data != null)
+					// An empty page counts as none found, so the page can show its "no users" text and stop paging.
+					if (users.Success && users.ResponseObject != null && users.ResponseObject.Data != null && users.ResponseObject.Data.Count > 0)
 					{
 						UsersList = users.ResponseObject.Data;
 						return true;

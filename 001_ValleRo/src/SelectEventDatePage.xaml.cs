@@ -125,6 +125,7 @@ namespace ValleRo
             {
               await Navigation.PushModalAsync(new ManageInterestPage("FreeTimeEvents"));
             }
+            createEventViewModel.isValueUpdated = App.IsSetFreeTime;
             _tapCount = 0;
         }
 

@@ -87,6 +87,7 @@ namespace ValleRo
             createEventViewModel.ClearFields();
             if (createEventViewModel.SelectedGroupList != null)
             {
+                createEventViewModel.SelectedGroupList.Clear();
                 createEventViewModel.SelectedGroupList.Add(new SelectedGroup
                 {
                     GroupId = profileViewModel.TappedTribeId,

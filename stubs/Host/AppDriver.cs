@@ -51,6 +51,7 @@ namespace ValleRo.Host
             main.Invoke(() =>
             {
                 App = new App();
+                App.NavigationProxy.Inner = new PhoneNavigation();
                 // As a phone's platform does, a new main page starts with no modal pages over it.
                 App.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) while (App.NavigationProxy.ModalStack.Count > 0) App.NavigationProxy.PopModalAsync(false); };
                 App.SendStart();

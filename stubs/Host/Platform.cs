@@ -140,6 +140,33 @@ namespace ValleRo.Host
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new MemoryStream());
     }
 
+    /// <summary>The platform's side of navigation: as on a phone, a modal push or pop finishes on a later turn of the main thread (after its animation), not at once.</summary>
+    class PhoneNavigation : INavigation
+    {
+        readonly List<Page> modals = new List<Page>();
+        readonly INavigation pages = new NavigationProxy();
+        public IReadOnlyList<Page> ModalStack => modals;
+        public IReadOnlyList<Page> NavigationStack => pages.NavigationStack;
+        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
+        public async Task PushModalAsync(Page page, bool animated) { modals.Add(page); await Task.Yield(); }
+        public Task<Page> PopModalAsync() => PopModalAsync(true);
+        public async Task<Page> PopModalAsync(bool animated)
+        {
+            var page = modals[modals.Count - 1];
+            modals.RemoveAt(modals.Count - 1);
+            await Task.Yield();
+            return page;
+        }
+        public void InsertPageBefore(Page page, Page before) => pages.InsertPageBefore(page, before);
+        public Task<Page> PopAsync() => pages.PopAsync();
+        public Task<Page> PopAsync(bool animated) => pages.PopAsync(animated);
+        public Task PopToRootAsync() => pages.PopToRootAsync();
+        public Task PopToRootAsync(bool animated) => pages.PopToRootAsync(animated);
+        public Task PushAsync(Page page) => pages.PushAsync(page);
+        public Task PushAsync(Page page, bool animated) => pages.PushAsync(page, animated);
+        public void RemovePage(Page page) => pages.RemovePage(page);
+    }
+
     /// <summary>Animations run to their end at once: there is no screen to draw their frames on.</summary>
     class HostTicker : Ticker
     {

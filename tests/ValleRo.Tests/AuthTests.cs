@@ -48,10 +48,11 @@ namespace ValleRo.Tests
             "type txtFirst " + code[0], "type txtSecond " + code[1], "type txtThird " + code[2], "type txtFourth " + code[3]
         };
 
-        /// <summary>Closes the app and starts it again with the same stored settings; returns the first screen.</summary>
-        string Restart()
+        /// <summary>Closes the app and starts it again, with the same stored settings or none (a new install); returns the first screen.</summary>
+        string Restart(bool newInstall = false)
         {
             Driver.Stop();
+            if (newInstall) Environment.SetEnvironmentVariable("VALLERO_SETTINGS_FILE", Path.Combine(Path.GetTempPath(), "vallero-test-" + Guid.NewGuid().ToString("N") + ".json"));
             var instances = typeof(ServiceContainer).GetField("instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             ((IDictionary)instances).Clear();
             SessionManager.UserId = 0;
@@ -63,6 +64,7 @@ namespace ValleRo.Tests
         void IDisposable.Dispose()
         {
             again?.Stop();
+            File.Delete(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE"));
             Dispose();
         }
 
@@ -233,7 +235,7 @@ namespace ValleRo.Tests
             var terms = Run("tap Sign Up", "tap \"Sign up with Google\"", "screen");
             Assert.Contains("== WebPage", terms);
             Assert.Contains("Privacy Policy & Terms of Use", terms);
-            Restart();
+            Assert.Contains("== StartPage", Restart(newInstall: true));
             Assert.Contains("== SelectInterestPage", Again("tap Sign In", "tap \"Login with Google\"", "screen"));
         }
 
@@ -243,7 +245,7 @@ namespace ValleRo.Tests
             Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", Guid.NewGuid().ToString("N"));
             Start();
             Assert.Contains("== WebPage", Run("tap Sign In", "tap \"Login with Facebook\"", "screen"));
-            Restart();
+            Assert.Contains("== StartPage", Restart(newInstall: true));
             var text = Again("tap Sign Up", "tap \"Sign up with Facebook\"", "screen");
             Assert.Contains("== SelectInterestPage", text);
             Assert.DoesNotContain("ERROR", text);
@@ -255,7 +257,7 @@ namespace ValleRo.Tests
             Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", Guid.NewGuid().ToString("N"));
             Start();
             Assert.Contains("== WebPage", Run("tap Sign In", "tap \"Login with Meetup\"", "screen"));
-            Restart();
+            Assert.Contains("== StartPage", Restart(newInstall: true));
             Assert.Contains("== SelectInterestPage", Again("tap Sign Up", "tap \"Sign up with Meetup\"", "screen"));
         }
 
@@ -268,6 +270,24 @@ namespace ValleRo.Tests
             Start();
             Assert.Contains("== SettingsPage", Run("tap Profile", "tap Settings", "screen"));
             Assert.Contains("== StartPage", Run("tap \"Sign Out\"", "screen"));
+            Assert.Contains("== StartPage", Restart());
+        }
+
+        [Fact]
+        public void A_reply_of_401_signs_out_to_the_start_page_and_a_restart_stays_there()
+        {
+            SignedInUser();
+            Start();
+            Run("tap Profile", "tap Settings");
+            // The session ends on the server (e.g. signed out on another device).
+            var token = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"].ToString();
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Put, Server.Url + "/api/signout/");
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+                client.SendAsync(request).Wait();
+            }
+            Assert.Contains("== StartPage", Run("tap Notifications", "screen"));
             Assert.Contains("== StartPage", Restart());
         }
     }

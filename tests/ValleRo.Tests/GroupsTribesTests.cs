@@ -1,0 +1,373 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ValleRo.Tests
+{
+    /// <summary>Groups, tribes, their members, user suggestions and user search.</summary>
+    public class GroupsTribesTests : AppTest
+    {
+        static readonly HttpClient http = new HttpClient();
+        static readonly Random random = new Random();
+
+        static string Unique(string name) => name + new string(Enumerable.Range(0, 6).Select(_ => (char)('a' + random.Next(26))).ToArray());
+
+        /// <summary>A call to the server's API as one user (to make the data a test starts from).</summary>
+        JToken Api(HttpMethod method, string path, string token, object body = null)
+        {
+            var request = new HttpRequestMessage(method, Server.Url + path);
+            if (body != null) request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+            return JToken.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
+        }
+
+        class Person { public string Token, Name; public int Id; }
+
+        Person Info(string token, string name) =>
+            new Person { Token = token, Name = name, Id = (int)Api(HttpMethod.Get, "/api/detailsuser/", token)["response"][0]["id"] };
+
+        /// <summary>Another user, made through the server's API; with interests given, those replace the usual five.</summary>
+        Person Other(string name, int[] interests = null)
+        {
+            Server.NewUser(name, "secret12", true, true, out var token);
+            if (interests != null) Api(HttpMethod.Post, "/api/setuserinterests/", token, new { interests = interests.Select(a => new { activity = a }) });
+            return Info(token, name);
+        }
+
+        /// <summary>The user the app signs in at its start.</summary>
+        Person Me(int[] interests = null)
+        {
+            var name = Unique("Ann");
+            SignedInUser(name);
+            var token = (string)JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
+            if (interests != null) Api(HttpMethod.Post, "/api/setuserinterests/", token, new { interests = interests.Select(a => new { activity = a }) });
+            return Info(token, name);
+        }
+
+        /// <summary>Starts the app (signed in, on MainPage) and answers any alerts of its start.</summary>
+        void Open()
+        {
+            Start();
+            Run("wait 1");
+            while (Driver.OpenDialogs > 0) Run("answer OK");
+        }
+
+        /// <summary>Five interests few other users share (the usual test user has the catalogue's first five).</summary>
+        static int[] RareInterests() => Enumerable.Range(106, 33).OrderBy(_ => random.Next()).Take(5).ToArray();
+
+        int Group(Person owner, string name, int type, params Person[] members) =>
+            (int)Api(HttpMethod.Post, "/api/group/", owner.Token, new { name, group_type = type, groupusers = members.Select(m => new { user_id = m.Id }), interests = new[] { new { activity_id = 122 } } })["response"]["id"];
+
+        JToken Detail(Person who, int id) => Api(HttpMethod.Get, "/api/detailsgroup/" + id + "/", who.Token)["response"][0];
+
+        static string[] MemberIds(JToken detail) => detail["users"].Select(u => (string)u["user_info"]["id"]).ToArray();
+
+        // ---- 1. the Groups tab ---------------------------------------------------------------------------
+
+        [Fact]
+        public void The_groups_tab_lists_my_groups_and_invites_with_member_counts_and_the_first_suggestions()
+        {
+            var interests = RareInterests();
+            var bob = Other(Unique("Bob"), interests);
+            var me = Me(interests);
+            var mine = Unique("Mine");
+            var invite = Unique("Invite");
+            Group(me, mine, 0, bob);
+            Group(bob, invite, 0, me);
+            Open();
+
+            var groups = Run("tap Groups", "screen");
+            Assert.Contains(mine + " | 2 members", groups);
+            Assert.DoesNotContain(invite, groups);
+            Assert.Contains(bob.Name + "Tester", groups);
+            Assert.Contains("See all smart suggestions", groups);
+
+            var invites = Run("tap \"Group Invites\"", "screen");
+            Assert.Contains("Groups to which I am invited", invites);
+            Assert.Contains(invite + " | 2 members", invites);
+            Assert.DoesNotContain(mine + " |", invites);
+        }
+
+        [Fact]
+        public void My_groups_come_a_page_at_a_time_and_an_empty_list_shows_its_text()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            Open();
+            Assert.Contains("No groups to show", Run("tap Groups", "screen"));
+
+            for (int i = 1; i <= 21; i++) Group(me, "Page" + i.ToString("00"), 0, bob);
+            Run("tap \"Group Invites\"");
+            var first = Run("tap \"My Groups\"", "screen");
+            Assert.Contains("20. Page02 | 2 members", first);
+            Assert.DoesNotContain("Page01", first);
+            Assert.Contains("21. Page01 | 2 members", Run("screen"));
+        }
+
+        // ---- 2. group details -------------------------------------------------------------------------
+
+        [Fact]
+        public void A_group_opens_with_its_name_picture_interests_and_members()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var name = Unique("Hikers");
+            var id = Group(me, name, 0, bob);
+            Api(HttpMethod.Put, "/api/updategroup/" + id + "/", me.Token, new { image = "abc1234.png" });
+            Open();
+
+            var detail = Run("tap Groups", "tap " + name, "screen");
+            Assert.Contains("== GroupDetailPage", detail);
+            Assert.Contains("ExtendedLabel: " + name, detail);
+            Assert.Contains("groups/abc1234.png", detail);
+            Assert.Contains("ExtendedLabel: Hiking", detail);
+            Assert.Contains(me.Name + "Tester |", detail);
+            Assert.Contains(bob.Name + "Tester |", detail);
+            Assert.Contains("btnUpdate Button: Update", detail);
+        }
+
+        // ---- 3. create and update a group -------------------------------------------------------------
+
+        [Fact]
+        public void A_group_is_created_with_a_photo_members_and_interests()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var name = Unique("Climbers");
+            Open();
+
+            var saved = Run("tap Groups", "tap +", "tap Camera", "tap \"Choose from Gallery\"", "type entryGroupName " + name,
+                "tap \"Add People\"", "type txtUser " + bob.Name, "select listUsers 1", "tap Save",
+                "tap lblInterests", "tap Sports", "tap Swimming", "tap Save", "screen");
+            Console.WriteLine(saved); Assert.Contains("lblUsers Label: " + bob.Name + " Tester", saved);
+            Assert.Contains("lblInterests Label: Swimming", saved);
+
+            Assert.Contains("ALERT Success: Group Created Successfully", Run("tap \"Create Group\""));
+            var list = Run("answer OK", "screen");
+            Assert.Contains("== MainPage", list);
+            Assert.Contains(name + " | 2 members", list);
+
+            var id = (int)Api(HttpMethod.Get, "/api/mygroups/?page=1", me.Token)["response"].First(g => (string)g["name"] == name)["id"];
+            var detail = Detail(me, id);
+            Assert.Equal(new[] { me.Id.ToString(), bob.Id.ToString() }, MemberIds(detail).OrderBy(x => int.Parse(x)));
+            Assert.Equal("Swimming", (string)detail["activities"][0]["activity"]["title"]);
+            Assert.Matches("^[0-9a-f]{7}\\.png$", (string)detail["image"]);
+        }
+
+        [Fact]
+        public void A_group_is_updated_from_its_details()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var name = Unique("Hikers");
+            var id = Group(me, name, 0, bob);
+            Open();
+
+            var edit = Run("tap Groups", "tap " + name, "tap Update", "screen");
+            Assert.Contains("lblHeader ExtendedLabel: Update a Group", edit);
+            Assert.Contains("entryGroupName Entry: " + name, edit);
+            Assert.Contains("lblInterests Label: Hiking", edit);
+
+            Assert.Contains("ALERT Success: Group Updated Successfully", Run("type entryGroupName " + name + "2", "tap \"Update Group\""));
+            Assert.Contains(name + "2 | 2 members", Run("answer OK", "screen"));
+            var detail = Detail(me, id);
+            Assert.Equal(name + "2", (string)detail["name"]);
+            Assert.Equal(2, detail["users"].Count());
+        }
+
+        [Fact]
+        public void A_group_needs_a_name_a_member_and_a_name_not_taken()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var name = Unique("Taken");
+            Group(me, name, 0, bob);
+            Open();
+
+            Run("tap Groups", "tap +");
+            Assert.Contains("ALERT Alert: Please enter Group Name", Run("tap \"Create Group\""));
+            Assert.Contains("ALERT Alert: Please add members", Run("answer OK", "type entryGroupName " + name, "tap \"Create Group\""));
+            Run("answer OK", "tap \"Add People\"", "type txtUser " + bob.Name, "select listUsers 1", "tap Save");
+            Assert.Contains("ALERT Alert: Group with same name already exists.", Run("tap \"Create Group\""));
+            Assert.Contains("== CreateGroupPage", Run("answer OK", "screen"));
+            Assert.Single(Api(HttpMethod.Get, "/api/mygroups/?page=1", me.Token)["response"]);
+        }
+
+        // ---- 4. delete or leave; remove a member ------------------------------------------------------
+
+        [Fact]
+        public void The_trash_icon_deletes_my_group_and_leaves_an_invited_one()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var mine = Group(me, Unique("Mine"), 0, bob);
+            var invite = Group(bob, Unique("Invite"), 0, me);
+            Open();
+
+            var dialog = Run("tap Groups", "tap Delete", "screen");
+            Assert.Contains("Are you sure you want to remove this group?", dialog);
+            Assert.Contains("ALERT Alert: Deleted Successfully", Run("tap Yes"));
+            Assert.Contains("No groups to show", Run("answer OK", "screen"));
+            Assert.Equal(404, (int)Api(HttpMethod.Get, "/api/detailsgroup/" + mine + "/", bob.Token)["status"]);
+
+            Assert.Contains("ALERT Alert: Deleted Successfully", Run("tap \"Group Invites\"", "tap Delete", "tap Yes"));
+            Assert.Contains("No groups to show", Run("answer OK", "screen"));
+            Assert.Equal(new[] { bob.Id.ToString() }, MemberIds(Detail(bob, invite)));
+        }
+
+        [Fact]
+        public void A_member_is_removed_through_the_group_details_dialog()
+        {
+            var bob = Other(Unique("Bob"));
+            var cid = Other(Unique("Cid"));
+            var me = Me();
+            var name = Unique("Crew");
+            var id = Group(me, name, 0, bob, cid);
+            Open();
+            Run("tap Groups", "tap " + name);
+
+            // No control of the app shows a member's Remove button (nothing sets IsDeleteIconVisible);
+            // the test shows Bob's to reach the dialog it opens.
+            ServiceContainer.Resolve<ProfileViewModel>().ListUsersOnDetail.First(u => u.UserId == bob.Id).IsDeleteIconVisible = true;
+            Assert.Contains("Are you sure you want to remove this member?", Run("tap Remove", "screen"));
+            Assert.Contains("ALERT Alert: User Removed Successfully", Run("tap Yes"));
+            var detail = Run("answer OK", "screen");
+            Assert.DoesNotContain(bob.Name, detail);
+            Assert.Contains(cid.Name + "Tester", detail);
+            Assert.Equal(new[] { me.Id.ToString(), cid.Id.ToString() }, MemberIds(Detail(me, id)));
+        }
+
+        // ---- 5. tribes --------------------------------------------------------------------------------
+
+        [Fact]
+        public void The_tribes_tab_lists_my_tribes_and_opens_one_with_its_members()
+        {
+            var bob = Other(Unique("Bob"));
+            var name = "My Tribe-" + Unique("Runners");
+            var me = Me();
+            Group(me, name, 2, bob);
+            Open();
+
+            var tribes = Run("tap \"My Tribes\"", "screen");
+            Assert.Contains(name + " | 2 members", tribes);
+            var detail = Run("tap " + name, "screen");
+            Assert.Contains("== TribesDetailPage", detail);
+            Assert.Contains("ExtendedLabel: " + name, detail);
+            Assert.Contains(me.Name + "Tester |", detail);
+            Assert.Contains(bob.Name + "Tester |", detail);
+        }
+
+        [Fact]
+        public void A_tribe_is_created_with_the_My_Tribe_prefix_updated_without_it_and_deleted()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var name = Unique("Walkers");
+            Open();
+
+            Run("tap \"My Tribes\"", "tap +", "type entryTribeName " + name, "tap \"Add People\"", "type txtUser " + bob.Name, "select listUsers 1", "tap Save");
+            Assert.Contains("ALERT Success: Tribe created successfully", Run("tap btnCreateTribe"));
+            Assert.Contains("My Tribe-" + name + " | 2 members", Run("answer OK", "screen"));
+
+            var edit = Run("tap My Tribe-" + name, "tap Edit", "screen");
+            Assert.Contains("entryTribeName Entry: " + name, edit);
+            Assert.Contains("lblUsers Label: " + me.Name + "Tester, " + bob.Name + "Tester", edit);
+            Assert.Contains("ALERT Success: Tribe updated successfully", Run("type entryTribeName " + name + "2", "tap btnCreateTribe"));
+            Assert.Contains("My Tribe-" + name + "2 | 2 members", Run("answer OK", "screen"));
+
+            Assert.Contains("Are you sure you want to remove this tribe?", Run("tap Delete", "screen"));
+            Assert.Contains("ALERT Alert: Deleted Successfully", Run("tap Yes"));
+            Assert.Contains("No tribes to show", Run("answer OK", "screen"));
+            Assert.Empty(Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"]);
+        }
+
+        [Fact]
+        public void A_tribe_needs_a_name_a_member_and_a_name_not_taken()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var name = Unique("Taken");
+            Group(me, "My Tribe-" + name, 2, bob);
+            Open();
+
+            Run("tap \"My Tribes\"", "tap +");
+            Assert.Contains("ALERT Alert: Please enter Tribe Name", Run("tap btnCreateTribe"));
+            Assert.Contains("ALERT Alert: Please add members", Run("answer OK", "type entryTribeName " + name, "tap btnCreateTribe"));
+            Run("answer OK", "tap \"Add People\"", "type txtUser " + bob.Name, "select listUsers 1", "tap Save");
+            Assert.Contains("ALERT Alert: Tribe with same name already exists.", Run("tap btnCreateTribe"));
+            Assert.Single(Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"]);
+        }
+
+        [Fact]
+        public void A_suggested_user_is_added_to_the_ticked_tribes()
+        {
+            var interests = RareInterests();
+            var bob = Other(Unique("Bob"), interests);
+            var cid = Other(Unique("Cid"));
+            var me = Me(interests);
+            var tribe = Group(me, "My Tribe-" + Unique("Crew"), 2, cid);
+            Open();
+
+            var page = Run("tap Groups", "tap \"Smart Group Suggestions\"", "tap \"Add to Tribe\"", "screen");
+            Assert.Contains("== AddToTribePage", page);
+            Assert.Contains("ALERT Message: Please select the Tribe to add the member", Run("tap Add"));
+            Assert.Contains("ALERT Alert: Member added successfully", Run("answer OK", "tap My Tribe-", "tap Add"));
+            Assert.Contains("Groups I made", Run("answer OK", "screen"));
+            Assert.Contains(bob.Id.ToString(), MemberIds(Detail(me, tribe)));
+        }
+
+        [Fact]
+        public void Create_Tribe_from_adding_to_tribes_keeps_the_user_being_added()
+        {
+            var interests = RareInterests();
+            var bob = Other(Unique("Bob"), interests);
+            var me = Me(interests);
+            var name = Unique("Pals");
+            Open();
+
+            Run("tap Groups", "tap \"See all smart suggestions\"", "tap \"Add to Tribe\"", "tap \"Create Tribe\"", "type entryTribeName " + name);
+            Assert.Contains("ALERT Success: Tribe created successfully", Run("tap btnCreateTribe"));
+            Assert.Contains("My Tribe-" + name + " | 2 members", Run("answer OK", "screen"));
+            var tribe = (int)Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"][0]["id"];
+            Assert.Equal(new[] { me.Id.ToString(), bob.Id.ToString() }, MemberIds(Detail(me, tribe)));
+        }
+
+        // ---- 6. suggestions and search ----------------------------------------------------------------
+
+        [Fact]
+        public void All_suggestions_come_a_page_at_a_time()
+        {
+            var interests = RareInterests();
+            var people = Enumerable.Range(0, 21).Select(_ => Other(Unique("Sug"), interests)).ToList();
+            Me(interests);
+            Open();
+
+            var first = Run("tap Groups", "tap \"See all smart suggestions\"", "screen");
+            Assert.Contains("== UserSuggestionPage", first);
+            Assert.Contains("1. " + people[0].Name + "Tester | Austin,Texas,United States", first);
+            Assert.DoesNotContain(people[20].Name, first);
+            Assert.Contains("21. " + people[20].Name + "Tester", Run("screen"));
+        }
+
+        [Fact]
+        public void Add_people_searches_by_name_says_when_nobody_matches_and_needs_someone_ticked()
+        {
+            var bob = Other(Unique("Bob"));
+            Me();
+            Open();
+            Run("tap Groups", "tap +", "tap \"Add People\"");
+
+            var found = Run("type txtUser " + bob.Name, "screen");
+            Assert.Contains("1. " + bob.Name + " Tester | Austin,Texas,United States", found);
+            Assert.DoesNotContain("No users found", found);
+            Assert.Contains("No users found", Run("type txtUser " + Unique("Nobody"), "screen"));
+            Assert.Contains("ALERT Alert: Please Select Users", Run("tap Save"));
+            Assert.Contains("== AddUserPage", Run("answer OK", "screen"));
+        }
+    }
+}
