@@ -64,9 +64,13 @@ namespace ValleRo.Tests
         void IDisposable.Dispose()
         {
             again?.Stop();
+            Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", null);
             File.Delete(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE"));
             Dispose();
         }
+
+        /// <summary>The user token the app keeps for its next start ("" when signed out).</summary>
+        static string StoredToken() => (string)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
 
         string Again(params string[] lines) => string.Concat(lines.Select(l => again.Run(l) + "\n"));
 
@@ -126,7 +130,7 @@ namespace ValleRo.Tests
         }
 
         [Fact]
-        public void Sign_in_checks_its_fields_before_calling_the_server()
+        public void Sign_in_refuses_an_empty_field_a_malformed_email_and_a_short_password()
         {
             Start();
             Run("tap Sign In");
@@ -178,14 +182,15 @@ namespace ValleRo.Tests
         }
 
         [Fact]
-        public void Sign_up_checks_its_fields_before_calling_the_server()
+        public void Sign_up_refuses_a_short_mobile_a_password_without_digits_and_a_mismatched_confirmation()
         {
             Start();
             Run("tap Sign Up", "tap \"Sign up with Email\"");
             Assert.Contains("ALERT Alert: Invalid Mobile No.", Run(FillSignUp(Unique("val"), "12345")));
-            Assert.Contains("ALERT Alert: Password should be alphanumeric", Run(FillSignUp(Unique("val"), UniqueMobile(), "abcdefg").Prepend("answer OK").ToArray()));
+            Assert.Contains("ALERT Alert: Password should be alphanumeric",
+                Run("answer OK", "type entry " + UniqueMobile(), "type Password abcdefg", "type \"Confirm Password\" abcdefg", "tap \"Sign Up\""));
             Assert.Contains("ALERT Oops!: Password and Confirm Password does not match",
-                Run(FillSignUp(Unique("val"), UniqueMobile(), "abc123", "abc124").Prepend("answer OK").ToArray()));
+                Run("answer OK", "type Password abc123", "type \"Confirm Password\" abc124", "tap \"Sign Up\""));
         }
 
         // ---- 4. forgot and reset password -----------------------------------------------------------
@@ -270,6 +275,7 @@ namespace ValleRo.Tests
             Start();
             Assert.Contains("== SettingsPage", Run("tap Profile", "tap Settings", "screen"));
             Assert.Contains("== StartPage", Run("tap \"Sign Out\"", "screen"));
+            Assert.Equal("", StoredToken());
             Assert.Contains("== StartPage", Restart());
         }
 
@@ -280,7 +286,7 @@ namespace ValleRo.Tests
             Start();
             Run("tap Profile", "tap Settings");
             // The session ends on the server (e.g. signed out on another device).
-            var token = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"].ToString();
+            var token = StoredToken();
             using (var client = new System.Net.Http.HttpClient())
             {
                 var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Put, Server.Url + "/api/signout/");
@@ -288,6 +294,7 @@ namespace ValleRo.Tests
                 client.SendAsync(request).Wait();
             }
             Assert.Contains("== StartPage", Run("tap Notifications", "screen"));
+            Assert.Equal("", StoredToken());
             Assert.Contains("== StartPage", Restart());
         }
     }

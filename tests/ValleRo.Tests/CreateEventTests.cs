@@ -115,7 +115,8 @@ namespace ValleRo.Tests
             Run("tap lblCreate", "tap Recommended");
             Run(Form(5));
             Run(LocationAndName(name));
-            Run("tap Next", "tap Photo", "tap \"Choose Photo\"");
+            Assert.Contains("ALERT Alert: RSVP Close Date is required to proceed.", Run("tap Next", "tap btnMain"));
+            Run("tap Photo", "tap \"Choose Photo\"");
             Run(Review(4));
             Assert.Contains("ALERT Success: Event created successfully.", Run("tap Private", "tap btnMain"));
             Answer();
@@ -145,18 +146,15 @@ namespace ValleRo.Tests
         }
 
         [Fact]
-        public void The_review_page_refuses_a_missing_or_bad_rsvp_and_missing_details()
+        public void The_review_page_refuses_a_missing_or_bad_rsvp_limit_and_missing_details()
         {
-            Me();
+            var name = Unique("Rsvp");
+            NewEvent(Me(), name, 5);
             Open();
-            Run("tap lblCreate", "tap Recommended");
-            Run(Form(5));
-            Run(LocationAndName(Unique("Rsvp")));
-            Assert.Contains("ALERT Alert: RSVP Close Date is required to proceed.", Run("tap Next", "tap btnMain"));
-            Assert.Contains("ALERT Alert: RSVP Limit is required to proceed.", Run("date dtPkrRsvpDate " + Date(4), "tap btnMain"));
+            Assert.Contains("ALERT Alert: RSVP Limit is required to proceed.", Run("tap lblProfile", "tap lblMyEvents", "tap Edit", "type 12", "tap btnMain"));
             Assert.Contains("ALERT Alert: Invalid RSVP Limit, only numerics allowed.", Run("type \"RSVP Limit\" 2x", "tap btnMain"));
             Assert.Contains("ALERT Alert: RSVP Limit cannot be 0.", Run("type 2x 0", "tap btnMain"));
-            Assert.Contains("ALERT Message: Please fill the Event details.", Run("type 0 5", "tap btnMain"));
+            Assert.Contains("ALERT Message: Please fill the Event details.", Run("type 0 5", "type \"About " + name + "\"", "tap btnMain"));
             Answer();
             Assert.Contains("== EventReviewPage", Run("screen"));
         }

@@ -57,10 +57,10 @@ namespace ValleRo.Tests
 
         int IdOf(string token) => (int)Api("GET", "/api/detailsuser/", null, token)["response"][0]["id"];
 
-        /// <summary>Creates a public event (interest Football) starting in an hour, through the server's API; returns its id.</summary>
-        int NewEvent(string token, string name, int limit = 10)
+        /// <summary>Creates a public event (interest Football) starting in an hour or as told, through the server's API; returns its id.</summary>
+        int NewEvent(string token, string name, int limit = 10, double hours = 1)
         {
-            var start = DateTime.UtcNow.AddHours(1);
+            var start = DateTime.UtcNow.AddHours(hours);
             var reply = Api("POST", "/api/event/", new
             {
                 name, image = "", city = "Austin", state = "TX", country = "United States", event_location = "Hall, Austin, TX, United States",
@@ -95,7 +95,7 @@ namespace ValleRo.Tests
         }
 
         /// <summary>Opens the event from the search page, as a user finds it.</summary>
-        string OpenBySearch(string name) => Run("tap search.png", "type txtUser " + name, "tap " + name, "screen");
+        string OpenBySearch(string name) => Run("tap search.png", "type txtUser " + name.Substring(0, name.Length - 1), "tap " + name, "screen");
 
         // ---- 1. event lists --------------------------------------------------------------------------
 
@@ -103,7 +103,7 @@ namespace ValleRo.Tests
         public void Discover_shows_similar_interest_groups_then_recommended_events()
         {
             var name = Unique("Disco");
-            NewEvent(Other("Olga"), name);
+            NewEvent(Other("Olga"), name, hours: 0.1); // sooner than the other tests' events: on the first page
             Me();
             Start();
             Assert.Matches(@"\n  \d+\. Football \| \d+ members", Run("screen"));
@@ -134,7 +134,7 @@ namespace ValleRo.Tests
             Me();
             Start();
             var first = Run("tap Create", "screen");
-            Assert.Contains("lblHeading2 ExtendedLabel: All Events", first);
+            Assert.Contains("lblHeading2 ExtendedLabel: Browse All Events", first);
             Assert.Equal(20, Rows(first, "listEvents"));
             Assert.True(Rows(Run("screen"), "listEvents") > 20);
         }
@@ -143,7 +143,7 @@ namespace ValleRo.Tests
         public void Free_time_tab_lists_events_in_my_free_time()
         {
             var name = Unique("Free");
-            NewEvent(Other("Olga"), name);
+            NewEvent(Other("Olga"), name, hours: 0.1);
             var token = Me();
             Api("POST", "/api/setfreetime/", new
             {
@@ -193,7 +193,7 @@ namespace ValleRo.Tests
             for (int i = 0; i < 21; i++) NewEvent(olga, term + "n" + i);
             Me();
             Start();
-            var first = Run("tap search.png", "type txtUser " + term, "screen");
+            var first = Run("tap search.png", "type txtUser " + term.Substring(0, term.Length - 1), "screen");
             Assert.Equal(20, Rows(first, "listEvents"));
             Assert.Equal(21, Rows(Run("screen"), "listEvents"));
             Assert.Contains("lblEventName Label: " + term + "n7", Run("tap " + term + "n7", "screen"));
@@ -340,7 +340,7 @@ namespace ValleRo.Tests
         {
             var name = Unique("Mine");
             var token = Me("Olga");
-            var eventId = NewEvent(token, name);
+            var eventId = NewEvent(token, name, hours: 50);
             var bob = Other("Bob");
             Going(bob, eventId);
             Start();
@@ -360,7 +360,7 @@ namespace ValleRo.Tests
         {
             var name = Unique("Keep");
             var token = Me("Olga");
-            var eventId = NewEvent(token, name);
+            var eventId = NewEvent(token, name, hours: 50);
             Start();
             var screen = Run("tap Profile", "tap \"My Events\"", "tap X", "tap Yes", "tap OK");
             Assert.Contains("ALERT Alert: Please Mention Reason.", screen);

@@ -53,7 +53,6 @@ namespace ValleRo.Tests
         void Open()
         {
             Start();
-            Run("wait 1");
             while (Driver.OpenDialogs > 0) Run("answer OK");
         }
 
@@ -65,6 +64,7 @@ namespace ValleRo.Tests
 
         JToken Detail(Person who, int id) => Api(HttpMethod.Get, "/api/detailsgroup/" + id + "/", who.Token)["response"][0];
 
+        /// <summary>The ids of a group's members, the owner first.</summary>
         static string[] MemberIds(JToken detail) => detail["users"].Select(u => (string)u["user_info"]["id"]).ToArray();
 
         // ---- 1. the Groups tab ---------------------------------------------------------------------------
@@ -144,7 +144,7 @@ namespace ValleRo.Tests
             var saved = Run("tap Groups", "tap +", "tap Camera", "tap \"Choose from Gallery\"", "type entryGroupName " + name,
                 "tap \"Add People\"", "type txtUser " + bob.Name, "select listUsers 1", "tap Save",
                 "tap lblInterests", "tap Sports", "tap Swimming", "tap Save", "screen");
-            Console.WriteLine(saved); Assert.Contains("lblUsers Label: " + bob.Name + " Tester", saved);
+            Assert.Contains("lblUsers Label: " + bob.Name + " Tester", saved);
             Assert.Contains("lblInterests Label: Swimming", saved);
 
             Assert.Contains("ALERT Success: Group Created Successfully", Run("tap \"Create Group\""));
@@ -154,7 +154,7 @@ namespace ValleRo.Tests
 
             var id = (int)Api(HttpMethod.Get, "/api/mygroups/?page=1", me.Token)["response"].First(g => (string)g["name"] == name)["id"];
             var detail = Detail(me, id);
-            Assert.Equal(new[] { me.Id.ToString(), bob.Id.ToString() }, MemberIds(detail).OrderBy(x => int.Parse(x)));
+            Assert.Equal(new[] { me.Id.ToString(), bob.Id.ToString() }, MemberIds(detail));
             Assert.Equal("Swimming", (string)detail["activities"][0]["activity"]["title"]);
             Assert.Matches("^[0-9a-f]{7}\\.png$", (string)detail["image"]);
         }

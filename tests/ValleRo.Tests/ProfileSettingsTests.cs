@@ -263,7 +263,11 @@ namespace ValleRo.Tests
             Assert.Contains("webView WebView: " + Server.Url + "/api/staicpagescontent/about", about);
             var privacy = Run("tap X", "tap \"Privacy Policy\"", "screen");
             Assert.Contains("webView WebView: " + Server.Url + "/api/staicpagescontent/privacy", privacy);
-            Assert.Contains("SHARE", Run("tap X", "tap \"Share App\""));
+            var console = Console.Out;
+            var shared = new StringWriter();
+            Console.SetOut(shared);
+            try { Run("tap X", "tap \"Share App\""); } finally { Console.SetOut(console); }
+            Assert.Contains("SHARE [Veib] Veib: New Experience in Social Networking", shared.ToString());
         }
 
         [Fact]
