@@ -218,10 +218,13 @@ namespace ValleRo.Tests
             Run("date dtPkrFromDate " + Date(7), "date dtPkrToDate " + Date(7), "time timePkrFromTime 15:00", "time timePkrToTime 17:00");
             var review = Run("tap Set", "screen");
             Assert.Contains("Label: " + Day(7).ToString("ddd, MMM  dd").ToUpperInvariant() + ", 3:00 PM - ", review);
-            Assert.Contains("Event updated successfully.", Run("tap btnMain"));
+            // The RSVP can now close up to the new start.
+            Assert.Contains("Event updated successfully.", Run("date dtPkrRsvpDate " + Date(6), "tap btnMain"));
             Answer();
             Assert.Contains(Shown(7) + ", 3:00 PM |", Run("tap lblMyEvents", "screen"));
-            Assert.Equal(Day(7).AddHours(15), DateTime.Parse(Detail(token, id)["start_date"] + " " + Detail(token, id)["start_time"]).ToLocalTime());
+            var detail = Detail(token, id);
+            Assert.Equal(Day(7).AddHours(15), DateTime.Parse(detail["start_date"] + " " + detail["start_time"]).ToLocalTime());
+            Assert.StartsWith(Date(6), (string)detail["rsvp_close_date"]);
         }
 
         [Fact]

@@ -17,18 +17,21 @@ namespace ValleRo.Tests
     {
         static readonly HttpClient http = new HttpClient();
 
-        public EventDetailTests()
-        {
-            // A fresh app process starts with none of these set.
-            App.EventFromCalendarId = string.Empty;
-            App.NotificationTitle = null;
-            App.IsSetFreeTime = false;
-        }
+        public EventDetailTests() => Fresh();
 
         void IDisposable.Dispose()
         {
-            App.NotificationTitle = null;
+            Fresh();
             Dispose();
+        }
+
+        /// <summary>What a fresh app process starts with (these live in memory only).</summary>
+        static void Fresh()
+        {
+            App.EventFromCalendarId = string.Empty;
+            App.NotificationTitle = null;
+            App.IsSetFreeTime = false;
+            SessionManager.UserFreeTime = null;
         }
 
         static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
