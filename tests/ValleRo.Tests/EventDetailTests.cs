@@ -13,26 +13,9 @@ using Xunit;
 namespace ValleRo.Tests
 {
     /// <summary>Discover and search events, event details (like, going, comments, attendees), cancel an event, notifications, app links.</summary>
-    public class EventDetailTests : AppTest, IDisposable
+    public class EventDetailTests : AppTest
     {
         static readonly HttpClient http = new HttpClient();
-
-        public EventDetailTests() => Fresh();
-
-        void IDisposable.Dispose()
-        {
-            Fresh();
-            Dispose();
-        }
-
-        /// <summary>What a fresh app process starts with (these live in memory only).</summary>
-        static void Fresh()
-        {
-            App.EventFromCalendarId = string.Empty;
-            App.NotificationTitle = null;
-            App.IsSetFreeTime = false;
-            SessionManager.UserFreeTime = null;
-        }
 
         static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
 

@@ -263,7 +263,7 @@ namespace ValleRo.Tests
         }
 
         [Fact]
-        public void A_tribe_is_created_with_the_My_Tribe_prefix_updated_without_it_and_deleted()
+        public void A_tribe_is_created_with_the_My_Tribe_prefix_and_updated_without_it()
         {
             var bob = Other(Unique("Bob"));
             var me = Me();
@@ -279,8 +279,18 @@ namespace ValleRo.Tests
             Assert.Contains("lblUsers Label: " + me.Name + "Tester, " + bob.Name + "Tester", edit);
             Assert.Contains("ALERT Success: Tribe updated successfully", Run("type entryTribeName " + name + "2", "tap btnCreateTribe"));
             Assert.Contains("My Tribe-" + name + "2 | 2 members", Run("answer OK", "screen"));
+            Assert.Equal("My Tribe-" + name + "2", (string)Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"][0]["name"]);
+        }
 
-            Assert.Contains("Are you sure you want to remove this tribe?", Run("tap Delete", "screen"));
+        [Fact]
+        public void The_trash_icon_deletes_a_tribe()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            Group(me, "My Tribe-" + Unique("Crew"), 2, bob);
+            Open();
+
+            Assert.Contains("Are you sure you want to remove this tribe?", Run("tap \"My Tribes\"", "tap Delete", "screen"));
             Assert.Contains("ALERT Alert: Deleted Successfully", Run("tap Yes"));
             Assert.Contains("No tribes to show", Run("answer OK", "screen"));
             Assert.Empty(Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"]);
