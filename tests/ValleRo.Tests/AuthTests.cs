@@ -17,8 +17,6 @@ namespace ValleRo.Tests
 
         public AuthTests()
         {
-            // A fresh app process starts with no one signed in (the session's user id lives in memory).
-            SessionManager.UserId = 0;
             Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", null);
         }
 

@@ -17,15 +17,6 @@ namespace ValleRo.Tests
     {
         static readonly HttpClient http = new HttpClient();
 
-        public CreateEventTests()
-        {
-            // A fresh app process starts with none of these set.
-            App.IsSetFreeTime = false;
-            App.IsCreateEvent = false;
-            App.ImageByteStream = null;
-            SessionManager.UserFreeTime = null;
-        }
-
         static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 6);
 
         static DateTime Day(int days) => DateTime.Now.Date.AddDays(days);

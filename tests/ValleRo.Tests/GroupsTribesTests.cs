@@ -131,6 +131,23 @@ namespace ValleRo.Tests
             Assert.Contains("btnUpdate Button: Update", detail);
         }
 
+        [Fact]
+        public void A_group_opens_from_the_notification_of_being_added_to_it()
+        {
+            var bob = Other(Unique("Bob"));
+            var me = Me();
+            var name = Unique("Notice");
+            Group(bob, name, 0, me);
+            Open();
+
+            var detail = Run("tap notification.png", "select listNotifications 1", "screen");
+            Assert.Contains("== GroupDetailPage", detail);
+            Assert.Contains("ExtendedLabel: " + name, detail);
+            Assert.Contains("ExtendedLabel: Hiking", detail);
+            Assert.Contains(bob.Name + "Tester |", detail);
+            Assert.Contains(me.Name + "Tester |", detail);
+        }
+
         // ---- 3. create and update a group -------------------------------------------------------------
 
         [Fact]

@@ -18,15 +18,6 @@ namespace ValleRo.Tests
     {
         static readonly HttpClient http = new HttpClient();
 
-        public ProfileSettingsTests()
-        {
-            // A fresh app process starts with none of these set.
-            SessionManager.UserId = 0;
-            App.UserPageType = null;
-            App.ImageStream = null;
-            App.UserLocation = null;
-        }
-
         static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 6);
 
         JToken Api(string method, string path, object body, string token)
