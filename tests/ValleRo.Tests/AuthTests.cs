@@ -20,7 +20,7 @@ namespace ValleRo.Tests
             Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", null);
         }
 
-        static string Unique(string name) => name + "." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+        static new string Unique(string name) => name + "." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
 
         static string UniqueMobile() => "55" + new Random().Next(10000000, 99999999);
 
@@ -68,8 +68,6 @@ namespace ValleRo.Tests
         }
 
         /// <summary>The user token the app keeps for its next start ("" when signed out).</summary>
-        static string StoredToken() => (string)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
-
         string Again(params string[] lines) => string.Concat(lines.Select(l => again.Run(l) + "\n"));
 
         string[] FillSignUp(string email, string mobile, string password = "abc123", string confirm = null) => new[]

@@ -15,10 +15,6 @@ namespace ValleRo.Tests
     /// <summary>Create an event, edit it, edit its date and time, set and change free time, create an event for a group.</summary>
     public class CreateEventTests : AppTest
     {
-        static readonly HttpClient http = new HttpClient();
-
-        static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 6);
-
         static DateTime Day(int days) => DateTime.Now.Date.AddDays(days);
 
         static string Date(int days) => Day(days).ToString("yyyy-MM-dd");
@@ -26,19 +22,11 @@ namespace ValleRo.Tests
         /// <summary>How the event lists show a day.</summary>
         static string Shown(int days) => Day(days).ToString("ddd, MMM dd").ToUpperInvariant();
 
-        JToken Api(string method, string path, object body, string token)
-        {
-            var request = new HttpRequestMessage(new HttpMethod(method), Server.Url + path);
-            if (body != null) request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            return JToken.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
-        }
-
         /// <summary>The user the app signs in at its start; returns the token.</summary>
         string Me()
         {
             SignedInUser();
-            return (string)JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
+            return StoredToken();
         }
 
         /// <summary>An event of the user (10:00-12:00 local on the given day, RSVP closing the day before), made through the server's API.</summary>
@@ -86,14 +74,6 @@ namespace ValleRo.Tests
 
         /// <summary>The review page's details, RSVP limit and close date.</summary>
         static string[] Review(int closeDays) => new[] { "type Details A day out", "type \"RSVP Limit\" 20", "date dtPkrRsvpDate " + Date(closeDays) };
-
-        /// <summary>Looks at the screen until the text shows (each look scrolls a list to its end, loading the next page).</summary>
-        string ScreenUntil(string text)
-        {
-            var screen = "";
-            for (int i = 0; i < 15 && !screen.Contains(text); i++) screen = Run("screen");
-            return screen;
-        }
 
         // ---- 1. create an event ------------------------------------------------------------------------
 

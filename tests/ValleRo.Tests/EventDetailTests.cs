@@ -15,18 +15,6 @@ namespace ValleRo.Tests
     /// <summary>Discover and search events, event details (like, going, comments, attendees), cancel an event, notifications, app links.</summary>
     public class EventDetailTests : AppTest
     {
-        static readonly HttpClient http = new HttpClient();
-
-        static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-        JToken Api(string method, string path, object body, string token)
-        {
-            var request = new HttpRequestMessage(new HttpMethod(method), Server.Url + path);
-            if (body != null) request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            return JToken.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
-        }
-
         /// <summary>Another user of the app (5 interests, Austin); returns the token.</summary>
         string Other(string name)
         {
@@ -38,7 +26,7 @@ namespace ValleRo.Tests
         string Me(string name = "Ann")
         {
             SignedInUser(name);
-            return (string)JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
+            return StoredToken();
         }
 
         int IdOf(string token) => (int)Api("GET", "/api/detailsuser/", null, token)["response"][0]["id"];
@@ -70,14 +58,6 @@ namespace ValleRo.Tests
             var n = 0;
             while (i >= 0 && ++i < lines.Length && Regex.IsMatch(lines[i], @"^  \d+\. ")) n++;
             return n;
-        }
-
-        /// <summary>Looks at the screen until the text shows (each look scrolls a list to its end, loading the next page).</summary>
-        string ScreenUntil(string text)
-        {
-            var screen = "";
-            for (int i = 0; i < 15 && !screen.Contains(text); i++) screen = Run("screen");
-            return screen;
         }
 
         /// <summary>Opens the event from the search page, as a user finds it.</summary>

@@ -12,10 +12,9 @@ namespace ValleRo.Tests
     /// <summary>Groups, tribes, their members, user suggestions and user search.</summary>
     public class GroupsTribesTests : AppTest
     {
-        static readonly HttpClient http = new HttpClient();
         static readonly Random random = new Random();
 
-        static string Unique(string name) => name + new string(Enumerable.Range(0, 6).Select(_ => (char)('a' + random.Next(26))).ToArray());
+        static new string Unique(string name) => name + new string(Enumerable.Range(0, 6).Select(_ => (char)('a' + random.Next(26))).ToArray());
 
         /// <summary>A call to the server's API as one user (to make the data a test starts from).</summary>
         JToken Api(HttpMethod method, string path, string token, object body = null)
@@ -44,7 +43,7 @@ namespace ValleRo.Tests
         {
             var name = Unique("Ann");
             SignedInUser(name);
-            var token = (string)JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
+            var token = StoredToken();
             if (interests != null) Api(HttpMethod.Post, "/api/setuserinterests/", token, new { interests = interests.Select(a => new { activity = a }) });
             return Info(token, name);
         }

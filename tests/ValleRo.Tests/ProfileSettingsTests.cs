@@ -16,23 +16,11 @@ namespace ValleRo.Tests
     /// <summary>Onboarding, interests, location, settings, profile and edit profile.</summary>
     public class ProfileSettingsTests : AppTest
     {
-        static readonly HttpClient http = new HttpClient();
-
-        static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 6);
-
-        JToken Api(string method, string path, object body, string token)
-        {
-            var request = new HttpRequestMessage(new HttpMethod(method), Server.Url + path);
-            if (body != null) request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            if (token != null) request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            return JToken.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
-        }
-
         /// <summary>The user the app signs in at its start, with a mobile in the app's "+code-number" form; returns the token.</summary>
         string Me(string name = "Ann", bool interests = true, bool location = true)
         {
             SignedInUser(name, interests, location);
-            var token = (string)JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
+            var token = StoredToken();
             Api("PUT", "/api/updateuser/", new { mobile = "+1-5551234567" }, token);
             return token;
         }
@@ -337,7 +325,7 @@ namespace ValleRo.Tests
             NewEvent(token, mine, 5);
             NewEvent(token, old, -5);
             SignedInUser("Bob");
-            var other = (string)JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE")))["CustomUserAccessToken"];
+            var other = StoredToken();
             var id = NewEvent(other, theirs, 7);
             Assert.Equal(200, (int)Api("PUT", "/api/attendeventconfirmation/" + id + "/", new { status = 2 }, token)["status"]);
             File.WriteAllText(Environment.GetEnvironmentVariable("VALLERO_SETTINGS_FILE"), "{\"CustomUserAccessToken\":\"" + token + "\"}");
