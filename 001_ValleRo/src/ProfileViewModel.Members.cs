@@ -13,37 +13,19 @@ namespace ValleRo
         List<IndividualGrp> IndividualGroupDetails = new List<IndividualGrp>();
         ObservableCollection<Help> activitiesMenus = new ObservableCollection<Help>();
 
-        string userInterests;
-        public string UserInterests
-        {
-            get { return userInterests; }
-            set { userInterests = value; OnPropertyChanged("UserInterests"); }
-        }
+        string UserInterests { get; set; }
 
-        string userMessage;
-        /// <summary>The on-page message of a list load; empty hides it.</summary>
-        public string UserMessage
-        {
-            get { return userMessage; }
-            set { userMessage = value; OnPropertyChanged("UserMessage"); }
-        }
-
-        string userMessageImage;
-        public string UserMessageImage
-        {
-            get { return userMessageImage; }
-            set { userMessageImage = value; OnPropertyChanged("UserMessageImage"); }
-        }
+        // The message and the user these pieces set; no view shows them.
+        string UserMessage { get; set; }
+        string UserMessageImage { get; set; }
+        string UserName { get; set; }
+        string UserLocation { get; set; }
 
         void SetUserMessage(string message, string image)
         {
             UserMessage = message;
             UserMessageImage = image;
         }
-
-        string userName, userLocation;
-        public string UserName { get { return userName; } set { userName = value; OnPropertyChanged("UserName"); } }
-        public string UserLocation { get { return userLocation; } set { userLocation = value; OnPropertyChanged("UserLocation"); } }
 
         void SetUser(string image, string firstname, string lastname, string city, string state, string country, int? smartBuddies)
         {
