@@ -1,4 +1,5 @@
-// Stand-in for the app's REST backend, part 2: events (create, update, cancel with a reason, details),
+// Stand-in for the app's REST backend, part 2: events (create, update, cancel with a reason, details;
+// the members of the groups an event names are told they are invited),
 // the event lists (all, recommended, free time, mine and RSVP upcoming/past, search; 20 a page),
 // likes, comments and attendance. Times go out in UTC ("yyyy-MM-dd" + "HH:mm:ss").
 using System.Globalization;
@@ -16,6 +17,7 @@ public static class BackendEvents
             if (error != null) return r.Fail(111, error);
             e.Id = s.NextId();
             s.Events[e.Id] = e;
+            Invite(s, e, new List<int>());
             return r.Ok(s.EventResponse(e));
         });
 
@@ -27,6 +29,7 @@ public static class BackendEvents
             var error = Apply(s, r.User, copy, r.Body, create: false);
             if (error != null) return r.Fail(111, error);
             s.Events[e.Id] = copy;
+            Invite(s, copy, e.Groups);
             return r.Ok(s.EventResponse(copy));
         });
 
@@ -151,6 +154,16 @@ public static class BackendEvents
             var ordered = newestFirst ? found.OrderByDescending(e => e.Start) : found.OrderBy(e => e.Start);
             return r.Ok(r.Paged(ordered.ThenBy(e => e.Id).Select(s.EventListing)));
         });
+
+    /// <summary>"Event Invite" to each member of the event's groups but its organizer, once: on an update,
+    /// only to those the groups it named before did not hold.</summary>
+    static void Invite(Store s, Event e, List<int> groupsBefore)
+    {
+        IEnumerable<int> Members(List<int> groups) => groups.Where(s.Groups.ContainsKey).SelectMany(g => s.Groups[g].Members);
+        var owner = s.Users[e.OwnerId];
+        foreach (var u in Members(e.Groups).Except(Members(groupsBefore)).Where(u => u != e.OwnerId))
+            s.Notify(u, "Event Invite", $"{(owner.FirstName + " " + owner.LastName).Trim()} invited you to {e.Name}.", eventId: e.Id);
+    }
 
     static bool Visible(Store s, User me, Event e) => !e.Cancelled && s.CanSee(me, e);
 

@@ -1,6 +1,6 @@
 // Stand-in for the app's REST backend, part 4: the signed-in user's notifications ("Event Cancel" when an
-// event they go to or are invited to is cancelled, "New Group" when added to a group), newest first,
-// and their count for the bell icon.
+// event they go to or are invited to is cancelled, "New Group" when added to a group, "Event Invite" when an
+// event names a group of theirs), newest first, and their count for the bell icon.
 namespace ValleRo.Server;
 
 public static class BackendNotifications

@@ -336,7 +336,7 @@ namespace ValleRo.Tests
         // ---- 5. notifications ------------------------------------------------------------------------
 
         [Fact]
-        public void Notifications_open_the_cancelled_event_and_the_group()
+        public void Notifications_open_the_invited_event_the_cancelled_event_and_the_group()
         {
             var olga = Other("Olga");
             var eventId = NewEvent(olga, Unique("Gone"));
@@ -344,11 +344,19 @@ namespace ValleRo.Tests
             Going(token, eventId);
             Cancel(olga, eventId, "Speaker ill");
             var group = Unique("Club");
-            Api("POST", "/api/group/", new { name = group, group_type = 0, image = "", interests = new[] { new { activity_id = 101 } }, groupusers = new[] { new { user_id = IdOf(token) } } }, olga);
+            var groupId = (int)Api("POST", "/api/group/", new { name = group, group_type = 0, image = "", interests = new[] { new { activity_id = 101 } }, groupusers = new[] { new { user_id = IdOf(token) } } }, olga)["response"]["id"];
+            var picnic = Unique("Picnic");
+            var invitedId = NewEvent(olga, picnic);
+            Api("PUT", "/api/updateevent/" + invitedId + "/", new { groups = new[] { new { attendeegroup_id = groupId } } }, olga);
             Start();
             var list = Run("tap notification.png", "screen");
-            Assert.Contains("1. New Group | Olga Tester added you to the group " + group, list);
-            Assert.Contains("2. Event Cancel", list);
+            Assert.Contains("1. Event Invite | Olga Tester invited you to " + picnic, list);
+            Assert.Contains("2. New Group | Olga Tester added you to the group " + group, list);
+            Assert.Contains("3. Event Cancel", list);
+            var invited = Run("tap \"Event Invite\"", "screen");
+            Assert.Contains("== EventDetailPage", invited);
+            Assert.Contains("lblEventName Label: " + picnic, invited);
+            Assert.Contains("== NotificationsPage", Run("tap Back", "screen"));
             var cancelled = Run("tap \"Event Cancel\"", "screen");
             Assert.Contains("== CancelledEventDetailPage", cancelled);
             Assert.Contains("lblReasonToCancel Label: Speaker ill", cancelled);
