@@ -1,5 +1,5 @@
 // Stand-in for the phone's screen and touch: starts the app on the stand-in platform and carries out the
-// terminal commands (screen, tap, type, select, date, time, toggle, back, answer, wait, link, quit).
+// terminal commands (screen, tap, type, select, date, time, back, answer, wait, link, quit).
 // The host program and the tests drive the app through this one class.
 using System;
 using System.Collections;
@@ -104,7 +104,6 @@ namespace ValleRo.Host
                     case "select": { var (name, row) = Split(rest); main.Invoke(() => Select(name, int.Parse(row))); break; }
                     case "date": { var (name, d) = Split(rest); main.Invoke(() => Find<DatePicker>(name).Date = DateTime.ParseExact(d, "yyyy-MM-dd", CultureInfo.InvariantCulture)); break; }
                     case "time": { var (name, t) = Split(rest); main.Invoke(() => Find<TimePicker>(name).Time = TimeSpan.ParseExact(t, "hh\\:mm", CultureInfo.InvariantCulture)); break; }
-                    case "toggle": main.Invoke(() => Toggle(rest)); break;
                     case "back": main.Invoke(Back); break;
                     case "answer": main.Invoke(() => Answer(rest)); break;
                     case "link": main.Invoke(() => App.SendOnAppLinkRequestReceived(new Uri(rest))); break;
@@ -151,8 +150,6 @@ namespace ValleRo.Host
             while (true)
             {
                 if (page is NavigationPage nav && nav.CurrentPage != null) page = nav.CurrentPage;
-                else if (page is TabbedPage tabs && tabs.CurrentPage != null) page = tabs.CurrentPage;
-                else if (page is FlyoutPage flyout && flyout.Detail != null) page = flyout.Detail;
                 else return page;
             }
         }
@@ -194,7 +191,6 @@ namespace ValleRo.Host
             if (page == null) return "(no page)";
             names = new Dictionary<object, string>();
             var lines = new List<string> { "== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " (" + page.Title + ")") };
-            foreach (var item in page.ToolbarItems) lines.Add("toolbar " + item.Text);
             Walk(page, lines);
             return string.Join("\n", lines);
         }
@@ -250,16 +246,11 @@ namespace ValleRo.Host
                 case Button b: return b.Text ?? "";
                 case Entry en: return !string.IsNullOrEmpty(en.Text) ? (en.IsPassword ? new string('*', en.Text.Length) : en.Text) : "(" + en.Placeholder + ")";
                 case Editor ed: return !string.IsNullOrEmpty(ed.Text) ? ed.Text : "(" + ed.Placeholder + ")";
-                case SearchBar sb: return !string.IsNullOrEmpty(sb.Text) ? sb.Text : "(" + sb.Placeholder + ")";
-                case Switch sw: return sw.IsToggled ? "on" : "off";
-                case CheckBox cb: return cb.IsChecked ? "on" : "off";
                 case DatePicker dp: return dp.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 case TimePicker tp: return tp.Time.ToString("hh\\:mm", CultureInfo.InvariantCulture);
-                case Picker pk: return (pk.SelectedItem != null ? pk.ItemDisplayBinding == null ? pk.SelectedItem.ToString() : pk.Items.ElementAtOrDefault(pk.SelectedIndex) : "") + " [" + string.Join(" | ", pk.Items) + "]";
                 case ActivityIndicator ai: return ai.IsRunning ? "busy" : "";
                 case WebView wv: return wv.Source is UrlWebViewSource u ? u.Url : "";
                 case Image img: return img.Source is FileImageSource f ? f.File : img.Source is UriImageSource ui ? ui.Uri?.ToString() ?? "" : "";
-                case ImageButton _: return "";
                 default: return null;
             }
         }
@@ -282,8 +273,8 @@ namespace ValleRo.Host
         static List<Element> ItemsOf(Element e)
         {
             var type = e.GetType();
-            var source = (type.GetProperty("FlowItemsSource") ?? (e is ItemsView ? type.GetProperty("ItemsSource") : null) ?? (type.Name == "CarouselViewControl" ? type.GetProperty("ItemsSource") : null))?.GetValue(e) as IEnumerable;
-            if (source == null) return type.GetProperty("FlowItemsSource") != null || type.Name == "CarouselViewControl" || e is ItemsView ? new List<Element>() : null;
+            var source = (type.GetProperty("FlowItemsSource") ?? (type.Name == "CarouselViewControl" ? type.GetProperty("ItemsSource") : null))?.GetValue(e) as IEnumerable;
+            if (source == null) return type.GetProperty("FlowItemsSource") != null || type.Name == "CarouselViewControl" ? new List<Element>() : null;
             var template = (type.GetProperty("FlowColumnTemplate") ?? type.GetProperty("ItemTemplate"))?.GetValue(e) as DataTemplate;
             var views = new List<Element>();
             foreach (var item in source)
@@ -346,7 +337,7 @@ namespace ValleRo.Host
             if (byName != null) return byName;
             var wanted = nameOrText.Trim().Trim('"');
             return all.FirstOrDefault(e => string.Equals(Text(e)?.Trim(), wanted, StringComparison.OrdinalIgnoreCase)
-                    || e is Entry entry && entry.Placeholder == wanted || e is Editor editor && editor.Placeholder == wanted || e is SearchBar bar && bar.Placeholder == wanted)
+                    || e is Entry entry && entry.Placeholder == wanted || e is Editor editor && editor.Placeholder == wanted)
                 ?? all.FirstOrDefault(e => (Text(e) ?? "").IndexOf(wanted, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing named or showing '" + nameOrText + "'");
         }
@@ -361,7 +352,6 @@ namespace ValleRo.Host
         {
             var e = FindElement(target);
             if (e is Button b) { ((IButtonController)b).SendClicked(); return; }
-            if (e is ImageButton ib) { ((IButtonController)ib).SendClicked(); return; }
             if (e is Label l && l.FormattedText != null)
                 foreach (var span in l.FormattedText.Spans)
                     foreach (var g in span.GestureRecognizers.OfType<TapGestureRecognizer>()) { sendTapped.Invoke(g, new object[] { l }); return; }
@@ -404,16 +394,6 @@ namespace ValleRo.Host
             }
         }
 
-        void Toggle(string name)
-        {
-            switch (FindElement(name, e => e is Switch || e is CheckBox))
-            {
-                case Switch sw: sw.IsToggled = !sw.IsToggled; break;
-                case CheckBox cb: cb.IsChecked = !cb.IsChecked; break;
-                default: throw new InvalidOperationException(name + " can't be toggled");
-            }
-        }
-
         void Select(string name, int row)
         {
             var e = FindElement(name);
@@ -424,7 +404,6 @@ namespace ValleRo.Host
                     for (int i = 0; i < row && i < cells.Count; i++) list.SendCellAppearing(cells[i]);
                     list.NotifyRowTapped(row - 1, cells[row - 1]);
                     break;
-                case Picker picker: picker.SelectedIndex = row - 1; break;
                 default: SelectItem(e, row - 1); break;
             }
         }
@@ -437,7 +416,6 @@ namespace ValleRo.Host
             if (source == null || index < 0 || index >= source.Count) throw new InvalidOperationException("no row " + (index + 1));
             var position = type.GetProperty("Position");
             if (position != null) { position.SetValue(e, index); return; }
-            if (e is SelectableItemsView selectable) { selectable.SelectedItem = source[index]; return; }
             var tapped = type.GetMethod("OnFlowItemTapped", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
                 ?? throw new InvalidOperationException(type.Name + " can't be selected");
             tapped.Invoke(e, new[] { source[index] });

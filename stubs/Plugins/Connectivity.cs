@@ -1,4 +1,4 @@
-// Stand-in for Plugin.Connectivity (Xam.Plugin.Connectivity): not the real library; always connected unless a test says otherwise.
+// Stand-in for Plugin.Connectivity (Xam.Plugin.Connectivity): not the real library; always connected.
 namespace Plugin.Connectivity.Abstractions
 {
     public interface IConnectivity
@@ -13,8 +13,7 @@ namespace Plugin.Connectivity
 
     public class ConnectivityStandIn : IConnectivity
     {
-        // Settable so tests can simulate no network.
-        public bool IsConnected { get; set; } = true;
+        public bool IsConnected => true;
     }
 
     public static class CrossConnectivity

@@ -1,5 +1,4 @@
-// Stand-in for Plugin.Permissions (Plugin.Permissions NuGet): not the real library; every permission is granted
-// unless a test sets another Status.
+// Stand-in for Plugin.Permissions (Plugin.Permissions NuGet): not the real library; every permission is granted.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -24,14 +23,12 @@ namespace Plugin.Permissions
 
     public class PermissionsStandIn : IPermissions
     {
-        public PermissionStatus Status { get; set; } = PermissionStatus.Granted;
-
-        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(Status);
+        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(PermissionStatus.Granted);
 
         public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission) => Task.FromResult(false);
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
-            => Task.FromResult(permissions.Distinct().ToDictionary(p => p, p => Status));
+            => Task.FromResult(permissions.Distinct().ToDictionary(p => p, p => PermissionStatus.Granted));
     }
 
     public static class CrossPermissions

@@ -23,18 +23,17 @@ namespace Xamarin.Auth
 
     public class AuthenticatorErrorEventArgs : EventArgs
     {
-        public AuthenticatorErrorEventArgs(string message) { Message = message ?? ""; }
-        public string Message { get; }
+        public string Message { get; } = "";
     }
 
     public abstract class Authenticator
     {
         public bool AllowCancel { get; set; }
         public event EventHandler<AuthenticatorCompletedEventArgs> Completed;
-        public event EventHandler<AuthenticatorErrorEventArgs> Error;
+        // The stand-in's sign-in never fails, so nothing is kept for the app's Error handlers.
+        public event EventHandler<AuthenticatorErrorEventArgs> Error { add { } remove { } }
 
         public void OnSucceeded(Account account) => Completed?.Invoke(this, new AuthenticatorCompletedEventArgs(account));
-        public void OnError(string message) => Error?.Invoke(this, new AuthenticatorErrorEventArgs(message));
 
         // What a finished sign-in hands back; the presenter stand-in uses it.
         internal abstract Account StandInAccount();
@@ -71,7 +70,6 @@ namespace Xamarin.Auth
             account.Properties["access_token"] = "standin-" + provider + "-access";
             // The implicit grant (no token URL, e.g. Facebook's) returns no refresh token.
             if (accessTokenUrl != null) account.Properties["refresh_token"] = "standin-" + provider + "-refresh";
-            account.Properties["token_type"] = "Bearer";
             return account;
         }
     }

@@ -53,7 +53,7 @@ public static class Nexmo
                 return Reply("16", id, "The code provided does not match the expected value");
             }
             Requests.TryRemove(id, out _);
-            return Json.Result(new { request_id = id, event_id = Store.NewSecret()[..16], status = "0", price = "0.10000000", currency = "EUR" });
+            return Json.Result(new { request_id = id, event_id = Store.NewSecret()[..16], status = "0" });
         });
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Amazon S3, path-style (what the AWS SDK sends when AWS_ENDPOINT_URL_S3 points here):
-// PUT/GET/HEAD/DELETE /{bucket}/{key} on the one bucket app-config names. The SDK's aws-chunked
+// PUT/GET /{bucket}/{key} on the one bucket app-config names. The SDK's aws-chunked
 // bodies are decoded (chunk signatures and trailing checksums are not checked); the bytes are kept in
 // memory, so the image URLs the app builds ({s3_host}/{bucket}/{folder}/{name}) serve them back.
 using System.Collections.Concurrent;
@@ -41,19 +41,12 @@ public static class S3
             return Results.Ok();
         });
 
-        app.MapMethods(route, new[] { "GET", "HEAD" }, (HttpContext http, string key) =>
+        app.MapGet(route, (HttpContext http, string key) =>
         {
             if (!Objects.TryGetValue(key, out var item))
                 return Error(404, "NoSuchKey", "The specified key does not exist.");
             http.Response.Headers.ETag = item.ETag;
             return Results.Bytes(item.Bytes, item.ContentType);
-        });
-
-        app.MapDelete(route, (HttpRequest q, string key) =>
-        {
-            if (!Signed(q)) return Error(403, "InvalidAccessKeyId", "The AWS Access Key Id you provided does not exist in our records.");
-            Objects.TryRemove(key, out _);
-            return Results.NoContent();
         });
     }
 

@@ -17,7 +17,7 @@ public static class SocialProfiles
 
         app.MapGet("/members/self", (HttpRequest q) =>
             Profile(Store.Bearer(q), "Meetup", (id, name, first, last) =>
-                new { id = long.Parse(id[..9]), name, status = "active", city = "New York", country = "us" }));
+                new { id = long.Parse(id[..9]), name }));
 
         app.MapGet("/me", (HttpRequest q) =>
             Profile(q.Query["access_token"].ToString(), "Facebook", (id, name, first, last) => new { id, name }));
