@@ -433,8 +433,9 @@ namespace ValleRo.Host
         void Answer(string button)
         {
             if (dialogs.Count == 0) throw new InvalidOperationException("no alert is showing");
-            var d = dialogs[0];
-            dialogs.RemoveAt(0);
+            // As on a phone, the dialog on top (the last one shown) takes the answer.
+            var d = dialogs[dialogs.Count - 1];
+            dialogs.RemoveAt(dialogs.Count - 1);
             if (d is AlertArguments alert) alert.SetResult(alert.Accept != null && string.Equals(button, alert.Accept, StringComparison.OrdinalIgnoreCase));
             else if (d is ActionSheetArguments sheet) sheet.SetResult(button);
         }
