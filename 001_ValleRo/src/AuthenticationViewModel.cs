@@ -325,6 +325,7 @@ namespace ValleRo
                     {
                         SessionManager.AccessToken = responseData.ResponseObject.Data.access_token;
                         AppSettings.AddOrUpdateValue<string>("CustomUserAccessToken", SessionManager.AccessToken);
+                        Settings.LastLoggedInUser = responseData.ResponseObject.Data.email;
                         SessionManager.UserName = responseData.ResponseObject.Data.firstname + ' ' + responseData.ResponseObject.Data.lastname;
 
                         bool isExistingUser = responseData.ResponseObject.Data.is_existing_user;
@@ -558,6 +559,7 @@ namespace ValleRo
                         {
                             SessionManager.AccessToken = responseData.ResponseObject.Data.access_token;
                             AppSettings.AddOrUpdateValue<string>("CustomUserAccessToken", SessionManager.AccessToken);
+                            Settings.LastLoggedInUser = responseData.ResponseObject.Data.email;
                             SessionManager.UserName = responseData.ResponseObject.Data.firstname + ' ' + responseData.ResponseObject.Data.lastname;
                             SessionManager.UserId = responseData.ResponseObject.Data.id;
                             App.UserLocation = responseData.ResponseObject.Data.city + "," + responseData.ResponseObject.Data.state + "," + responseData.ResponseObject.Data.country;
@@ -895,6 +897,7 @@ namespace ValleRo
                 {
                     SessionManager.AccessToken = responseData.ResponseObject.Data.access_token;
                     AppSettings.AddOrUpdateValue<string>("CustomUserAccessToken", SessionManager.AccessToken);
+                    Settings.LastLoggedInUser = responseData.ResponseObject.Data.email;
                     SessionManager.UserId = responseData.ResponseObject.Data.id;
                     SessionManager.UserName = responseData.ResponseObject.Data.firstname + ' ' + responseData.ResponseObject.Data.lastname;
                     await Navigation.PushModalAsync(new WebPage(App.ServerUrl + "/api/staicpagescontent/privacy", "Privacy Policy & Terms of Use", true));

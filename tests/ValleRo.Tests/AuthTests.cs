@@ -293,5 +293,16 @@ namespace ValleRo.Tests
             Assert.Equal("", StoredToken());
             Assert.Contains("== StartPage", Restart());
         }
+
+        [Fact]
+        public void A_reply_of_401_to_the_groups_tab_signs_out_to_the_start_page()
+        {
+            var email = Server.NewUser("Gus", "secret12", true, true, out _);
+            Start();
+            Run("tap Sign In", "type Email " + email, "type txtPassword secret12", "tap Login");
+            Api("PUT", "/api/signout/", null, StoredToken());
+            Assert.Contains("== StartPage", Run("tap Groups", "screen"));
+            Assert.Equal("", StoredToken());
+        }
     }
 }
