@@ -144,7 +144,7 @@ namespace ValleRo
                         var cdlblbobHorizontal = new ExtendedLabel
                         {
                             FontFace = FontFace.London1960,
-                            Text = profileViewModel.SuggestedTribeUserList[i].Firstname + profileViewModel.SuggestedTribeUserList[i].Lastname,
+                            Text = profileViewModel.SuggestedTribeUserList[i].Firstname + " " + profileViewModel.SuggestedTribeUserList[i].Lastname,
                             LineBreakMode = LineBreakMode.TailTruncation,
                             HorizontalOptions = LayoutOptions.StartAndExpand,
                             Margin = new Thickness(10, 4, 0, 4),

@@ -146,7 +146,7 @@ namespace ValleRo
                     SuggestedUserList.Add(new UserInfo
                     {
                         UserId = (int)item.Id,
-                        UserName = item.Firstname + item.Lastname,
+                        UserName = item.Firstname + " " + item.Lastname,
                         UserImage = string.IsNullOrEmpty(item.Image) == false ? PageHelper.GetUserImage(item.Image) : "defaultProfileImage.png",
                         UserLocation = string.IsNullOrEmpty(item.State) == false ? item.City + "," + item.State + "," + item.Country : item.City + "," + item.Country,
                         UserIntrests = activitiesStringBuilder.ToString(),
@@ -181,7 +181,7 @@ namespace ValleRo
                     SuggestedUserList.Add(new UserInfo
                     {
                         UserId = (int)item.Id,
-                        UserName = item.Firstname + item.Lastname,
+                        UserName = item.Firstname + " " + item.Lastname,
                         UserImage = string.IsNullOrEmpty(item.Image) == false ? PageHelper.GetGroupImage(item.Image) : "defaultProfileImage.png",
                         UserLocation = string.IsNullOrEmpty(item.State) == false ? item.City + "," + item.State + "," + item.Country : item.City + "," + item.Country,
                         UserIntrests = activitiesStringBuilder.ToString(),

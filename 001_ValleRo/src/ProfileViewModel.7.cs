@@ -121,7 +121,7 @@ namespace ValleRo
                                         }
                                         GroupUserList.Add(new UserInfo
                                         {
-                                            UserName = user.user_info.firstname + user.user_info.lastname,
+                                            UserName = user.user_info.firstname + " " + user.user_info.lastname,
                                             UserEmail = user.user_info.email,
                                             UserMobile = user.user_info.mobile,
                                             IsEmailVisible = user.user_info.is_email_display,
@@ -180,7 +180,7 @@ namespace ValleRo
                                         }
                                         GroupUserList.Add(new UserInfo
                                         {
-                                            UserName = user.firstname + user.lastname,
+                                            UserName = user.firstname + " " + user.lastname,
                                             UserEmail = user.email,
                                             UserMobile = user.mobile,
                                             IsEmailVisible = user.is_email_display,
@@ -299,7 +299,7 @@ namespace ValleRo
                                     }
                                     GroupUserList.Add(new UserInfo
                                     {
-                                        UserName = user.user_info.firstname + user.user_info.lastname,
+                                        UserName = user.user_info.firstname + " " + user.user_info.lastname,
                                         UserEmail = user.user_info.email,
                                         UserMobile = user.user_info.mobile,
                                         IsEmailVisible = user.user_info.is_email_display,

@@ -79,11 +79,11 @@ namespace ValleRo
 												share_interest = !string.IsNullOrEmpty (sb.ToString ()) ? sb.ToString ().Trim ().TrimEnd (',') : string.Empty;
 											}
 
-											// First and last names are joined with no space, and
+											// First and last names are joined with a space, and
 											// the location always holds two ", " separators even
 											// when City, State or Country is empty.
 											TribeUserList.Add (new UserInfo{ 
-												UserName = tribeuser.UserInfo.Firstname + tribeuser.UserInfo.Lastname, 
+												UserName = tribeuser.UserInfo.Firstname + " " + tribeuser.UserInfo.Lastname, 
 												UserImage = !string.IsNullOrEmpty (tribeuser.UserInfo.Image) ? PageHelper.GetUserImage (tribeuser.UserInfo.Image) : "defaultProfileImage.png", 
 												UserId = tribeuser.UserInfo.Id.Value,  
 												UserIntrests = share_interest,

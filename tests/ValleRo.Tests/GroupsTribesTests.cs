@@ -83,7 +83,7 @@ namespace ValleRo.Tests
             var groups = Run("tap Groups", "screen");
             Assert.Contains(mine + " | 2 members", groups);
             Assert.DoesNotContain(invite, groups);
-            Assert.Contains(bob.Name + "Tester", groups);
+            Assert.Contains(bob.Name + " Tester", groups);
             Assert.Contains("See all smart suggestions", groups);
 
             var invites = Run("tap \"Group Invites\"", "screen");
@@ -125,8 +125,8 @@ namespace ValleRo.Tests
             Assert.Contains("ExtendedLabel: " + name, detail);
             Assert.Contains("groups/abc1234.png", detail);
             Assert.Contains("ExtendedLabel: Hiking", detail);
-            Assert.Contains(me.Name + "Tester |", detail);
-            Assert.Contains(bob.Name + "Tester |", detail);
+            Assert.Contains(me.Name + " Tester |", detail);
+            Assert.Contains(bob.Name + " Tester |", detail);
             Assert.Contains("btnUpdate Button: Update", detail);
         }
 
@@ -143,8 +143,8 @@ namespace ValleRo.Tests
             Assert.Contains("== GroupDetailPage", detail);
             Assert.Contains("ExtendedLabel: " + name, detail);
             Assert.Contains("ExtendedLabel: Hiking", detail);
-            Assert.Contains(bob.Name + "Tester |", detail);
-            Assert.Contains(me.Name + "Tester |", detail);
+            Assert.Contains(bob.Name + " Tester |", detail);
+            Assert.Contains(me.Name + " Tester |", detail);
         }
 
         // ---- 3. create and update a group -------------------------------------------------------------
@@ -254,7 +254,7 @@ namespace ValleRo.Tests
             Assert.Contains("ALERT Alert: User Removed Successfully", Run("tap Yes"));
             var detail = Run("answer OK", "screen");
             Assert.DoesNotContain(bob.Name, detail);
-            Assert.Contains(cid.Name + "Tester", detail);
+            Assert.Contains(cid.Name + " Tester", detail);
             Assert.Equal(new[] { me.Id.ToString(), cid.Id.ToString() }, MemberIds(Detail(me, id)));
         }
 
@@ -274,8 +274,8 @@ namespace ValleRo.Tests
             var detail = Run("tap " + name, "screen");
             Assert.Contains("== TribesDetailPage", detail);
             Assert.Contains("ExtendedLabel: " + name, detail);
-            Assert.Contains(me.Name + "Tester |", detail);
-            Assert.Contains(bob.Name + "Tester |", detail);
+            Assert.Contains(me.Name + " Tester |", detail);
+            Assert.Contains(bob.Name + " Tester |", detail);
         }
 
         [Fact]
@@ -292,7 +292,7 @@ namespace ValleRo.Tests
 
             var edit = Run("tap My Tribe-" + name, "tap Edit", "screen");
             Assert.Contains("entryTribeName Entry: " + name, edit);
-            Assert.Contains("lblUsers Label: " + me.Name + "Tester, " + bob.Name + "Tester", edit);
+            Assert.Contains("lblUsers Label: " + me.Name + " Tester, " + bob.Name + " Tester", edit);
             Assert.Contains("ALERT Success: Tribe updated successfully", Run("type entryTribeName " + name + "2", "tap btnCreateTribe"));
             Assert.Contains("My Tribe-" + name + "2 | 2 members", Run("answer OK", "screen"));
             Assert.Equal("My Tribe-" + name + "2", (string)Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"][0]["name"]);
@@ -375,9 +375,9 @@ namespace ValleRo.Tests
 
             var first = Run("tap Groups", "tap \"See all smart suggestions\"", "screen");
             Assert.Contains("== UserSuggestionPage", first);
-            Assert.Contains("1. " + people[0].Name + "Tester | Austin,Texas,United States", first);
+            Assert.Contains("1. " + people[0].Name + " Tester | Austin,Texas,United States", first);
             Assert.DoesNotContain(people[20].Name, first);
-            Assert.Contains("21. " + people[20].Name + "Tester", Run("screen"));
+            Assert.Contains("21. " + people[20].Name + " Tester", Run("screen"));
         }
 
         [Fact]
