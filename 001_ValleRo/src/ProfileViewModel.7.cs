@@ -130,7 +130,7 @@ namespace ValleRo
                                             UserId = user.user_info.id,
                                             UserIntrests = _useractivities,
                                             UserLocation = user.user_info.city + ", " + user.user_info.state + ", " + user.user_info.country,
-                                            IsDeleteIconVisible = false
+                                            IsDeleteIconVisible = groupType == "My Groups" && user.user_info.id != SessionManager.UserId
                                         });
                                     }
 
@@ -308,7 +308,7 @@ namespace ValleRo
                                         UserId = user.user_info.id,
                                         UserIntrests = _useractivities,
                                         UserLocation = user.user_info.city + ", " + user.user_info.state + ", " + user.user_info.country,
-                                        IsDeleteIconVisible = false
+                                        IsDeleteIconVisible = groupType == "My Groups" && user.user_info.id != SessionManager.UserId
                                     });
                                 }
 

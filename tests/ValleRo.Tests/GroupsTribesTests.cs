@@ -244,18 +244,23 @@ namespace ValleRo.Tests
             var me = Me();
             var name = Unique("Crew");
             var id = Group(me, name, 0, bob, cid);
+            var invite = Unique("Invite");
+            Group(bob, invite, 0, me, cid);
             Open();
-            Run("tap Groups", "tap " + name);
 
-            // No control of the app shows a member's Remove button (nothing sets IsDeleteIconVisible);
-            // the test shows Bob's to reach the dialog it opens.
-            ServiceContainer.Resolve<ProfileViewModel>().ListUsersOnDetail.First(u => u.UserId == bob.Id).IsDeleteIconVisible = true;
+            // The owner sees Remove on each member's row but not on their own; the first is Bob's.
+            var rows = Run("tap Groups", "tap " + name, "screen").Split('\n');
+            Assert.DoesNotContain("Remove", rows.First(r => r.Contains(me.Name)));
+            Assert.EndsWith("| Remove", rows.First(r => r.Contains(bob.Name)));
             Assert.Contains("Are you sure you want to remove this member?", Run("tap Remove", "screen"));
             Assert.Contains("ALERT Alert: User Removed Successfully", Run("tap Yes"));
             var detail = Run("answer OK", "screen");
             Assert.DoesNotContain(bob.Name, detail);
             Assert.Contains(cid.Name + " Tester", detail);
             Assert.Equal(new[] { me.Id.ToString(), cid.Id.ToString() }, MemberIds(Detail(me, id)));
+
+            // In a group someone else owns, a member sees no Remove.
+            Assert.DoesNotContain("Remove", Run("tap Back", "tap \"Group Invites\"", "tap " + invite, "screen"));
         }
 
         // ---- 5. tribes --------------------------------------------------------------------------------
