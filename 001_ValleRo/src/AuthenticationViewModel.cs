@@ -333,7 +333,7 @@ namespace ValleRo
                         if (responseData.ResponseObject.Data.user_free_time.Count > 0)
                         {
                             App.IsSetFreeTime = true;
-                            SessionManager.UserFreeTime = responseData.ResponseObject.Data.user_free_time[0];
+                            SessionManager.UserFreeTime = ToLocalFreeTime(responseData.ResponseObject.Data.user_free_time[0]);
                         }
                         if (isExistingUser)
                         {
@@ -566,7 +566,7 @@ namespace ValleRo
                             if (responseData.ResponseObject.Data.user_free_time.Count > 0)
                             {
                                 App.IsSetFreeTime = true;
-                                SessionManager.UserFreeTime = responseData.ResponseObject.Data.user_free_time[0];
+                                SessionManager.UserFreeTime = ToLocalFreeTime(responseData.ResponseObject.Data.user_free_time[0]);
                             }
                             string cityState = !string.IsNullOrEmpty(responseData.ResponseObject.Data.city) && !string.IsNullOrEmpty(responseData.ResponseObject.Data.state) && !string.IsNullOrEmpty(responseData.ResponseObject.Data.country) ? (responseData.ResponseObject.Data.city.Trim() + responseData.ResponseObject.Data.state.Trim() + responseData.ResponseObject.Data.country.Trim()) : string.Empty;
                             ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
@@ -1020,6 +1020,20 @@ namespace ValleRo
                 IsLoading = false;
             }
         }
+        /// <summary>
+        /// The server's free time is in UTC; it is kept in local form, as CreateEventViewModel does
+        /// after a save.
+        /// </summary>
+        static FreeTimeEventResponse ToLocalFreeTime(FreeTimeEventResponse freeTime)
+        {
+            DateTime start = DateTime.Parse(freeTime.start_date + " " + freeTime.start_time).ToLocalTime();
+            DateTime end = DateTime.Parse(freeTime.end_date + " " + freeTime.end_time).ToLocalTime();
+            freeTime.start_date = start.Date.ToString("yyyy-MM-dd");
+            freeTime.start_time = start.ToString("HH:mm:ss");
+            freeTime.end_date = end.Date.ToString("yyyy-MM-dd");
+            freeTime.end_time = end.ToString("HH:mm:ss");
+            return freeTime;
+        }
         public async void AutoLogin()
         {
             if (!CrossConnectivity.Current.IsConnected)
@@ -1079,7 +1093,7 @@ namespace ValleRo
                                     userFreeTimeActivities.Add(userFreeTimeActivity);
                                 }
                                 freeTimeEventResponse.user_free_time_activity = userFreeTimeActivities;
-                                SessionManager.UserFreeTime = freeTimeEventResponse;
+                                SessionManager.UserFreeTime = ToLocalFreeTime(freeTimeEventResponse);
                             }
                             cityState = (!string.IsNullOrEmpty(item.city) && !string.IsNullOrEmpty(item.state) && !string.IsNullOrEmpty(item.country)) ? (item.city.Trim() + item.state.Trim() + item.country.Trim()) : string.Empty;
                                 ResponseData<ServiceResponse<List<UserInterestResponse>>> userInterestRes = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");

@@ -1023,10 +1023,10 @@ namespace ValleRo
             // reading that form.
             var from1 = DateTime.Parse(this.EventFromDate.ToString("yyyy-MM-dd") + " " + this.EventFromTime);
             var to1 = DateTime.Parse(this.EventToDate.ToString("yyyy-MM-dd") + " " + this.EventToTime);
-            // BaseUtcOffset prints as a TimeSpan, such as "05:30:00" or "-05:00:00". Prefixing "+"
+            // The date's offset prints as a TimeSpan, such as "05:30:00" or "-05:00:00". Prefixing "+"
             // gives "+05:30:00", and for a negative offset "+-05:00:00".
-            var from = from1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.BaseUtcOffset;
-            var to = to1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.BaseUtcOffset;
+            var from = from1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.GetUtcOffset(from1);
+            var to = to1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.GetUtcOffset(to1);
             // This turns the doubled sign of a negative offset into a single "-". Positive offsets
             // keep their "+".
             from = from.Replace("+-", "-");
@@ -1455,8 +1455,8 @@ namespace ValleRo
 
             var from1 = DateTime.Parse(this.EventFromDate.ToString("yyyy-MM-dd") + " " + this.EventFromTime);
             var to1 = DateTime.Parse(this.EventToDate.ToString("yyyy-MM-dd") + " " + this.EventToTime);
-            var from = from1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.BaseUtcOffset;
-            var to = to1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.BaseUtcOffset;
+            var from = from1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.GetUtcOffset(from1);
+            var to = to1.ToString("yyyy-MM-dd HH:mm:ss") + "+" + TimeZoneInfo.Local.GetUtcOffset(to1);
             from = from.Replace("+-", "-");
             to = to.Replace("+-", "-");
 

@@ -13,7 +13,7 @@ using Xunit;
 namespace ValleRo.Tests
 {
     /// <summary>Create an event, edit it, edit its date and time, set and change free time, create an event for a group.</summary>
-    public class CreateEventTests : AppTest
+    public class CreateEventTests : AppTest, IDisposable
     {
         static DateTime Day(int days) => DateTime.Now.Date.AddDays(days);
 
@@ -45,6 +45,23 @@ namespace ValleRo.Tests
         }
 
         JToken Detail(string token, int id) => Api("GET", "/api/detailsevent/" + id + "/", null, token)["response"][0];
+
+        readonly string zone = Environment.GetEnvironmentVariable("TZ");
+
+        /// <summary>Puts the device in a zone away from the server's UTC that keeps daylight saving on the given day.</summary>
+        void InDaylightSaving(int days)
+        {
+            var newYork = TimeZoneInfo.FindSystemTimeZoneById("America/New_York");
+            Environment.SetEnvironmentVariable("TZ", newYork.IsDaylightSavingTime(Day(days)) ? "America/New_York" : "Australia/Sydney");
+            TimeZoneInfo.ClearCachedData();
+        }
+
+        void IDisposable.Dispose()
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+            Dispose();
+        }
 
         /// <summary>Starts the app (signed in, on MainPage) and answers any alerts of its start.</summary>
         void Open()
@@ -182,6 +199,7 @@ namespace ValleRo.Tests
         [Fact]
         public void A_new_date_set_on_the_review_page_is_shown_there_and_saved()
         {
+            InDaylightSaving(7);
             var token = Me();
             var id = NewEvent(token, Unique("Quiz"), 5);
             Open();
@@ -254,6 +272,7 @@ namespace ValleRo.Tests
         [Fact]
         public void Free_time_is_changed_later_only_when_a_value_was_changed()
         {
+            InDaylightSaving(3);
             FreeTime(Me());
             Open();
             var page = Run("tap lblCreate", "tap \"Free Time\"", "tap btnFreeTime", "screen");
