@@ -121,7 +121,7 @@ namespace ValleRo
                                         }
                                         GroupUserList.Add(new UserInfo
                                         {
-                                            UserName = user.user_info.firstname + user.user_info.lastname,
+                                            UserName = user.user_info.firstname + " " + user.user_info.lastname,
                                             UserEmail = user.user_info.email,
                                             UserMobile = user.user_info.mobile,
                                             IsEmailVisible = user.user_info.is_email_display,
@@ -130,7 +130,7 @@ namespace ValleRo
                                             UserId = user.user_info.id,
                                             UserIntrests = _useractivities,
                                             UserLocation = user.user_info.city + ", " + user.user_info.state + ", " + user.user_info.country,
-                                            IsDeleteIconVisible = false
+                                            IsDeleteIconVisible = groupType == "My Groups" && user.user_info.id != SessionManager.UserId
                                         });
                                     }
 
@@ -180,7 +180,7 @@ namespace ValleRo
                                         }
                                         GroupUserList.Add(new UserInfo
                                         {
-                                            UserName = user.firstname + user.lastname,
+                                            UserName = user.firstname + " " + user.lastname,
                                             UserEmail = user.email,
                                             UserMobile = user.mobile,
                                             IsEmailVisible = user.is_email_display,
@@ -299,7 +299,7 @@ namespace ValleRo
                                     }
                                     GroupUserList.Add(new UserInfo
                                     {
-                                        UserName = user.user_info.firstname + user.user_info.lastname,
+                                        UserName = user.user_info.firstname + " " + user.user_info.lastname,
                                         UserEmail = user.user_info.email,
                                         UserMobile = user.user_info.mobile,
                                         IsEmailVisible = user.user_info.is_email_display,
@@ -308,7 +308,7 @@ namespace ValleRo
                                         UserId = user.user_info.id,
                                         UserIntrests = _useractivities,
                                         UserLocation = user.user_info.city + ", " + user.user_info.state + ", " + user.user_info.country,
-                                        IsDeleteIconVisible = false
+                                        IsDeleteIconVisible = groupType == "My Groups" && user.user_info.id != SessionManager.UserId
                                     });
                                 }
 

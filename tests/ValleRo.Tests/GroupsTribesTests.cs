@@ -83,7 +83,7 @@ namespace ValleRo.Tests
             var groups = Run("tap Groups", "screen");
             Assert.Contains(mine + " | 2 members", groups);
             Assert.DoesNotContain(invite, groups);
-            Assert.Contains(bob.Name + "Tester", groups);
+            Assert.Contains(bob.Name + " Tester", groups);
             Assert.Contains("See all smart suggestions", groups);
 
             var invites = Run("tap \"Group Invites\"", "screen");
@@ -125,8 +125,8 @@ namespace ValleRo.Tests
             Assert.Contains("ExtendedLabel: " + name, detail);
             Assert.Contains("groups/abc1234.png", detail);
             Assert.Contains("ExtendedLabel: Hiking", detail);
-            Assert.Contains(me.Name + "Tester |", detail);
-            Assert.Contains(bob.Name + "Tester |", detail);
+            Assert.Contains(me.Name + " Tester |", detail);
+            Assert.Contains(bob.Name + " Tester |", detail);
             Assert.Contains("btnUpdate Button: Update", detail);
         }
 
@@ -143,8 +143,8 @@ namespace ValleRo.Tests
             Assert.Contains("== GroupDetailPage", detail);
             Assert.Contains("ExtendedLabel: " + name, detail);
             Assert.Contains("ExtendedLabel: Hiking", detail);
-            Assert.Contains(bob.Name + "Tester |", detail);
-            Assert.Contains(me.Name + "Tester |", detail);
+            Assert.Contains(bob.Name + " Tester |", detail);
+            Assert.Contains(me.Name + " Tester |", detail);
         }
 
         // ---- 3. create and update a group -------------------------------------------------------------
@@ -244,18 +244,23 @@ namespace ValleRo.Tests
             var me = Me();
             var name = Unique("Crew");
             var id = Group(me, name, 0, bob, cid);
+            var invite = Unique("Invite");
+            Group(bob, invite, 0, me, cid);
             Open();
-            Run("tap Groups", "tap " + name);
 
-            // No control of the app shows a member's Remove button (nothing sets IsDeleteIconVisible);
-            // the test shows Bob's to reach the dialog it opens.
-            ServiceContainer.Resolve<ProfileViewModel>().ListUsersOnDetail.First(u => u.UserId == bob.Id).IsDeleteIconVisible = true;
+            // The owner sees Remove on each member's row but not on their own; the first is Bob's.
+            var rows = Run("tap Groups", "tap " + name, "screen").Split('\n');
+            Assert.DoesNotContain("Remove", rows.First(r => r.Contains(me.Name)));
+            Assert.EndsWith("| Remove", rows.First(r => r.Contains(bob.Name)));
             Assert.Contains("Are you sure you want to remove this member?", Run("tap Remove", "screen"));
             Assert.Contains("ALERT Alert: User Removed Successfully", Run("tap Yes"));
             var detail = Run("answer OK", "screen");
             Assert.DoesNotContain(bob.Name, detail);
-            Assert.Contains(cid.Name + "Tester", detail);
+            Assert.Contains(cid.Name + " Tester", detail);
             Assert.Equal(new[] { me.Id.ToString(), cid.Id.ToString() }, MemberIds(Detail(me, id)));
+
+            // In a group someone else owns, a member sees no Remove.
+            Assert.DoesNotContain("Remove", Run("tap Back", "tap \"Group Invites\"", "tap " + invite, "screen"));
         }
 
         // ---- 5. tribes --------------------------------------------------------------------------------
@@ -274,8 +279,8 @@ namespace ValleRo.Tests
             var detail = Run("tap " + name, "screen");
             Assert.Contains("== TribesDetailPage", detail);
             Assert.Contains("ExtendedLabel: " + name, detail);
-            Assert.Contains(me.Name + "Tester |", detail);
-            Assert.Contains(bob.Name + "Tester |", detail);
+            Assert.Contains(me.Name + " Tester |", detail);
+            Assert.Contains(bob.Name + " Tester |", detail);
         }
 
         [Fact]
@@ -292,7 +297,7 @@ namespace ValleRo.Tests
 
             var edit = Run("tap My Tribe-" + name, "tap Edit", "screen");
             Assert.Contains("entryTribeName Entry: " + name, edit);
-            Assert.Contains("lblUsers Label: " + me.Name + "Tester, " + bob.Name + "Tester", edit);
+            Assert.Contains("lblUsers Label: " + me.Name + " Tester, " + bob.Name + " Tester", edit);
             Assert.Contains("ALERT Success: Tribe updated successfully", Run("type entryTribeName " + name + "2", "tap btnCreateTribe"));
             Assert.Contains("My Tribe-" + name + "2 | 2 members", Run("answer OK", "screen"));
             Assert.Equal("My Tribe-" + name + "2", (string)Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"][0]["name"]);
@@ -375,9 +380,9 @@ namespace ValleRo.Tests
 
             var first = Run("tap Groups", "tap \"See all smart suggestions\"", "screen");
             Assert.Contains("== UserSuggestionPage", first);
-            Assert.Contains("1. " + people[0].Name + "Tester | Austin,Texas,United States", first);
+            Assert.Contains("1. " + people[0].Name + " Tester | Austin,Texas,United States", first);
             Assert.DoesNotContain(people[20].Name, first);
-            Assert.Contains("21. " + people[20].Name + "Tester", Run("screen"));
+            Assert.Contains("21. " + people[20].Name + " Tester", Run("screen"));
         }
 
         [Fact]
