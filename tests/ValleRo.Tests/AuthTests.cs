@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using System.Threading;
 using ValleRo.Host;
 using Xunit;
 
@@ -20,31 +19,7 @@ namespace ValleRo.Tests
             Environment.SetEnvironmentVariable("VALLERO_SOCIAL_ACCOUNT", null);
         }
 
-        static new string Unique(string name) => name + "." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-
         static string UniqueMobile() => "55" + new Random().Next(10000000, 99999999);
-
-        /// <summary>The last line of the server's console that matches, waiting briefly for it to arrive.</summary>
-        string Logged(string pattern)
-        {
-            for (int i = 0; i < 50; i++)
-            {
-                lock (Server.Log)
-                {
-                    var hit = Server.Log.LastOrDefault(l => Regex.IsMatch(l, pattern));
-                    if (hit != null) return Regex.Match(hit, pattern).Groups[1].Value;
-                }
-                Thread.Sleep(100);
-            }
-            throw new InvalidOperationException("not logged: " + pattern);
-        }
-
-        string Pin(string mobile) => Logged(@"\[sms\] to \+1" + mobile + @": Your Veib PIN is (\d{4})");
-
-        static string[] TypeCode(string code) => new[]
-        {
-            "type txtFirst " + code[0], "type txtSecond " + code[1], "type txtThird " + code[2], "type txtFourth " + code[3]
-        };
 
         /// <summary>Closes the app and starts it again, with the same stored settings or none (a new install); returns the first screen.</summary>
         string Restart(bool newInstall = false)
@@ -67,7 +42,6 @@ namespace ValleRo.Tests
             Dispose();
         }
 
-        /// <summary>The user token the app keeps for its next start ("" when signed out).</summary>
         string Again(params string[] lines) => string.Concat(lines.Select(l => again.Run(l) + "\n"));
 
         string[] FillSignUp(string email, string mobile, string password = "abc123", string confirm = null) => new[]
@@ -141,7 +115,8 @@ namespace ValleRo.Tests
         [Fact]
         public void Sign_up_with_email_and_the_texted_pin_makes_the_account_and_goes_through_the_terms_to_onboarding()
         {
-            var (email, mobile) = (Unique("sue"), UniqueMobile());
+            var email = Unique("sue.") + "@example.com";
+            var mobile = UniqueMobile();
             Start();
             var otp = Run(new[] { "tap Sign Up", "tap \"Sign up with Email\"" }.Concat(FillSignUp(email, mobile)).Append("screen").ToArray());
             Assert.Contains("== OTPPage", otp);
@@ -154,7 +129,8 @@ namespace ValleRo.Tests
         [Fact]
         public void A_wrong_pin_is_refused_and_resend_texts_a_new_one_that_works()
         {
-            var (email, mobile) = (Unique("pia"), UniqueMobile());
+            var email = Unique("pia.") + "@example.com";
+            var mobile = UniqueMobile();
             Start();
             Run(new[] { "tap Sign Up", "tap \"Sign up with Email\"" }.Concat(FillSignUp(email, mobile)).ToArray());
             var first = Pin(mobile);
@@ -182,7 +158,7 @@ namespace ValleRo.Tests
         {
             Start();
             Run("tap Sign Up", "tap \"Sign up with Email\"");
-            Assert.Contains("ALERT Alert: Invalid Mobile No.", Run(FillSignUp(Unique("val"), "12345")));
+            Assert.Contains("ALERT Alert: Invalid Mobile No.", Run(FillSignUp(Unique("val.") + "@example.com", "12345")));
             Assert.Contains("ALERT Alert: Password should be alphanumeric",
                 Run("answer OK", "type entry " + UniqueMobile(), "type Password abcdefg", "type \"Confirm Password\" abcdefg", "tap \"Sign Up\""));
             Assert.Contains("ALERT Oops!: Password and Confirm Password does not match",
@@ -222,7 +198,7 @@ namespace ValleRo.Tests
         public void Forgot_password_for_an_unknown_email_shows_the_servers_reason()
         {
             Start();
-            var text = Run("tap Sign In", "tap \"Forgot Password?\"", "type \"Registered Email\" " + Unique("nobody"), "tap Submit");
+            var text = Run("tap Sign In", "tap \"Forgot Password?\"", "type \"Registered Email\" " + Unique("nobody.") + "@example.com", "tap Submit");
             Assert.Contains("ALERT Alert: No account is registered with this email.", text);
         }
 
@@ -282,13 +258,7 @@ namespace ValleRo.Tests
             Start();
             Run("tap Profile", "tap Settings");
             // The session ends on the server (e.g. signed out on another device).
-            var token = StoredToken();
-            using (var client = new System.Net.Http.HttpClient())
-            {
-                var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Put, Server.Url + "/api/signout/");
-                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-                client.SendAsync(request).Wait();
-            }
+            Api("PUT", "/api/signout/", null, StoredToken());
             Assert.Contains("== StartPage", Run("tap Notifications", "screen"));
             Assert.Equal("", StoredToken());
             Assert.Contains("== StartPage", Restart());

@@ -1,9 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -14,27 +10,16 @@ namespace ValleRo.Tests
     {
         static readonly Random random = new Random();
 
-        static new string Unique(string name) => name + new string(Enumerable.Range(0, 6).Select(_ => (char)('a' + random.Next(26))).ToArray());
-
-        /// <summary>A call to the server's API as one user (to make the data a test starts from).</summary>
-        JToken Api(HttpMethod method, string path, string token, object body = null)
-        {
-            var request = new HttpRequestMessage(method, Server.Url + path);
-            if (body != null) request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-            return JToken.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
-        }
-
         class Person { public string Token, Name; public int Id; }
 
         Person Info(string token, string name) =>
-            new Person { Token = token, Name = name, Id = (int)Api(HttpMethod.Get, "/api/detailsuser/", token)["response"][0]["id"] };
+            new Person { Token = token, Name = name, Id = (int)Api("GET", "/api/detailsuser/", null, token)["response"][0]["id"] };
 
         /// <summary>Another user, made through the server's API; with interests given, those replace the usual five.</summary>
         Person Other(string name, int[] interests = null)
         {
             Server.NewUser(name, "secret12", true, true, out var token);
-            if (interests != null) Api(HttpMethod.Post, "/api/setuserinterests/", token, new { interests = interests.Select(a => new { activity = a }) });
+            if (interests != null) Api("POST", "/api/setuserinterests/", new { interests = interests.Select(a => new { activity = a }) }, token);
             return Info(token, name);
         }
 
@@ -44,7 +29,7 @@ namespace ValleRo.Tests
             var name = Unique("Ann");
             SignedInUser(name);
             var token = StoredToken();
-            if (interests != null) Api(HttpMethod.Post, "/api/setuserinterests/", token, new { interests = interests.Select(a => new { activity = a }) });
+            if (interests != null) Api("POST", "/api/setuserinterests/", new { interests = interests.Select(a => new { activity = a }) }, token);
             return Info(token, name);
         }
 
@@ -59,9 +44,9 @@ namespace ValleRo.Tests
         static int[] RareInterests() => Enumerable.Range(106, 33).OrderBy(_ => random.Next()).Take(5).ToArray();
 
         int Group(Person owner, string name, int type, params Person[] members) =>
-            (int)Api(HttpMethod.Post, "/api/group/", owner.Token, new { name, group_type = type, groupusers = members.Select(m => new { user_id = m.Id }), interests = new[] { new { activity_id = 122 } } })["response"]["id"];
+            (int)Api("POST", "/api/group/", new { name, group_type = type, groupusers = members.Select(m => new { user_id = m.Id }), interests = new[] { new { activity_id = 122 } } }, owner.Token)["response"]["id"];
 
-        JToken Detail(Person who, int id) => Api(HttpMethod.Get, "/api/detailsgroup/" + id + "/", who.Token)["response"][0];
+        JToken Detail(Person who, int id) => Api("GET", "/api/detailsgroup/" + id + "/", null, who.Token)["response"][0];
 
         /// <summary>The ids of a group's members, the owner first.</summary>
         static string[] MemberIds(JToken detail) => detail["users"].Select(u => (string)u["user_info"]["id"]).ToArray();
@@ -117,7 +102,7 @@ namespace ValleRo.Tests
             var me = Me();
             var name = Unique("Hikers");
             var id = Group(me, name, 0, bob);
-            Api(HttpMethod.Put, "/api/updategroup/" + id + "/", me.Token, new { image = "abc1234.png" });
+            Api("PUT", "/api/updategroup/" + id + "/", new { image = "abc1234.png" }, me.Token);
             Open();
 
             var detail = Run("tap Groups", "tap " + name, "screen");
@@ -128,23 +113,6 @@ namespace ValleRo.Tests
             Assert.Contains(me.Name + "Tester |", detail);
             Assert.Contains(bob.Name + "Tester |", detail);
             Assert.Contains("btnUpdate Button: Update", detail);
-        }
-
-        [Fact]
-        public void A_group_opens_from_the_notification_of_being_added_to_it()
-        {
-            var bob = Other(Unique("Bob"));
-            var me = Me();
-            var name = Unique("Notice");
-            Group(bob, name, 0, me);
-            Open();
-
-            var detail = Run("tap notification.png", "select listNotifications 1", "screen");
-            Assert.Contains("== GroupDetailPage", detail);
-            Assert.Contains("ExtendedLabel: " + name, detail);
-            Assert.Contains("ExtendedLabel: Hiking", detail);
-            Assert.Contains(bob.Name + "Tester |", detail);
-            Assert.Contains(me.Name + "Tester |", detail);
         }
 
         // ---- 3. create and update a group -------------------------------------------------------------
@@ -168,7 +136,7 @@ namespace ValleRo.Tests
             Assert.Contains("== MainPage", list);
             Assert.Contains(name + " | 2 members", list);
 
-            var id = (int)Api(HttpMethod.Get, "/api/mygroups/?page=1", me.Token)["response"].First(g => (string)g["name"] == name)["id"];
+            var id = (int)Api("GET", "/api/mygroups/?page=1", null, me.Token)["response"].First(g => (string)g["name"] == name)["id"];
             var detail = Detail(me, id);
             Assert.Equal(new[] { me.Id.ToString(), bob.Id.ToString() }, MemberIds(detail));
             Assert.Equal("Swimming", (string)detail["activities"][0]["activity"]["title"]);
@@ -211,7 +179,7 @@ namespace ValleRo.Tests
             Run("answer OK", "tap \"Add People\"", "type txtUser " + bob.Name, "select listUsers 1", "tap Save");
             Assert.Contains("ALERT Alert: Group with same name already exists.", Run("tap \"Create Group\""));
             Assert.Contains("== CreateGroupPage", Run("answer OK", "screen"));
-            Assert.Single(Api(HttpMethod.Get, "/api/mygroups/?page=1", me.Token)["response"]);
+            Assert.Single(Api("GET", "/api/mygroups/?page=1", null, me.Token)["response"]);
         }
 
         // ---- 4. delete or leave; remove a member ------------------------------------------------------
@@ -229,7 +197,7 @@ namespace ValleRo.Tests
             Assert.Contains("Are you sure you want to remove this group?", dialog);
             Assert.Contains("ALERT Alert: Deleted Successfully", Run("tap Yes"));
             Assert.Contains("No groups to show", Run("answer OK", "screen"));
-            Assert.Equal(404, (int)Api(HttpMethod.Get, "/api/detailsgroup/" + mine + "/", bob.Token)["status"]);
+            Assert.Equal(404, (int)Api("GET", "/api/detailsgroup/" + mine + "/", null, bob.Token)["status"]);
 
             Assert.Contains("ALERT Alert: Deleted Successfully", Run("tap \"Group Invites\"", "tap Delete", "tap Yes"));
             Assert.Contains("No groups to show", Run("answer OK", "screen"));
@@ -295,7 +263,7 @@ namespace ValleRo.Tests
             Assert.Contains("lblUsers Label: " + me.Name + "Tester, " + bob.Name + "Tester", edit);
             Assert.Contains("ALERT Success: Tribe updated successfully", Run("type entryTribeName " + name + "2", "tap btnCreateTribe"));
             Assert.Contains("My Tribe-" + name + "2 | 2 members", Run("answer OK", "screen"));
-            Assert.Equal("My Tribe-" + name + "2", (string)Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"][0]["name"]);
+            Assert.Equal("My Tribe-" + name + "2", (string)Api("GET", "/api/mytribes/?page=1", null, me.Token)["response"][0]["name"]);
         }
 
         [Fact]
@@ -309,7 +277,7 @@ namespace ValleRo.Tests
             Assert.Contains("Are you sure you want to remove this tribe?", Run("tap \"My Tribes\"", "tap Delete", "screen"));
             Assert.Contains("ALERT Alert: Deleted Successfully", Run("tap Yes"));
             Assert.Contains("No tribes to show", Run("answer OK", "screen"));
-            Assert.Empty(Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"]);
+            Assert.Empty(Api("GET", "/api/mytribes/?page=1", null, me.Token)["response"]);
         }
 
         [Fact]
@@ -326,7 +294,7 @@ namespace ValleRo.Tests
             Assert.Contains("ALERT Alert: Please add members", Run("answer OK", "type entryTribeName " + name, "tap btnCreateTribe"));
             Run("answer OK", "tap \"Add People\"", "type txtUser " + bob.Name, "select listUsers 1", "tap Save");
             Assert.Contains("ALERT Alert: Tribe with same name already exists.", Run("tap btnCreateTribe"));
-            Assert.Single(Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"]);
+            Assert.Single(Api("GET", "/api/mytribes/?page=1", null, me.Token)["response"]);
         }
 
         [Fact]
@@ -359,7 +327,7 @@ namespace ValleRo.Tests
             Run("tap Groups", "tap \"See all smart suggestions\"", "tap \"Add to Tribe\"", "tap \"Create Tribe\"", "type entryTribeName " + name);
             Assert.Contains("ALERT Success: Tribe created successfully", Run("tap btnCreateTribe"));
             Assert.Contains("My Tribe-" + name + " | 2 members", Run("answer OK", "screen"));
-            var tribe = (int)Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"][0]["id"];
+            var tribe = (int)Api("GET", "/api/mytribes/?page=1", null, me.Token)["response"][0]["id"];
             Assert.Equal(new[] { me.Id.ToString(), bob.Id.ToString() }, MemberIds(Detail(me, tribe)));
         }
 

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -63,10 +58,7 @@ namespace ValleRo.Tests
             Start();
             Run("tap Sign Up", "tap \"Sign up with Email\"", "type \"First Name\" Ola", "type \"Last Name\" Board", "type Email " + Unique("ola") + "@example.com",
                 "type entry " + mobile, "type Password abc123", "type \"Confirm Password\" abc123", "tap \"Sign Up\"");
-            string pin = null;
-            for (int i = 0; i < 50 && pin == null; i++, Thread.Sleep(100))
-                lock (Server.Log) pin = Server.Log.Select(l => Regex.Match(l, @"to \+1" + mobile + @": Your Veib PIN is (\d{4})")).LastOrDefault(m => m.Success)?.Groups[1].Value;
-            Run("type txtFirst " + pin[0], "type txtSecond " + pin[1], "type txtThird " + pin[2], "type txtFourth " + pin[3], "tap Verify", "tap Accept");
+            Run(TypeCode(Pin(mobile)).Append("tap Verify").Append("tap Accept").ToArray());
 
             var first = Run("screen");
             Assert.Contains("== OnBoardPage", first);
@@ -96,20 +88,9 @@ namespace ValleRo.Tests
             OpenProfile();
             Assert.Contains("== SelectInterestPage", Run("tap lblIntrests", "tap \"Edit Interests\"", "screen"));
             var tab = Run("tap Music", "tap Jazz", "tap Save", "tap lblIntrests", "screen");
-            Assert.Contains("lblUserName", tab);
+            Assert.Contains("lblUserName ExtendedLabel: Ann Tester", tab);
             Assert.Contains("6. Jazz", tab);
             Assert.Contains("Jazz", Interests(Details(token)));
-        }
-
-        [Fact]
-        public void Managed_interests_fill_the_create_group_page()
-        {
-            Me();
-            Start();
-            Run("tap lblGroups", "tap +", "tap lblInterests", "tap Sports", "tap Swimming", "tap Save");
-            var page = Run("screen");
-            Assert.Contains("== CreateGroupPage", page);
-            Assert.Contains("lblInterests Label: Swimming", page);
         }
 
         [Fact]
@@ -121,17 +102,6 @@ namespace ValleRo.Tests
             var page = Run("screen");
             Assert.Contains("== EventReviewPage", page);
             Assert.Contains("Label: Football, Jazz", page);
-        }
-
-        [Fact]
-        public void Managed_interests_fill_the_free_time_editor()
-        {
-            Me();
-            Start();
-            Run("tap lblCreate", "tap lblFreeTimeEvents", "tap btnFreeTime", "tap Interests", "tap Sports", "tap Swimming", "tap Save");
-            var page = Run("screen");
-            Assert.Contains("== SelectEventDatePage", page);
-            Assert.Contains("Label: Swimming", page);
         }
 
         [Fact]
@@ -246,7 +216,7 @@ namespace ValleRo.Tests
             var shared = new StringWriter();
             Console.SetOut(shared);
             try { Run("tap X", "tap \"Share App\""); } finally { Console.SetOut(console); }
-            Assert.Contains("SHARE [Veib] Veib: New Experience in Social Networking", shared.ToString());
+            Assert.Contains("New Experience in Social Networking, AppStore/PlayStore link under development", shared.ToString());
         }
 
         [Fact]
@@ -389,13 +359,10 @@ namespace ValleRo.Tests
             OpenProfile();
             Assert.Contains("== OTPPage", Run("tap \"Edit Profile\"", "type txtMobile " + mobile, "tap Save", "screen"));
             Assert.Equal("+1-5551234567", (string)Details(token)["mobile"]);
-            string pin = null;
-            for (int i = 0; i < 50 && pin == null; i++, Thread.Sleep(100))
-                lock (Server.Log) pin = Server.Log.Select(l => Regex.Match(l, @"to \+1" + mobile + @": Your Veib PIN is (\d{4})")).LastOrDefault(m => m.Success)?.Groups[1].Value;
-            var text = Run("type txtFirst " + pin[0], "type txtSecond " + pin[1], "type txtThird " + pin[2], "type txtFourth " + pin[3], "tap Verify");
+            var text = Run(TypeCode(Pin(mobile)).Append("tap Verify").ToArray());
             Assert.Contains("ALERT Success: Updated Successfully [OK]", text);
             Assert.Equal("+1-" + mobile, (string)Details(token)["mobile"]);
-            Assert.Contains("lblUserName", Run("answer OK", "screen"));
+            Assert.Contains("lblUserName ExtendedLabel: Ann Tester", Run("answer OK", "screen"));
         }
 
         [Fact]

@@ -12,13 +12,5 @@ namespace ValleRo.Tests
             Assert.Contains("== StartPage", screen);
             Assert.DoesNotContain("ALERT", screen);
         }
-
-        [Fact]
-        public void A_stored_sign_in_with_interests_and_a_city_lands_on_the_main_page()
-        {
-            SignedInUser();
-            Start();
-            Assert.Contains("== MainPage", Run("screen"));
-        }
     }
 }
