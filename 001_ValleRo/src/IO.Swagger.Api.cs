@@ -139,7 +139,7 @@ namespace IO.Swagger.Api
             bool all = true;
             foreach (var id in body.favourites ?? new List<int>())
                 all &= await ApiCalls.CancelGroupAsync(ApiClient, id) != string.Empty;
-            return new ApiResponse<object>(all ? HttpStatusCode.OK : HttpStatusCode.PartialContent, null);
+            return new ApiResponse<object>(all ? HttpStatusCode.OK : HttpStatusCode.PartialContent);
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace IO.Swagger.Api
         {
             var reply = await client.CallAsync<ResponseWrapper>(method, path, data);
             bool ok = reply != null && reply.Status == 200 && reply.Response != null;
-            return new ApiResponse<object>(ok ? HttpStatusCode.OK : HttpStatusCode.PartialContent, reply != null ? reply.Response : null);
+            return new ApiResponse<object>(ok ? HttpStatusCode.OK : HttpStatusCode.PartialContent);
         }
 
         internal static async Task<string> CancelGroupAsync(ApiClient client, int? id)

@@ -13,14 +13,12 @@ namespace IO.Swagger.Client
     /// </summary>
     public class ApiResponse<T>
     {
-        public ApiResponse(HttpStatusCode statusCode, T data)
+        public ApiResponse(HttpStatusCode statusCode)
         {
             StatusCode = statusCode;
-            Data = data;
         }
 
         public HttpStatusCode StatusCode { get; private set; }
-        public T Data { get; private set; }
     }
 
     public class Configuration

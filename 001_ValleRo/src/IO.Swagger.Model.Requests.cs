@@ -53,7 +53,6 @@ namespace IO.Swagger.Model
             this.CommentText = CommentText;
             this.Comment = Comment;
             this.UserId = UserId;
-            this.GroupId = GroupId;
         }
 
         [DataMember(Name = "name", EmitDefaultValue = false)]
@@ -145,12 +144,6 @@ namespace IO.Swagger.Model
 
         [DataMember(Name = "user_id", EmitDefaultValue = false)]
         public int? UserId { get; set; }
-
-        /// <summary>
-        /// The 31st constructor slot; no caller sets it.
-        /// </summary>
-        [DataMember(Name = "group_id", EmitDefaultValue = false)]
-        public int? GroupId { get; set; }
     }
 
     [DataContract]

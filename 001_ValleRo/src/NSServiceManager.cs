@@ -13,8 +13,7 @@ namespace NSServiceManager
     /// </summary>
     public enum HeaderItemType
     {
-        Body,
-        Header
+        Body
     }
 
     public class RequestHeaderItem

@@ -13,10 +13,6 @@ namespace ValleRo
         public string brand { get; set; }
         public string request_id { get; set; }
         public string code { get; set; }
-        /// <summary>
-        /// Control command ("cancel" or "trigger_next_event").
-        /// </summary>
-        public string cmd { get; set; }
 
         /// <summary>
         /// Reply of verify/json.
@@ -25,7 +21,6 @@ namespace ValleRo
         {
             public string request_id { get; set; }
             public int status { get; set; }
-            public string error_text { get; set; }
         }
 
         /// <summary>
@@ -33,20 +28,14 @@ namespace ValleRo
         /// </summary>
         public class RequestValidationresponse
         {
-            public string request_id { get; set; }
-            public string event_id { get; set; }
             public int status { get; set; }
-            public string error_text { get; set; }
         }
 
         /// <summary>
-        /// Reply of verify/search/json; status is a word here ("IN PROGRESS", "SUCCESS", ...).
+        /// Reply of verify/search/json.
         /// </summary>
         public class RequestStatusResponse
         {
-            public string request_id { get; set; }
-            public string status { get; set; }
-            public string error_text { get; set; }
         }
 
         /// <summary>
@@ -54,9 +43,6 @@ namespace ValleRo
         /// </summary>
         public class RequestControlResponse
         {
-            public int status { get; set; }
-            public string command { get; set; }
-            public string error_text { get; set; }
         }
     }
 }

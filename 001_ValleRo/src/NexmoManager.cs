@@ -61,8 +61,7 @@ namespace ValleRo
             {
                 { "api_key", nexmo.api_key },
                 { "api_secret", nexmo.api_secret },
-                { "request_id", nexmo.request_id },
-                { "cmd", nexmo.cmd }
+                { "request_id", nexmo.request_id }
             });
         }
 

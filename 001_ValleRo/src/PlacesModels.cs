@@ -8,19 +8,16 @@ namespace ValleRo
     public class PlacesWrapper
     {
         public List<Prediction> predictions { get; set; }
-        public string status { get; set; }
 
         public class Prediction
         {
             public string description { get; set; }
             public string place_id { get; set; }
             public List<Term> terms { get; set; }
-            public List<string> types { get; set; }
         }
 
         public class Term
         {
-            public int offset { get; set; }
             public string value { get; set; }
         }
     }
@@ -30,18 +27,6 @@ namespace ValleRo
     /// </summary>
     public class PlaceDetailWrapper
     {
-        public List<object> html_attributions { get; set; }
-        public Result result { get; set; }
-        public string status { get; set; }
-
-        public class Result
-        {
-            public string place_id { get; set; }
-            public string name { get; set; }
-            public string formatted_address { get; set; }
-            public string vicinity { get; set; }
-            public List<GeocodeDetailWrapper.AddressComponent> address_components { get; set; }
-        }
     }
 
     /// <summary>
@@ -50,14 +35,10 @@ namespace ValleRo
     public class GeocodeDetailWrapper
     {
         public List<Result> results { get; set; }
-        public string status { get; set; }
 
         public class Result
         {
             public List<AddressComponent> address_components { get; set; }
-            public string formatted_address { get; set; }
-            public string place_id { get; set; }
-            public List<string> types { get; set; }
         }
 
         public class AddressComponent

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace ValleRo
 {
@@ -15,23 +14,15 @@ namespace ValleRo
 
         string UserInterests { get; set; }
 
-        // The message and the user these pieces set; no view shows them.
-        string UserMessage { get; set; }
-        string UserMessageImage { get; set; }
-        string UserName { get; set; }
-        string UserLocation { get; set; }
-
+        // No view shows the message these pieces set.
         void SetUserMessage(string message, string image)
         {
-            UserMessage = message;
-            UserMessageImage = image;
         }
 
+        // Of the user these pieces set, only the image is read again (by the profile's save).
         void SetUser(string image, string firstname, string lastname, string city, string state, string country, int? smartBuddies)
         {
             userImage = image;
-            UserName = firstname + " " + lastname;
-            UserLocation = string.Join(", ", new[] { city, state, country }.Where(part => !string.IsNullOrEmpty(part)));
         }
     }
 }

@@ -6,9 +6,5 @@ namespace ValleRo
     public class Token
     {
         public string access_token { get; set; }
-        public string token_type { get; set; }
-        public int expires_in { get; set; }
-        public string refresh_token { get; set; }
-        public string scope { get; set; }
     }
 }
