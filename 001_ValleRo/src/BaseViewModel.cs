@@ -15,7 +15,8 @@ namespace ValleRo
 
         protected void OnPropertyChanged(string propertyName)
         {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
 
         bool isLoading;
@@ -47,7 +48,12 @@ namespace ValleRo
         [JsonIgnore]
         public INavigation Navigation
         {
-            get { return Application.Current?.MainPage?.Navigation; }
+            get
+            {
+                if (Application.Current == null || Application.Current.MainPage == null)
+                    return null;
+                return Application.Current.MainPage.Navigation;
+            }
         }
 
         /// <summary>

@@ -9,14 +9,18 @@ namespace ValleRo
     {
         readonly CreateEventViewModel createEventViewModel;
         // The dates and times on opening, put back when the page is closed without Set.
-        readonly (DateTime, TimeSpan, DateTime, TimeSpan) opened;
+        readonly DateTime openedFromDate, openedToDate;
+        readonly TimeSpan openedFromTime, openedToTime;
 
         public EditEventDateTimePage()
         {
             InitializeComponent();
             createEventViewModel = ServiceContainer.Resolve<CreateEventViewModel>();
             BindingContext = createEventViewModel;
-            opened = (createEventViewModel.EventFromDate, createEventViewModel.EventFromTime, createEventViewModel.EventToDate, createEventViewModel.EventToTime);
+            openedFromDate = createEventViewModel.EventFromDate;
+            openedFromTime = createEventViewModel.EventFromTime;
+            openedToDate = createEventViewModel.EventToDate;
+            openedToTime = createEventViewModel.EventToTime;
             // Dates cannot go back before today.
             dtPkrFromDate.MinimumDate = DateTime.Now.Date;
             dtPkrToDate.MinimumDate = DateTime.Now.Date;
@@ -160,7 +164,10 @@ namespace ValleRo
 
         void Cross_Tapped(object sender, EventArgs e)
         {
-            (createEventViewModel.EventFromDate, createEventViewModel.EventFromTime, createEventViewModel.EventToDate, createEventViewModel.EventToTime) = opened;
+            createEventViewModel.EventFromDate = openedFromDate;
+            createEventViewModel.EventFromTime = openedFromTime;
+            createEventViewModel.EventToDate = openedToDate;
+            createEventViewModel.EventToTime = openedToTime;
             Navigation.PopModalAsync();
         }
     }

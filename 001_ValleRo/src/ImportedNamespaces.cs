@@ -3,3 +3,6 @@ namespace ValleRo.Constants { }
 namespace ValleRo.Dependencies { }
 namespace ValleRo.Data.Repositories { }
 namespace ValleRo.CommunicationHelpers { }
+namespace ZENLARIX.RENDATRO.Business.Entities { }
+namespace Services { }
+namespace XamarinForms.Localize { }

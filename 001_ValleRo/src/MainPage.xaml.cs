@@ -324,7 +324,9 @@ namespace ValleRo
 							{
 								// Reuses one date view for the life of the page, so Create keeps
 								// its state between visits.
-								this.TabPageGesture(this.selectEventDateView = this.selectEventDateView ?? new SelectEventDateView(), this.createActiveImage, this.createInActiveImage, this.lblCreate, this.CreateBox);
+								if (this.selectEventDateView == null)
+									this.selectEventDateView = new SelectEventDateView();
+								this.TabPageGesture(this.selectEventDateView, this.createActiveImage, this.createInActiveImage, this.lblCreate, this.CreateBox);
 							}
 							App.CurrentActivePageName = view.ActivePage;
 							this.CurrentActivePage = view.ActivePage;
@@ -350,7 +352,9 @@ namespace ValleRo
 							{
 								// tribesView is null if the page was built with the Create,
 								// Profile or Groups tab; it is built on the first visit then.
-								this.TabPageGesture(this.tribesView = this.tribesView ?? new TribesView(), this.myTribesActiveImage, this.myTribesInActiveImage, this.lblTribes, this.TribesBox);
+								if (this.tribesView == null)
+									this.tribesView = new TribesView();
+								this.TabPageGesture(this.tribesView, this.myTribesActiveImage, this.myTribesInActiveImage, this.lblTribes, this.TribesBox);
 							}
 
 							var pageName = ActivePage.Tribes;
@@ -362,7 +366,9 @@ namespace ValleRo
 							{
 								// profileView is null if the page was built with the Create,
 								// Groups or Tribes tab; it is built on the first visit then.
-								this.TabPageGesture(this.profileView = this.profileView ?? new ProfileView(), this.profileActiveImage, this.profileInActiveImage, this.lblProfile, this.ProfileBox);
+								if (this.profileView == null)
+									this.profileView = new ProfileView();
+								this.TabPageGesture(this.profileView, this.profileActiveImage, this.profileInActiveImage, this.lblProfile, this.ProfileBox);
 							}
 							App.CurrentActivePageName = view.ActivePage;
 							this.CurrentActivePage = view.ActivePage;

@@ -44,7 +44,14 @@ namespace ValleRo
         /// </summary>
         public static INavigation Navigation
         {
-            get { return navigation ?? Application.Current?.MainPage?.Navigation; }
+            get
+            {
+                if (navigation != null)
+                    return navigation;
+                if (Application.Current == null || Application.Current.MainPage == null)
+                    return null;
+                return Application.Current.MainPage.Navigation;
+            }
             set { navigation = value; }
         }
 
@@ -92,7 +99,7 @@ namespace ValleRo
                 return fallback;
             if (name.Contains("://") || bundledImages.Contains(name))
                 return name;
-            var details = App.AWSCurrentDetails?.response;
+            var details = App.AWSCurrentDetails == null ? null : App.AWSCurrentDetails.response;
             if (details == null || string.IsNullOrEmpty(details.s3_host) || details.images_path == null)
                 return name;
             var host = details.s3_host.TrimEnd('/');

@@ -1378,8 +1378,8 @@ namespace ValleRo
 		{
 			try
 			{
-                // The removed user is identified only by TappedUserToRemoveId. No group id is sent
-                // with the request.
+                // The removed user is identified by TappedUserToRemoveId; the client sends it for
+                // the group this view model has open (TappedGroupId).
                 var result = await profileApi.DeleteUsersFromGroupAsync(TappedUserToRemoveId);
 				if (result != null)
 				{

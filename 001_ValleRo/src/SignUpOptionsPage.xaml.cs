@@ -290,7 +290,7 @@ namespace ValleRo
                 // itself, with no refresh token, so that key is read only when it is present
                 // (a missing key would throw here, outside the try).
                 Settings.AccessToken = e.Account.Properties["access_token"];
-                Settings.RefreshToken = e.Account.Properties.TryGetValue("refresh_token", out var refreshToken) ? refreshToken : string.Empty;
+                Settings.RefreshToken = e.Account.Properties.ContainsKey("refresh_token") ? e.Account.Properties["refresh_token"] : string.Empty;
 
                 try
                 {
