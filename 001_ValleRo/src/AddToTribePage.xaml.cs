@@ -78,7 +78,7 @@ namespace ValleRo
                 _tapCount = 1;
                 // Built first: its "Create" set-up empties SelectedUsersList, and the user being added must stay.
                 var addTribePage = new AddTribePage("Create");
-                profileViewModel.SelectedUsersList.Add(new UserInfo() { UserId = selectedUser_Id });
+                profileViewModel.SelectedUsersList.Add(new UserInfo() { UserId = selectedUser_Id, UserName = profileViewModel.ListSuggestedUsers.First(u => u.UserId == selectedUser_Id).UserName });
                 await Navigation.PushModalAsync(addTribePage);
                 _tapCount = 0;
             }

@@ -50,11 +50,11 @@ namespace ValleRo
 			if (this.pageType == "Update")
 			{
 				this.profileViewModel.NewTribeName = string.Empty;
-				// Drops the text before the first '-' and joins the rest without separators; e.g.
-				// "My Tribe-Run-Club" gives "RunClub".
+				// Drops the text before the first '-' and keeps the rest as it is; e.g.
+				// "My Tribe-Run-Club" gives "Run-Club".
 				if (this.profileViewModel.TribeName.Contains("My Tribe-"))
 				{
-					var splitTribeName = this.profileViewModel.TribeName.Split('-');
+					var splitTribeName = this.profileViewModel.TribeName.Split(new char[] { '-' }, 2);
 					for (int i = 0; i < splitTribeName.Length; i++)
 					{
 						if (i >= 1)

@@ -156,6 +156,7 @@ namespace ValleRo
 
             flowlistView.FlowItemTapped += FlowlistView_FlowItemTapped;
 
+            grdUsers.Children.Clear();
             grdUsers.Children.Add(flowlistView, 0, 0);
         }
 

@@ -62,6 +62,7 @@ namespace ValleRo
                 }
 
                 IsLoading = true;
+                this.uniqueImageName = string.Empty;
 
                 var data = new Bodydata()
                 {

@@ -49,6 +49,7 @@ namespace ValleRo
 						try
 						{
 							IsLoading = true;
+							uniqueImageName = string.Empty;
 
 							Bodydata data = new Bodydata(null)
 							{
@@ -109,7 +110,7 @@ namespace ValleRo
 
 							// Image is reassigned here for every path, so on update with no new
 							// picture a value set from tribeImage above is replaced by an empty
-							// string unless uniqueImageName still holds a name.
+							// string when this save uploaded no picture.
 							data.Image = (!string.IsNullOrEmpty(uniqueImageName)) ? uniqueImageName + ".png" : string.Empty;
 
 							if (SessionManager.AccessToken != null)

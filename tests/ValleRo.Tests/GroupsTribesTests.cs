@@ -357,6 +357,7 @@ namespace ValleRo.Tests
             Open();
 
             Run("tap Groups", "tap \"See all smart suggestions\"", "tap \"Add to Tribe\"", "tap \"Create Tribe\"", "type entryTribeName " + name);
+            Assert.Contains("lblUsers Label: " + bob.Name, Run("screen"));
             Assert.Contains("ALERT Success: Tribe created successfully", Run("tap btnCreateTribe"));
             Assert.Contains("My Tribe-" + name + " | 2 members", Run("answer OK", "screen"));
             var tribe = (int)Api(HttpMethod.Get, "/api/mytribes/?page=1", me.Token)["response"][0]["id"];
@@ -394,6 +395,40 @@ namespace ValleRo.Tests
             Assert.Contains("No users found", Run("type txtUser " + Unique("Nobody"), "screen"));
             Assert.Contains("ALERT Alert: Please Select Users", Run("tap Save"));
             Assert.Contains("== AddUserPage", Run("answer OK", "screen"));
+        }
+
+        [Fact]
+        public void A_tribe_edit_keeps_its_name_and_shows_one_list_of_people_and_saves_without_a_new_photo_keep_the_photo()
+        {
+            var bob = Other(Unique("Bob"));
+            var cid = Other(Unique("Cid"));
+            var me = Me();
+            var group = Unique("Hikers");
+            var groupId = Group(me, group, 0, bob);
+            Api("PUT", "/api/updategroup/" + groupId + "/", new { image = "abc1234.png" }, me.Token);
+            var tribe = "My Tribe-Gym-" + Unique("Buddies");
+            var tribeId = Group(me, tribe, 2, bob);
+            Open();
+
+            // The tribe is edited with a new photo and one more member: its name shows with only the prefix taken off,
+            // and the people picked show in one list of tiles.
+            Assert.Contains("entryTribeName Entry: " + tribe.Substring(9), Run("tap \"My Tribes\"", "tap " + tribe, "tap Edit", "screen"));
+            Run("tap lblUsers", "screen", "type txtUser " + cid.Name, "select listUsers 1");
+            Assert.Single(Run("screen").Split('\n'), l => l == "FlowListView");
+            Run("tap Save", "tap Camera", "tap \"Choose from Gallery\"", "tap btnCreateTribe", "answer OK");
+            var tribePhoto = (string)Detail(me, tribeId)["image"];
+            Assert.Equal(tribe, (string)Detail(me, tribeId)["name"]);
+            Assert.Matches("^[0-9a-f]{7}\\.png$", tribePhoto);
+
+            // The group saved after it without a new photo keeps its own.
+            Run("tap Groups", "tap " + group, "tap Update", "tap \"Update Group\"", "answer OK");
+            Assert.Equal("abc1234.png", (string)Detail(me, groupId)["image"]);
+
+            // And the other way round: the group gets a new photo, then the tribe is saved without one.
+            Run("tap " + group, "tap Update", "tap Camera", "tap \"Choose from Gallery\"", "tap \"Update Group\"", "answer OK");
+            Assert.NotEqual("abc1234.png", (string)Detail(me, groupId)["image"]);
+            Run("tap \"My Tribes\"", "tap " + tribe, "tap Edit", "tap btnCreateTribe", "answer OK");
+            Assert.Equal(tribePhoto, (string)Detail(me, tribeId)["image"]);
         }
     }
 }
