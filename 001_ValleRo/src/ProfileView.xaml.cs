@@ -188,8 +188,8 @@ namespace ValleRo
                             iconListView.FlowColumnTemplate = cell;
                             iconListView.FlowItemsSource = createEventViewModel.UserIntrestsList;
                             iconListView.BackgroundColor = Color.FromHex("#EEF5FB");
-                            // Added at row 0, column 0. Earlier lists in that cell are not removed
-                            // here; they are removed only by the empty-result branch.
+                            // Added at row 0, column 0, in place of the list of an earlier load.
+                            grdYourInterests.Children.Clear();
                             grdYourInterests.Children.Add(iconListView, 0, 0);
                         }
                         else
@@ -227,7 +227,7 @@ namespace ValleRo
             if (stack != null)
             {
                 // Interests are reloaded on every tab tap, including the event tabs. Each
-                // successful load with items adds another FlowListView into the same cell of
+                // successful load with items puts a new FlowListView into the same cell of
                 // grdYourInterests.
                 BindUserInterest();
                 profileViewModel.IsStackMessageVisible = false;

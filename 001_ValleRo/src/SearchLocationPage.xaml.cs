@@ -33,8 +33,8 @@ namespace ValleRo
             createEventViewModel = ServiceContainer.Resolve<CreateEventViewModel>();
             profileViewModel = ServiceContainer.Resolve<ProfileViewModel>();
             BindingContext = searchLocationViewModel;
-            // Captured so Cross_Tapped and Cancel_Clicked can restore App.UserLocation after the
-            // item tap handler has overwritten it.
+            // Captured so Cross_Tapped, Cancel_Clicked and "Update Location" can restore
+            // App.UserLocation after the device lookup or the item tap handler has overwritten it.
             previousLocation = App.UserLocation;
             IsEditPage = isEdit;
 
@@ -237,6 +237,7 @@ namespace ValleRo
 					{
 						if (!string.IsNullOrEmpty(entryLocation.Text))
 						{
+							App.UserLocation = previousLocation;
 							await Navigation.PopModalAsync();
 							_tapCount = 0;
 						}

@@ -420,5 +420,19 @@ namespace ValleRo.Tests
             Assert.Contains("== EditProfilePage", Run("answer OK", "screen"));
             Assert.Equal("+1-5551234567", (string)Details(token)["mobile"]);
         }
+
+        [Fact]
+        public void Closing_edit_interests_and_edit_profile_leaves_the_interests_and_the_home_location_as_they_were()
+        {
+            var token = Me();
+            OpenProfile();
+            var tab = Run("tap lblIntrests", "tap \"Edit Interests\"", "tap X", "tap lblIntrests", "screen");
+            Assert.Single(tab.Split('\n'), l => l == "FlowListView");
+            // A place typed but not picked, then Cancel: the device's position the picker looked up is not kept as home.
+            Run("tap \"Edit Profile\"", "tap lblLocation", "type entryLocation Bos", "tap \"Update Location\"", "tap Cancel", "tap Settings", "tap \"Display Email\"");
+            var me = Details(token);
+            Assert.True((bool)me["is_email_display"]);
+            Assert.Equal(new[] { "Austin", "Texas", "United States" }, new[] { (string)me["city"], (string)me["state"], (string)me["country"] });
+        }
     }
 }
