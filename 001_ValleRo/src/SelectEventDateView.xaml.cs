@@ -26,9 +26,9 @@ namespace ValleRo
         /*Constructor class for SelectEventDateView.cs*/
         public SelectEventDateView()
         {
-            // SetDefaultData runs first, so it loads the All Events list and sets the location
-            // text. The create-event check below can then switch to the Recommended tab on top of
-            // that.
+            // SetDefaultData runs first, so it loads the All Events list (unless the page opens
+            // for creating) and sets the location text. The create-event check below can then
+            // switch to the Recommended tab on top of that.
             InitializeComponent();
             tab1 = new Tab1();
             getEventViewModel = ServiceContainer.Resolve<GetEventsViewModel>();
@@ -73,7 +73,7 @@ namespace ValleRo
             eventLists.Clear();
             tabSelected = "allEvents";
             listEvents.IsVisible = true;
-            GetEventsList();
+            if (!App.IsCreateEvent) GetEventsList();
             SetHeadersAndMessages();
             if (!string.IsNullOrEmpty(App.UserLocation))
             {

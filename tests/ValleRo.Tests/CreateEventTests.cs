@@ -289,8 +289,12 @@ namespace ValleRo.Tests
             var group = Unique("Hikers");
             NewGroup(token, group, 0);
             var name = Unique("Hike");
+            var listed = Unique("Listed");
+            NewEvent(token, listed, 3);
             Open();
-            Assert.Contains("lblHeading2 ExtendedLabel: Create Events", Run("tap lblGroups", "tap " + group, "tap \"Create Event\"", "screen"));
+            var form = Run("tap lblGroups", "tap " + group, "tap \"Create Event\"", "wait 3", "screen");
+            Assert.Contains("lblHeading2 ExtendedLabel: Create Events", form);
+            Assert.DoesNotContain(listed, form);
             Run(Form(5));
             Assert.Contains(group + " | 1 members | [x]", Run(LocationAndName(name).Concat(new[] { "screen" }).ToArray()));
             Assert.Contains("ExtendedLabel: " + group, Run("tap Next", "screen"));
