@@ -101,6 +101,9 @@ namespace ValleRo
                 // Replace removes the prefix wherever it appears, and Split turns the remainder
                 // into path segments.
                 var url = uri.ToString().Replace(prefix, string.Empty).Trim().Split('/');
+                // A link without the event id segment opens nothing.
+                if (url.Length <= (Device.OS == TargetPlatform.Android ? 2 : 1))
+                    return;
                 string eventId = Device.OS == TargetPlatform.Android ? url[2] : url[1];
                 StartPage s = new StartPage();
                 App.EventFromCalendarId = eventId;

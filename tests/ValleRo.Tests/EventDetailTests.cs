@@ -403,6 +403,16 @@ namespace ValleRo.Tests
         }
 
         [Fact]
+        public void An_app_link_without_an_event_id_is_ignored()
+        {
+            Me();
+            Start();
+            var screen = Run("link http://www.app.example/Event", "screen");
+            Assert.DoesNotContain("ERROR", screen);
+            Assert.Contains("== MainPage", screen);
+        }
+
+        [Fact]
         public void A_cancelled_event_opened_by_the_main_page_is_not_reopened_on_return()
         {
             var olga = Other("Olga");
