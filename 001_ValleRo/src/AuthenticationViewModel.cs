@@ -951,40 +951,47 @@ namespace ValleRo
                 }
                 else
                 {
-                    var result = await GetAccessToken();
-                    if (!string.IsNullOrEmpty(SessionManager.AccessToken))
+                    try
                     {
-                        ResponseData<ServiceResponse<ForgotPasswordResponse>> responseData =
-                        await userService.ForgotPasswordService(App.ServerUrl + "/api/forgotpassword/", user);
-                        
-                        if (responseData.Success && responseData.ResponseObject.StatusCode == 200)
+                        var result = await GetAccessToken();
+                        if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                         {
-                            userId = responseData.ResponseObject.Data.user;
-                            if (!string.IsNullOrEmpty(responseData.ResponseObject.Data.token))
+                            ResponseData<ServiceResponse<ForgotPasswordResponse>> responseData =
+                            await userService.ForgotPasswordService(App.ServerUrl + "/api/forgotpassword/", user);
+                        
+                            if (responseData.Success && responseData.ResponseObject.StatusCode == 200)
                             {
-                                token = responseData.ResponseObject.Data.token;
+                                userId = responseData.ResponseObject.Data.user;
+                                if (!string.IsNullOrEmpty(responseData.ResponseObject.Data.token))
+                                {
+                                    token = responseData.ResponseObject.Data.token;
+                                }
+                                if (this.IsResendOTP)
+                                {
+                                    await App.Instance.Alert("OTP resent to you.", "Message", "OK");
+                                    this.IsResendOTP = false;
+                                }
+                                else
+                                {
+                                    App.IsPagePush = false;
+                                    App.OTPScreenText = ForgotPasswordEmail;
+                                    await Navigation.PushModalAsync(new OTPPage("Reset"));
+                                }
                             }
-                            if (this.IsResendOTP)
+                            else if (responseData.Success && responseData.ResponseObject.StatusCode == 111)
                             {
-                                await App.Instance.Alert("OTP resent to you.", "Message", "OK");
-                                this.IsResendOTP = false;
+                                await App.Instance.Alert(responseData.ResponseObject.Message.non_field_errors[0], "Alert", "OK");
                             }
                             else
                             {
-                                App.IsPagePush = false;
-                                App.OTPScreenText = ForgotPasswordEmail;
-                                await Navigation.PushModalAsync(new OTPPage("Reset"));
+                                await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
                             }
+                            responseData = null;
                         }
-                        else if (responseData.Success && responseData.ResponseObject.StatusCode == 111)
-                        {
-                            await App.Instance.Alert(responseData.ResponseObject.Message.non_field_errors[0], "Alert", "OK");
-                        }
-                        else
-                        {
-                            await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
-                        }
-                        responseData = null;
+                    }
+                    catch (Exception ex)
+                    {
+                        await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
                     }
                 }
                 user = null;
@@ -1018,6 +1025,7 @@ namespace ValleRo
             catch (Exception ex)
             {
                 IsLoading = false;
+                await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
             }
         }
         /// <summary>
@@ -1180,7 +1188,7 @@ namespace ValleRo
                 if (SessionManager.AccessToken != null)
                 {
                     UpdateUserResponse responseData = await new MainServices().Put<UpdateUserResponse>("/api/updateuser/", body);
-                    if (responseData.status == 200 && responseData.response != null)
+                    if (responseData != null && responseData.status == 200 && responseData.response != null)
                     {
                         IsSwitchActiveVisible = !IsSwitchActiveVisible;
                         IsSwitchInActiveVisible = !IsSwitchInActiveVisible;
@@ -1385,10 +1393,11 @@ namespace ValleRo
             try
             {
                 VerifyingUser verifyingUser;
-                if (otp.Equals(token))
+                // The typed code goes to the server, which checks it against the one it emailed.
+                if (!string.IsNullOrEmpty(otp))
                 {
                     verifyingUser = new VerifyingUser();
-                    verifyingUser.token = token;
+                    verifyingUser.token = otp;
                     verifyingUser.user = userId;
 
                     if (string.IsNullOrEmpty(SessionManager.AccessToken))
@@ -1414,7 +1423,7 @@ namespace ValleRo
                         }
                         else
                         {
-                            await App.Instance.Alert("OTP expired, try again with resend OTP.", "Alert", "OK");
+                            await App.Instance.Alert("Incorrect OTP", "Alert", "OK");
                         }
                     }
                     catch (Exception ex)

@@ -177,7 +177,7 @@ namespace ValleRo
                     code = String.Format("{0}{1}{2}{3}", txtFirst.Text.Trim(), txtSecond.Text.Trim(), txtThird.Text.Trim(), txtFourth.Text.Trim())
                 };
                 var otpResult = await new NexmoManager().ValidatePin(nexmo);
-                // A null result ends the method with no message and leaves both loading flags set.
+                // A null result (no reply) clears both loading flags and shows the generic message.
                 if (otpResult != null)
                 {
                     if (otpResult.status == 0)
@@ -241,6 +241,12 @@ namespace ValleRo
                         profileViewModel.IsLoading = false;
                         await DisplayAlert("Oops!", "Something went wrong, please try again after some time.", "Done");
                     }
+                }
+                else
+                {
+                    authenticationViewModel.IsLoading = false;
+                    profileViewModel.IsLoading = false;
+                    await DisplayAlert("Oops!", "Something went wrong, please try again after some time.", "Done");
                 }
             }
             else

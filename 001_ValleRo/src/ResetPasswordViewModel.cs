@@ -421,6 +421,7 @@ namespace ValleRo
             catch (Exception ex)
             {
                 IsLoading = false;
+                await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
             }
         }
     }

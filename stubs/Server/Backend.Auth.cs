@@ -100,7 +100,7 @@ public static class BackendAuth
             return r.Ok(s.UserDetail(user, s.IssueToken(user.Id), existing));
         }, Auth.Client);
 
-        // The 4-digit code would be emailed; it is printed here (and the app also gets it back).
+        // The 4-digit code would be emailed; it is printed here. The reply leaves it out: /api/verifytoken/ checks the code the user types.
         app.Api("POST", "/api/forgotpassword/", s, r =>
         {
             var u = s.UserByEmail(r.Body.Str("email"));
@@ -114,7 +114,7 @@ public static class BackendAuth
             Console.WriteLine($"[email] to {u.Email}: your ValleRo password reset code is {code.Code}");
             return r.Ok(new
             {
-                id = code.Id, token = code.Code, user = u.Id,
+                id = code.Id, user = u.Id,
                 create_date = Json.Stamp(code.Created), expiration_date = Json.Stamp(code.Expires), update_date = Json.Stamp(code.Updated)
             });
         }, Auth.Client);
