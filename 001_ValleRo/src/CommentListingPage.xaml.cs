@@ -27,8 +27,9 @@ namespace ValleRo
 
             
             // The same loader serves the first page and every later page: each call fetches pageNo
-            // and appends.
-            listComments.LoadMoreCommand = new Command(GetCommentsList);
+            // and appends. A load-more is skipped while a fetch is still running, so the same page
+            // is not fetched and appended twice.
+            listComments.LoadMoreCommand = new Command(GetCommentsList, () => !createEventViewModel.IsLoading);
         }
 
         private void Back_Tapped(object sender, EventArgs e)

@@ -27,10 +27,12 @@ namespace ValleRo
             BindingContext = createEventViewModel;
             GetUsersList();
             // The list asks for more rows through this command, and each call fetches whatever
-            // page pageNo currently holds.
+            // page pageNo currently holds. It is skipped while a fetch is still running, so the same
+            // page is not fetched and appended twice.
             listUsers.LoadMoreCommand = new Command(() =>
             {
-                GetUsersList();
+                if (!createEventViewModel.IsLoading)
+                    GetUsersList();
             });
         }
         void Back_Tapped(object sender, EventArgs e)
@@ -82,7 +84,9 @@ namespace ValleRo
                         });
 
                     }
-                    listUsers.ItemsSource = userList;
+                    // A new list is given each time: the same list again raises no change, so
+                    // the rows of a later page would not show.
+                    listUsers.ItemsSource = new List<UserGoingOnEventDetail>(userList);
                     pageNo = pageNo + 1;
                     createEventViewModel.IsLoading = false;
                 }
