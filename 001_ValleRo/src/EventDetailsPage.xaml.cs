@@ -108,8 +108,8 @@ namespace ValleRo
             catch (Exception ex)
             {
                 // Any exception during load, including a date that fails to parse in the comment
-                // block, signs the user out rather than showing an error.
-                createEventViewModel.SignOut();
+                // block, shows an error; the user stays signed in.
+                await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
             }
         }
          
@@ -330,12 +330,12 @@ namespace ValleRo
             }
         }
 
-        private void SeeAll_Tapped(Object sender, EventArgs e)
+        private async void SeeAll_Tapped(Object sender, EventArgs e)
         {
             if (tapCount < 1)
             {
                 tapCount = 1;
-                this.Navigation.PushModalAsync(new UserListingPage());
+                await this.Navigation.PushModalAsync(new UserListingPage());
                 tapCount = 0;
             }
 
