@@ -400,7 +400,13 @@ namespace ValleRo
 				else if (!isLastValueEmty)
 				{
 					getEventViewModel.IsLoading = true;
+					var requestedType = eventType;
+					var requestedPage = pageNo;
 					var isSuccess = await getEventViewModel.GetEvents(eventType, pageNo);
+					// A tab switch, or another load of the same page that finished first, has moved
+					// eventType or pageNo on meanwhile: this reply is stale and adds nothing.
+					if (requestedType != eventType || requestedPage != pageNo)
+						return;
 					// The first page (pageNo 1) differs from later pages in two ways: items
 					// without an image get the default picture, and a failed load shows the
 					// empty-state message instead of marking the list finished.
@@ -513,7 +519,7 @@ namespace ValleRo
 			catch (Exception ex)
 			{
 				getEventViewModel.IsLoading = false;
-				await App.Instance.Alert("Message", "Oops, too many users trying to connect, Please try again", "OK");
+				await App.Instance.Alert("Oops, too many users trying to connect, Please try again", "Message", "OK");
 			}
 		}
 

@@ -30,7 +30,8 @@ namespace ValleRo
         bool isLastValueEmty;
 
         /// <summary>
-        /// True while a search is running, so edits during that time do not start a second one.
+        /// True while a search is running, so edits during that time do not start a second one;
+        /// the text they leave is searched once it returns.
         /// </summary>
         bool isSearchedValue = false;
 
@@ -68,12 +69,12 @@ namespace ValleRo
         /// </summary>
         /// <param name="sender">Object.</param>
         /// <param name="e">Event arguments.</param>
-        void Back_Tapped(object sender, EventArgs e)
+        async void Back_Tapped(object sender, EventArgs e)
         {
             if (_tapCount < 1)
             {
                 _tapCount = 1;
-                Navigation.PopModalAsync();
+                await Navigation.PopModalAsync();
                 _tapCount = 0;
             }
         }
@@ -134,7 +135,8 @@ namespace ValleRo
 
         /// <summary>
         /// Loads page pageNo for searchvalue. The first page replaces the results; later pages
-        /// append. Every path clears isSearchedValue so typing can start a new search.
+        /// append. Every path but a stale reply's clears isSearchedValue so typing can start a new
+        /// search; a stale reply leaves it to the newer load.
         /// </summary>
         async void GetEventsList()
         {
@@ -145,7 +147,14 @@ namespace ValleRo
                     if (!isLastValueEmty)
                     {
                         getEventViewModel.IsLoading = true;
+                        var requestedValue = searchvalue;
+                        var requestedPage = pageNo;
                         var res = await getEventViewModel.GetSearchEvents(pageNo, searchvalue);
+                        // A new search, or another load of the same page that finished first, has
+                        // moved searchvalue or pageNo on meanwhile: this reply is stale and adds
+                        // nothing.
+                        if (requestedValue != searchvalue || requestedPage != pageNo)
+                            return;
                         // pageNo < 2 marks the first page of the current search.
                         if (res && pageNo < 2)
                         {
@@ -259,11 +268,16 @@ namespace ValleRo
             }
             catch (Exception)
             {
-                // Any failure, including a date that cannot be parsed, clears the loading flag and
-                // lets a new search start; items added before the failure stay in the list.
+                // Any failure, including a date that cannot be parsed, clears the loading flag,
+                // lets a new search start and shows an error; items added before the failure stay
+                // in the list.
                 getEventViewModel.IsLoading = false;
                 isSearchedValue = false;
+                App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
             }
+            // Text typed while the search ran started no search of its own; it is searched now.
+            if (txtUser.Text != searchvalue)
+                EntrySearch_TextChanged(txtUser, new TextChangedEventArgs(searchvalue, txtUser.Text));
         }
 
         /// <summary>
