@@ -2,6 +2,7 @@ using Plugin.Geolocator;
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
 
@@ -65,7 +66,7 @@ namespace ValleRo
                             // One-second timeout; a timeout or other failure ends in the catch
                             // below with the same alert as a denial.
                             var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromMilliseconds(1000));
-                            GetCurrentLocationResult(position.Latitude, position.Longitude);
+                            await GetCurrentLocationResult(position.Latitude, position.Longitude);
                         }
                     }
                     else
@@ -84,7 +85,7 @@ namespace ValleRo
             }
         }
 
-        private async void GetCurrentLocationResult(double lat,double lng)
+        private async Task GetCurrentLocationResult(double lat,double lng)
         {
             // Invariant culture keeps the decimal point a dot whatever the device locale, e.g.
             // 52.5 rather than "52,5".

@@ -321,7 +321,9 @@ namespace ValleRo
             }
             catch (Exception)
             {
-
+                profileViewModel.IsLoading = false;
+                _tapCount = 0;
+                await DisplayAlert("Alert", "Cannot fetch the data now. Please try again after some time", "OK");
             }
         }
 
@@ -375,7 +377,9 @@ namespace ValleRo
             }
             catch (Exception)
             {
-                // ignored
+                profileViewModel.IsLoading = false;
+                _tapCount = 0;
+                await DisplayAlert("Alert", "Cannot fetch the data now. Please try again after some time", "OK");
             }
         }
 

@@ -19,7 +19,7 @@ namespace ValleRo
         readonly IUserService userService;
 
         List<Interest> allInterests;
-        List<SetInterest> selectedInterest;
+        List<SetInterest> selectedInterest = new List<SetInterest>();
 		readonly string pageType;
 		readonly CreateEventViewModel createEventViewModel;
 		readonly ProfileViewModel profileViewModel;
@@ -120,8 +120,9 @@ namespace ValleRo
                         {
                             if (allInterests.Count > 0)
                             {
-                                // Created fresh after each successful load. SetInterest_Clicked
-                                // adds to this list and needs it to exist.
+                                // Created fresh after each successful load, and empty from the
+                                // start, so SetInterest_Clicked can add to it even if no load
+                                // succeeded.
                                 selectedInterest = new List<SetInterest>();
                                 // BindUserInterest is async void and is not awaited, so
                                 // DynamicallyBuildUI runs before the user's own interests have

@@ -605,8 +605,8 @@ namespace ValleRo
                     createEventViewModel.EventName = item.name;
                     createEventViewModel.EventLocation = item.event_location;
                     App.EventLocation = item.city + ", " + item.state + ", " + item.country;
-                    // The summary text is set only when all four date and time parts are present.
-                    // The DateTime.Parse calls below still run even without them.
+                    // The summary text, and the dates and times below, are set only when all four
+                    // date and time parts are present.
                     if (!string.IsNullOrEmpty(item.start_date) && !string.IsNullOrEmpty(item.start_time) && !string.IsNullOrEmpty(item.end_date) && !string.IsNullOrEmpty(item.end_time))
                     {
                         SetEventDate(item.start_date, item.start_time, item.end_date, item.end_time);
@@ -636,11 +636,14 @@ namespace ValleRo
                     var groupLIst = new List<SelectedGroup>();
                     // The start date also seeds MaxRSVPDate. Both are converted to local time
                     // before the date or time part is taken.
-                    createEventViewModel.EventFromDate = DateTime.Parse(item.start_date + " " + item.start_time).ToLocalTime().Date;
-                    createEventViewModel.MaxRSVPDate = DateTime.Parse(item.start_date + " " + item.start_time).ToLocalTime().Date;
-                    createEventViewModel.EventToDate = DateTime.Parse(item.end_date + " " + item.end_time).ToLocalTime().Date;
-                    createEventViewModel.EventFromTime = DateTime.Parse(item.start_date + " " + item.start_time).ToLocalTime().TimeOfDay;
-                    createEventViewModel.EventToTime = DateTime.Parse(item.end_date + " " + item.end_time).ToLocalTime().TimeOfDay;
+                    if (!string.IsNullOrEmpty(item.start_date) && !string.IsNullOrEmpty(item.start_time) && !string.IsNullOrEmpty(item.end_date) && !string.IsNullOrEmpty(item.end_time))
+                    {
+                        createEventViewModel.EventFromDate = DateTime.Parse(item.start_date + " " + item.start_time).ToLocalTime().Date;
+                        createEventViewModel.MaxRSVPDate = DateTime.Parse(item.start_date + " " + item.start_time).ToLocalTime().Date;
+                        createEventViewModel.EventToDate = DateTime.Parse(item.end_date + " " + item.end_time).ToLocalTime().Date;
+                        createEventViewModel.EventFromTime = DateTime.Parse(item.start_date + " " + item.start_time).ToLocalTime().TimeOfDay;
+                        createEventViewModel.EventToTime = DateTime.Parse(item.end_date + " " + item.end_time).ToLocalTime().TimeOfDay;
+                    }
                     createEventViewModel.IsEditableEvent = true;
                     createEventViewModel.IsProfileScreen = true;
                     // SelectedGroupList is replaced only when the event has groups. An event

@@ -31,10 +31,7 @@ namespace ValleRo
                         // the caller starts from. An empty page and a failed call both end in the
                         // else branch and return false.
                         ResponseArrayWrapper eventsResult = await new MainServices().Get<ResponseArrayWrapper>("/api/upcomingevents/?page=" + pageNo);
-                        // eventsResult is dereferenced here before the null check below, so a null
-                        // result throws instead of reaching the 401 branch; the exception reaches
-                        // the caller.
-                        if (eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
+                        if (eventsResult != null && eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
                         {
                             foreach (var item in eventsResult.Response)
                             {
@@ -68,7 +65,7 @@ namespace ValleRo
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
                         ResponseArrayWrapper eventsResult = await new MainServices().Get<ResponseArrayWrapper>("/api/passedevents/?page=" + pageNo);
-                        if (eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
+                        if (eventsResult != null && eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
                         {
                             foreach (var item in eventsResult.Response)
                             {
@@ -99,7 +96,7 @@ namespace ValleRo
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
                         ResponseArrayWrapper eventsResult = await new MainServices().Get<ResponseArrayWrapper>("/api/rsvpupcomingevents/?page=" + pageNo);
-                        if (eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
+                        if (eventsResult != null && eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
                         {
                             foreach (var item in eventsResult.Response)
                             {
@@ -131,7 +128,7 @@ namespace ValleRo
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
                         ResponseArrayWrapper eventsResult = await new MainServices().Get<ResponseArrayWrapper>("/api/rsvppassedevents/?page=" + pageNo);
-                        if (eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
+                        if (eventsResult != null && eventsResult.Status == 200 && eventsResult.Response != null && eventsResult.Response.Count > 0)
                         {
                             foreach (var item in eventsResult.Response)
                             {
@@ -208,7 +205,7 @@ namespace ValleRo
                         this._tapCount = 0;
                         await App.Instance.Alert("Please enter your email", "Alert", "OK");
                     }
-                    else if (!Regex.IsMatch(this.ContactUsEmail.Trim(), "^(?(\")(\".+?(?<!\\\\)\"@)|(([0-9a-z]((\\.(?!\\.))|[-!#\\$%&'\\*\\+/=\\?\\^`\\{\\}\\|~\\w])*)(?<=[0-9a-z])@))(?(\\[)(\\[(\\d{1,3}\\.){3}\\d{1,3}\\])|(([0-9a-z][-\\w]*[0-9a-z]*\\.)+[a-z0-9][\\-a-z0-9]{0,22}[a-z0-9]))$"))
+                    else if (!Regex.IsMatch(this.ContactUsEmail.Trim(), "^(?(\")(\".+?(?<!\\\\)\"@)|(([0-9a-z]((\\.(?!\\.))|[-!#\\$%&'\\*\\+/=\\?\\^`\\{\\}\\|~\\w])*)(?<=[0-9a-z])@))(?(\\[)(\\[(\\d{1,3}\\.){3}\\d{1,3}\\])|(([0-9a-z][-\\w]*[0-9a-z]*\\.)+[a-z0-9][\\-a-z0-9]{0,22}[a-z0-9]))$", RegexOptions.IgnoreCase))
                     {
                         await App.Instance.Alert("Invalid email ID", "Alert", "OK");
                     }

@@ -163,34 +163,41 @@ namespace ValleRo
         /// </summary>
         public async void ConfirmToCancelEvent()
         {
-            Bodydata reqObj = new Bodydata(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
-                null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
-            reqObj.Comment = ReasonToCancelMessage;
-            var p = await new MainServices().Put<ResponseWrapper>("/api/cancelevent/" + TappedEventToCancelId + "/", reqObj);
+            try
+            {
+                Bodydata reqObj = new Bodydata(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+                    null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
+                reqObj.Comment = ReasonToCancelMessage;
+                var p = await new MainServices().Put<ResponseWrapper>("/api/cancelevent/" + TappedEventToCancelId + "/", reqObj);
 
-            ResponseWrapper res = p as ResponseWrapper;
-            if (res != null && res.Status == 200 && res.Response != null)
-            {
-                await App.Instance.Alert("Cancelled Successfully", "Alert", "OK");
-                // After a cancel, the list switches to upcoming own events from page 1. Both lists
-                // are cleared first so the reload does not duplicate entries.
-                templist.Clear(); MyEventsList.Clear();
-                pageType = "MyEvents Upcoming";
-                pageNo = 1;
-                GetEventList();
-                // The reason panel is hidden only on success. After a failure it stays open with
-                // the reason still entered.
-                IsReasonToCancelVisible = false;
-            }
-            else
-            {
-                // A 401 signs the user out, and any other failure only shows an alert.
-                if (res != null && res.Status == 401)
+                ResponseWrapper res = p as ResponseWrapper;
+                if (res != null && res.Status == 200 && res.Response != null)
                 {
-                    SignOut();
+                    await App.Instance.Alert("Cancelled Successfully", "Alert", "OK");
+                    // After a cancel, the list switches to upcoming own events from page 1. Both lists
+                    // are cleared first so the reload does not duplicate entries.
+                    templist.Clear(); MyEventsList.Clear();
+                    pageType = "MyEvents Upcoming";
+                    pageNo = 1;
+                    GetEventList();
+                    // The reason panel is hidden only on success. After a failure it stays open with
+                    // the reason still entered.
+                    IsReasonToCancelVisible = false;
                 }
                 else
-                    await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
+                {
+                    // A 401 signs the user out, and any other failure only shows an alert.
+                    if (res != null && res.Status == 401)
+                    {
+                        SignOut();
+                    }
+                    else
+                        await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
+                }
+            }
+            catch (Exception e)
+            {
+                await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
             }
         }
         /// <summary>

@@ -129,9 +129,9 @@ namespace ValleRo
                     // Upload the image to the server if it has been changed
                     if (App.ImageStream != null && App.ImageStream.CanSeek && App.ImageStream.CanRead && App.ImageStream.Length > 0)
                     {
-                        // Seven characters of a new GUID form the file name, and ".png" is
+                        // A new GUID's 32 hex digits form the file name, and ".png" is
                         // appended when it is sent to the server.
-                        uniqueImageName = Guid.NewGuid().ToString().Substring(0, 7);
+                        uniqueImageName = Guid.NewGuid().ToString("N");
                         await new AWSServices().UploadAWSFile(App.ImageStream, App.AWSCurrentDetails.response.images_path.user_profile, uniqueImageName);
                         newDataUserProcessed.Image = !string.IsNullOrEmpty(uniqueImageName) ? uniqueImageName + ".png" : string.Empty;
                     }
@@ -170,8 +170,8 @@ namespace ValleRo
                             userImage = result.Response.Image;
                             createEventViewModel.UserImage = PageHelper.GetUserImage(userImage);
                             // The location is stored only when the user supplied one; otherwise
-                            // the saved location is cleared.
-                            App.UserLocation = !string.IsNullOrEmpty(UpdatedUserLocation) ? UpdatedUserLocation : string.Empty;
+                            // the saved location is kept.
+                            App.UserLocation = !string.IsNullOrEmpty(UpdatedUserLocation) ? UpdatedUserLocation : App.UserLocation;
                             IsLoading = false;
                         }
                         else if (result != null && result.Status == 401)
@@ -194,6 +194,7 @@ namespace ValleRo
                 catch (Exception e)
                 {
                     IsLoading = false;
+                    await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
                 }
             }
 

@@ -291,10 +291,10 @@ namespace ValleRo
             {
 				entryLocation.Unfocus();
 				searchLocationViewModel.ResultModel = (SearchResultModel)lstPlaces.SelectedItem;
-				if (pageType == "Event")
+				if (btnConfirm.Text == "Next" || btnConfirm.Text == "Set")
 				{
-					// Name and Vicinity are joined with no separator. In event mode only
-					// App.EventLocation is written.
+					// Name and Vicinity are joined with no separator. In event mode (any type the
+					// constructor does not name) only App.EventLocation is written.
 					entryLocation.Text = App.EventLocation = searchLocationViewModel.ResultModel.Name + 
                                          searchLocationViewModel.ResultModel.Vicinity;
 				}

@@ -10,6 +10,7 @@ using ModernHttpClient;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Globalization;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
@@ -118,7 +119,7 @@ namespace ValleRo
 
 		}
 
-		async void GetCurrentLocationResult(double lat, double lng, bool isEventType)
+		async Task GetCurrentLocationResult(double lat, double lng, bool isEventType)
 		{
 			// Coordinates are formatted with the invariant culture so the decimal separator is
 			// always a dot, e.g. 12.5 and not "12,5" on a comma-decimal device.
@@ -207,9 +208,9 @@ namespace ValleRo
 			}
 			catch (Exception ex)
 			{
-				// Any exception while saving still opens the main screen, just as a successful
-				// save does.
-				Application.Current.MainPage = new NavigationPage(new MainPage());
+				// A failed save keeps the page open, as the failure branches above do.
+				IsLoading = false;
+				await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
 			}
 		}
 
@@ -286,9 +287,9 @@ namespace ValleRo
 						// the catch below and shows the generic alert.
 						var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromMilliseconds(1000));
 
-						// This call is not awaited, so IsLoading is reset before Location is
-						// filled in, and any geocoding exception is not caught here.
-						GetCurrentLocationResult(position.Latitude, position.Longitude, isEventType);
+						// Awaited, so IsLoading stays on until Location is filled in, and a
+						// geocoding exception ends in the catch below.
+						await GetCurrentLocationResult(position.Latitude, position.Longitude, isEventType);
 
 					}
 					else

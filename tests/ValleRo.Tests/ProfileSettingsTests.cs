@@ -240,6 +240,7 @@ namespace ValleRo.Tests
             Assert.Contains("ALERT Alert: Please enter your email [OK]", Run("tap Send"));
             Assert.Contains("ALERT Alert: Invalid email ID [OK]", Run("answer OK", "type Email ann@", "tap Send"));
             Assert.Contains("ALERT Alert: Please enter message [OK]", Run("answer OK", "type Email ann@example.com", "tap Send"));
+            Assert.Contains("ALERT Alert: Please enter message [OK]", Run("answer OK", "type Email Ann@Example.COM", "tap Send"));
             Assert.Contains("== ContactUsPage", Run("answer OK", "screen"));
         }
 
