@@ -52,9 +52,8 @@ namespace ValleRo
                 // GroupsListElements and tempGroupList end up as the same collection instance, so
                 // a later RemoveAt on one is visible through the other.
                 GroupsListElements = tempGroupList;
-                // GroupsList is cleared after its rows are copied. DeleteMyGroup indexes
-                // GroupsList by TapCount, so it only works while GroupsList still holds rows in
-                // the same order as GroupsListElements.
+                // GroupsList is cleared after its rows are copied; DeleteMyGroup therefore indexes
+                // GroupsListElements by TapCount.
                 GroupsList.Clear();
                 pageNoGroup++;
                 IsLoading = false;
@@ -286,10 +285,12 @@ namespace ValleRo
             {
                 IsTribeListVisible = false;
                 IsStackTribeMessageVisible = true;
+                IsLoading = false;
             }
             else
             {
                 TribesListItems = tempTribeList;
+                IsLoading = false;
             }
         }
 
@@ -308,11 +309,9 @@ namespace ValleRo
                 if (response.ResponseData.Response.StatusCode == 200)
                 {
                     // The name is read before RemoveAt, because removal shifts the later rows down
-                    // and the index would then point at a different group.
-                    string groupName = GroupsList[TapCount].Name;
-                    // Both collections are removed from at the same index. They must be kept in
-                    // the same order or the wrong row disappears.
-                    GroupsList.RemoveAt(TapCount);
+                    // and the index would then point at a different group. The row is taken from
+                    // GroupsListElements, the shown rows; GroupsList is emptied by SetGroupList.
+                    string groupName = GroupsListElements[TapCount].GroupName;
                     GroupsListElements.RemoveAt(TapCount);
                     // The index is reset because the removed row no longer exists.
                     TapCount = 0;
@@ -330,6 +329,7 @@ namespace ValleRo
             catch (Exception ex)
             {
                 IsLoading = false;
+                await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
             }
         }
         /// <summary>
@@ -345,6 +345,7 @@ namespace ValleRo
                 var response = await userService.LeaveSmartGroup(SessionManager.AccessToken + "/" + GroupId);
                 if (response.ResponseData.Response.StatusCode == 200)
                 {
+                    IsLoading = false;
                     await App.Instance.Alert("You have successfully left the group.", "Message", "OK");
 
                 }
@@ -367,6 +368,7 @@ namespace ValleRo
                 var response = await userService.LeaveCustomGroup(SessionManager.AccessToken + "/" + GroupId);
                 if (response.ResponseData.Response.StatusCode == 200)
                 {
+                    IsLoading = false;
                     await App.Instance.Alert("You have successfully left the group.", "Message", "OK");
 
                 }
@@ -606,6 +608,7 @@ namespace ValleRo
                             # endregion
 
                             SetUserMessage("", "");
+                            IsLoading = false;
                             return true;
 
                         }
@@ -635,6 +638,7 @@ namespace ValleRo
                             }
                             # endregion
 
+                            IsLoading = false;
                             return true;
                         }
                     }
@@ -671,7 +675,10 @@ namespace ValleRo
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
                         var bodyData = new Bodydata();
-                        // The body is a new, empty Bodydata, sent to the path "token/UserId".
+                        bodyData.Firstname = firstNameUser;
+                        bodyData.Lastname = lastNameUser;
+                        bodyData.Mobile = mobileUser;
+                        // The body carries the edited names and mobile, sent to the path "token/UserId".
                         var updateResponse = await userService.UpdateUser(SessionManager.AccessToken + "/" + this.UserId, bodyData);
                         if (updateResponse.ResponseData.Response.StatusCode == 200)
                         {

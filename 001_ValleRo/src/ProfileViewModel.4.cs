@@ -177,12 +177,12 @@ namespace ValleRo
 						}
 						catch (Exception ex)
 						{
-							// Any exception resets loading and the tap guard and sends the user
-							// back to the main page instead of showing an error.
+							// Any exception resets loading and the tap guard and shows an error,
+							// leaving the user on the form to try again.
 							IsLoading = false;
 							_tapCount = 0;
 
-							Application.Current.MainPage = new NavigationPage(new MainPage());
+							await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
 						}
 
 						IsLoading = false;

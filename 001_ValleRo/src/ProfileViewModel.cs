@@ -678,9 +678,8 @@ namespace ValleRo
                 string combinedUrl = PageHelper.BlobUri + PageHelper.Container + file + PageHelper.AccessToken;
                 client.DefaultRequestHeaders.Add("log", "no");
                 client.DefaultRequestHeaders.Add("x-ms-blob-type", "Block");
-                // If-None-Match: * together with x-ms-blob-type are headers meant for blob
-                // uploads. DeleteAsync sends them as-is.
-                client.DefaultRequestHeaders.IfNoneMatch.Add(EntityTagHeaderValue.Any);
+                // No conditional header is sent: If-None-Match: * would make the delete fail with
+                // precondition failed whenever the blob exists.
 
                 HttpResponseMessage response = await client.DeleteAsync(combinedUrl);
                 // NotFound counts as success, so a user whose notification blob is already gone
@@ -721,16 +720,15 @@ namespace ValleRo
 				// next tap still in update mode.
 				if(isUpdateGroup)
 				{ 
-					// Update sends the live SelectedUsersList and SelectedIntrestsList instances.
-					// ClearFields empties those same instances, so the PageHelper.AddGroupUsers
-					// and AddEventIntrests assigned below end up empty. The create path sends
-					// ToList copies instead, and those copies survive ClearFields.
+					// Like the create path, update sends ToList copies of SelectedUsersList and
+					// SelectedIntrestsList, so the PageHelper.AddGroupUsers and AddEventIntrests
+					// assigned below survive ClearFields.
 					var UpdateGroupDetails = new GroupDetail()
 					{
 						name = NewGroupName,
 						groupID = GroupId,
-						users = SelectedUsersList,
-						intrests = SelectedIntrestsList,
+						users = SelectedUsersList.ToList(),
+						intrests = SelectedIntrestsList.ToList(),
 						image = groupImage,
 					};
 					IsLoading = true;
@@ -804,8 +802,8 @@ namespace ValleRo
                     {
                         name = NewTribeName,
                         groupID = TribeId,
-                        users = SelectedUsersList,
-                        intrests = SelectedIntrestsList,
+                        users = SelectedUsersList.ToList(),
+                        intrests = SelectedIntrestsList.ToList(),
                         image = tribeImage,
                     };
                     IsLoading = true;
@@ -817,9 +815,8 @@ namespace ValleRo
                         isUpdateTribe = false;
                         await PageHelper.DisplayAlert("Updation Successful!", "This tribe has been updated.", "Close");
                         // Unlike the group path, the PageHelper tribe values are assigned after
-                        // ClearFields and after the alert. Users and interests are the cleared
-                        // live lists at that point, while the name was copied into the request
-                        // before clearing.
+                        // ClearFields and after the alert. The request holds copies of the users
+                        // and interests, so they survive the clearing, as the name does.
                         PageHelper.AddTribeUsers = UpdateTribeDetails.users;
                         PageHelper.AddTribeSuccess = "UpdatedTribe";
                         PageHelper.AddTribeName = UpdateTribeDetails.name;
@@ -1079,9 +1076,8 @@ namespace ValleRo
         /// </param>
         private void SetEventList(bool isList, ObservableCollection<ResponseArray> list, string pageType)
         {
-            // Two paths share this loop body: page 1 and later pages. They differ in three ways.
-            // Page 1 passes the image through PageHelper.GetEventImage, later pages keep the raw
-            // value. Page 1 clears MyEventsList before swapping EventList, later pages swap first.
+            // Two paths share this loop body: page 1 and later pages. Page 1 clears
+            // MyEventsList before swapping EventList, later pages swap first.
             // Both paths append to templist, so EventList keeps growing across pages and is never
             // reset here.
             if (isList && pageNo < 2)
@@ -1192,7 +1188,7 @@ namespace ValleRo
                         id = result.Id.Value,
                         bgColor = color,
                         name = result.Name,
-                        image = String.IsNullOrEmpty(result.Image)? "eventDefaultImage.png" : result.Image,
+                        image = String.IsNullOrEmpty(result.Image)? "eventDefaultImage.png" : PageHelper.GetEventImage(result.Image),
                         event_location = result.EventLocation,
                         dateTimeInfo = eventdteTime,
                         IsCrossVisible = IsCrossIconVisible
