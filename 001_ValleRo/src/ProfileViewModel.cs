@@ -920,11 +920,11 @@ namespace ValleRo
                 // email check instead.
                 if (ContactUsMessage == null && ContactUsName == null && ContactUsEmail == null)
 				{
-					await App.Instance.Alert("Oops!", "Please enter some text to send.", "Ok");
+					await App.Instance.Alert("Please enter some text to send.", "Oops!", "Ok");
 				}
 				else if (!result)
 				{
-					await App.Instance.Alert("Oops!", "Email Id is not valid", "Ok");
+					await App.Instance.Alert("Email Id is not valid", "Oops!", "Ok");
 				}
 				else
 				{
@@ -957,20 +957,20 @@ namespace ValleRo
                     else if (response.StatusCode == "401")
                     {
                         IsLoading = false;
-                        await App.Instance.Alert("Oops!", "Your session has expired. Please restart the app for re-authentication", "Ok");
+                        await App.Instance.Alert("Your session has expired. Please restart the app for re-authentication", "Oops!", "Ok");
 
                     }
                     else
                     {
                         IsLoading = false;
-                        await App.Instance.Alert("Oops!", "There was some technical fault. Please try again after sometime.", "Ok");
+                        await App.Instance.Alert("There was some technical fault. Please try again after sometime.", "Oops!", "Ok");
                     }
 				}
 			}
 			catch (Exception ex)
 			{
                 IsLoading = false;
-                await App.Instance.Alert("Oops!", "There was some technical fault. Please try again after sometime.", "Ok");
+                await App.Instance.Alert("There was some technical fault. Please try again after sometime.", "Oops!", "Ok");
                 ex.StackTrace.ToString();
 
 			}
@@ -1035,7 +1035,7 @@ namespace ValleRo
             {
                 result = false;
                 ///for token expire etc
-                await App.Instance.Alert("Oops", "There was some technical fault. Please try again after sometime.", "Close");
+                await App.Instance.Alert("There was some technical fault. Please try again after sometime.", "Oops", "Close");
                 e.StackTrace.ToString();
             }
 
@@ -1487,7 +1487,7 @@ namespace ValleRo
 			{
                 result = false;
                 ///for token expire etc
-                await App.Instance.Alert("Oops", "There was some technical fault. Please try again after sometime.", "Close");
+                await App.Instance.Alert("There was some technical fault. Please try again after sometime.", "Oops", "Close");
                 ex.StackTrace.ToString();
             }
 			return result;
