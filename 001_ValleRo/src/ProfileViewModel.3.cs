@@ -91,9 +91,9 @@ namespace ValleRo
                     // not empty.
                     if (App.ImageStream != null && App.ImageStream.CanSeek && App.ImageStream.CanRead && App.ImageStream.Length > 0)
                     {
-                        // The stored name is the first 7 characters of a new GUID, for example
-                        // "3f2a9c1". The ".png" extension is added further down.
-                        this.uniqueImageName = System.Guid.NewGuid().ToString().Substring(0, 7);
+                        // The stored name is a new GUID's 32 hex digits, for example
+                        // "3f2a9c1e...". The ".png" extension is added further down.
+                        this.uniqueImageName = System.Guid.NewGuid().ToString("N");
                         await new AWSServices().UploadAWSFile(App.ImageStream, App.AWSCurrentDetails.response.images_path.groups, this.uniqueImageName);
                     }
                     else
@@ -105,7 +105,7 @@ namespace ValleRo
                 {
                     if (App.ImageStream != null && App.ImageStream.CanSeek && App.ImageStream.CanRead && App.ImageStream.Length > 0)
                     {
-                        this.uniqueImageName = System.Guid.NewGuid().ToString().Substring(0, 7);
+                        this.uniqueImageName = System.Guid.NewGuid().ToString("N");
                         await new AWSServices().UploadAWSFile(App.ImageStream, App.AWSCurrentDetails.response.images_path.groups, this.uniqueImageName);
                     }
                     else

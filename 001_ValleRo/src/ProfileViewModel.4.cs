@@ -75,10 +75,10 @@ namespace ValleRo
 								// without a new picture.
 								if (App.ImageStream != null && App.ImageStream.CanSeek && App.ImageStream.CanRead && App.ImageStream.Length > 0)
 								{
-									// The picture gets a 7-character prefix of a new GUID as its
+									// The picture gets a new GUID's 32 hex digits as its
 									// storage key; ".png" is added later when the request body is
 									// built.
-									uniqueImageName = Guid.NewGuid().ToString().Substring(0, 7);
+									uniqueImageName = Guid.NewGuid().ToString("N");
 
 									await new AWSServices().UploadAWSFile(App.ImageStream, App.AWSCurrentDetails.response.images_path.groups, uniqueImageName);
 								}
@@ -91,7 +91,7 @@ namespace ValleRo
 							{
 								if (App.ImageStream != null && App.ImageStream.CanSeek && App.ImageStream.CanRead && App.ImageStream.Length > 0)
 								{
-									uniqueImageName = Guid.NewGuid().ToString().Substring(0, 7);
+									uniqueImageName = Guid.NewGuid().ToString("N");
 
 									await new AWSServices().UploadAWSFile(App.ImageStream, App.AWSCurrentDetails.response.images_path.groups, uniqueImageName);
 								}
