@@ -964,9 +964,10 @@ namespace ValleRo
             }
 
             // The pattern also accepts the empty string, but the null-or-empty check above already
-            // rejects that. Digits that exceed Int32 make the next Convert.ToInt32 throw
-            // OverflowException, which nothing in this method catches.
-            if (!Regex.IsMatch(this.RsvpLimit.Trim(), "^[0-9]*$"))
+            // rejects that. Digits that exceed Int32 fail int.TryParse and are refused here too, so
+            // the next Convert.ToInt32 cannot overflow.
+            int rsvpLimit;
+            if (!Regex.IsMatch(this.RsvpLimit.Trim(), "^[0-9]*$") || !int.TryParse(this.RsvpLimit.Trim(), out rsvpLimit))
             {
                 App.Instance.Alert("Invalid RSVP Limit, only numerics allowed.", "Alert", "OK");
                 return false;
@@ -1860,9 +1861,8 @@ namespace ValleRo
                 {
                     ResultWrapper<CommentResponse> responseComment = await new MainServices().Get<ResultWrapper<CommentResponse>>("/api/geteventcomments/" + this.TappedEventId + "/?page=" + pageNo);
 
-                    // status is read before the null check on responseComment, so a null response
-                    // throws here.
-                    if (responseComment.status == 200)
+                    // A null response (a reply with a failure HTTP status) returns false.
+                    if (responseComment != null && responseComment.status == 200)
                     {
                         if (responseComment != null && responseComment.response != null && responseComment.response.Count > 0)
                         {
@@ -1902,7 +1902,7 @@ namespace ValleRo
                 {
                     ResponseArrayWrapper response = await new MainServices().Get<ResponseArrayWrapper>("/api/attedees/" + this.TappedEventId + "/?page=" + pageNo);
 
-                    if (response.Status == 200)
+                    if (response != null && response.Status == 200)
                     {
                         if (response != null && response.Response != null && response.Response.Count > 0)
                         {
@@ -2180,6 +2180,8 @@ namespace ValleRo
                                 else if (response != null && response.Status == 111)
                                 {
                                     await App.Instance.Alert("Event capacity is full.", "Alert", "OK");
+                                    this.IsLoading = false;
+                                    this._tapCount = 0;
                                 }
                                 else if (response != null && response.Status == 401)
                                 {
@@ -2224,6 +2226,8 @@ namespace ValleRo
                                 else if (response != null && response.Status == 111)
                                 {
                                     await App.Instance.Alert("Event capacity is full.", "Alert", "OK");
+                                    this.IsLoading = false;
+                                    this._tapCount = 0;
                                 }
                                 else if (response != null && response.Status == 401)
                                 {

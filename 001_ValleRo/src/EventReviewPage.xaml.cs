@@ -172,14 +172,14 @@ namespace ValleRo
                     // Each group goes into column i of the single row.
                     grd.Children.Add(stackLayout, i, 0);
 
-                    grid.Children.Add(grd);
-
                     // At most three groups are shown here, one per column. The full list is
                     // reached through SeeAll_Tapped.
                     if (i == 2)
                         break;
 
                 }
+                // The row of tiles is added to the container once, after all its columns are filled.
+                grid.Children.Add(grd);
 
             }
             catch (Exception ex)
@@ -487,7 +487,9 @@ namespace ValleRo
             }
             catch (Exception ex)
             {
-                
+                createEventViewModel.IsLoading = false;
+                _tapCount = Constant.NumValue0;
+                await DisplayAlert("No Camera", "No camera available.", "OK");
             }
         }
 
@@ -543,7 +545,9 @@ namespace ValleRo
             }
             catch (Exception ex)
             {
-                
+                createEventViewModel.IsLoading = false;
+                _tapCount = Constant.NumValue0;
+                await DisplayAlert("Not Allowed", "Not allowed to access gallery.", "OK");
             }
         }
 

@@ -115,10 +115,10 @@ namespace ValleRo
                 return;
             _tapCount = 1;
 
-            if (App.IsSetFreeTime)
+            // Without a saved slot (none kept for this session) the page opens without prefilled
+            // interests, as SetValues prefills nothing then.
+            if (App.IsSetFreeTime && SessionManager.UserFreeTime != null)
             {
-                // Reading user_free_time_activity requires SessionManager.UserFreeTime to be set
-                // whenever App.IsSetFreeTime is true.
                 await Navigation.PushModalAsync(new ManageInterestPage("FreeTimeEvents", SessionManager.UserFreeTime.user_free_time_activity));
             }
             else

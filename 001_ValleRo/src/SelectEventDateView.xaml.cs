@@ -386,7 +386,16 @@ namespace ValleRo
                 try
                 {
                 getEventViewModel.IsLoading = true;
+                string requestedType = eventType;
+                int requestedPage = pageNo;
                 bool isEventsLoaded = await getEventViewModel.GetEvents(eventType, pageNo);
+                // A tab change, or another load of the same page that came back first, while this
+                // request awaited makes its reply stale: it is dropped and the paging state kept.
+                if (requestedType != eventType || requestedPage != pageNo)
+                {
+                    getEventViewModel.IsLoading = false;
+                    return;
+                }
                 // The first page is handled separately: a failed or empty first page shows the
                 // empty-state message (below), and only the first page falls back to a default
                 // image.
@@ -527,7 +536,7 @@ namespace ValleRo
                     stackBanner.Padding = new Thickness(10, 15, 10, 15);
                     // Without a stored free time, the list and message visibility stay as set by
                     // GetEventsList. Only the banner text and button change.
-                    if (App.IsSetFreeTime)
+                    if (App.IsSetFreeTime && SessionManager.UserFreeTime != null)
                     {
                         lblNoEventMessage1.Text = "No Free time events based on the input";
                         lblNoEventMessage2.Text = "parameters. Please change your input";

@@ -91,11 +91,11 @@ namespace ValleRo
 					}
 
 					// Reads ticks from the previous list before it is replaced, so choices made on
-					// earlier pages survive the rebuild below.
+					// earlier pages, ticks and unticks alike, survive the rebuild below.
 					selectedList = SelectedGroups();
-					foreach (var item in selectedList)
+					foreach (var item in groupList)
 					{
-						item.IsSelected = true;
+						item.IsSelected = selectedList.Contains(item);
 					}
 
 					if (selectedList.Count > 0)
@@ -126,14 +126,15 @@ namespace ValleRo
 					}
 
 					// Groups chosen on an earlier visit to this screen come from the view model;
-					// the matching list entries are ticked here, after list has been rebuilt.
+					// the matching entries of the page just fetched are ticked here, after list has
+					// been rebuilt, so a group unticked on an earlier page stays unticked.
 					if (createEventViewModel.SelectedGroupList.Count > 0)
 					{
 						foreach (var item1 in createEventViewModel.SelectedGroupList)
 						{
 							foreach (var item2 in groupList)
 							{
-								if (item1.GroupId == item2.GroupId)
+								if (item1.GroupId == item2.GroupId && createEventViewModel.GroupList.Any(g => g.id == item2.GroupId))
 								{
 									item2.IsSelected = true;
 									foreach (var data in list.Where(i => i.Group.IsSelected == true))

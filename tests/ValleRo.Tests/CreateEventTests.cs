@@ -143,6 +143,7 @@ namespace ValleRo.Tests
             Assert.Contains("ALERT Alert: Invalid RSVP Limit, only numerics allowed.", Run("type \"RSVP Limit\" 2x", "tap btnMain"));
             Assert.Contains("ALERT Alert: RSVP Limit cannot be 0.", Run("type 2x 0", "tap btnMain"));
             Assert.Contains("ALERT Message: Please fill the Event details.", Run("type 0 5", "type \"About " + name + "\"", "tap btnMain"));
+            Assert.Contains("ALERT Alert: Invalid RSVP Limit, only numerics allowed.", Run("type 5 99999999999", "tap btnMain"));
             Answer();
             Assert.Contains("== EventReviewPage", Run("screen"));
         }
@@ -338,6 +339,37 @@ namespace ValleRo.Tests
             var groups = Run(LocationAndName(Unique("Walk")).Concat(new[] { "screen" }).ToArray());
             Assert.Contains(tribe + " | 1 members | [x]", groups);
             Assert.Contains(group + " | 1 members | [ ]", groups);
+        }
+
+        [Fact]
+        public void A_group_ticked_then_unticked_stays_unticked_as_further_pages_load()
+        {
+            var token = Me();
+            for (int i = 0; i < 40; i++) NewGroup(token, Unique("Club"), 0);
+            var group = Unique("Hikers");
+            NewGroup(token, group, 0);
+            Open();
+            Run("tap lblCreate", "tap Recommended");
+            Run(Form(5));
+            Run(LocationAndName(Unique("Hike")));
+            // Ticked, then the second page loads; unticked, then the third page loads.
+            Run("select listgroups 1", "screen", "select listgroups 1", "screen");
+            Assert.Contains(group + " | 1 members | [ ]", Run("screen"));
+        }
+
+        [Fact]
+        public void A_preselected_group_unticked_stays_unticked_as_the_next_page_loads()
+        {
+            var token = Me();
+            for (int i = 0; i < 20; i++) NewGroup(token, Unique("Club"), 0);
+            var group = Unique("Hikers");
+            NewGroup(token, group, 0);
+            Open();
+            Run("tap lblGroups", "tap " + group, "tap \"Create Event\"", "wait 3");
+            Run(Form(5));
+            Run(LocationAndName(Unique("Hike")));
+            Run("select listgroups 1", "screen");
+            Assert.Contains(group + " | 1 members | [ ]", Run("screen"));
         }
     }
 }

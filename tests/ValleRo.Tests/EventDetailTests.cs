@@ -125,6 +125,23 @@ namespace ValleRo.Tests
         }
 
         [Fact]
+        public void After_an_account_with_free_time_signs_out_the_next_one_can_set_its_free_time()
+        {
+            var token = Me();
+            Api("POST", "/api/setfreetime/", new
+            {
+                start_date_time = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
+                end_date_time = DateTime.UtcNow.AddHours(5).ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
+                interests = new[] { new { activity_id = 101 } }
+            }, token);
+            var email = Server.NewUser("Bea", "secret12", true, true, out _);
+            Start();
+            Run("tap Profile", "tap Settings", "tap \"Sign Out\"", "tap Sign In", "type Email " + email, "type txtPassword secret12", "tap Login");
+            Assert.Contains("btnFreeTime ExtendedButton: Set Free Time", Run("tap Create", "tap \"Free Time\"", "screen"));
+            Assert.Contains("== ManageInterestPage", Run("tap btnFreeTime", "tap Interests", "screen"));
+        }
+
+        [Fact]
         public void Free_time_tab_without_free_time_asks_to_set_it()
         {
             Me();
