@@ -143,7 +143,7 @@ namespace ValleRo.Tests
             Assert.Contains("ALERT Alert: Invalid RSVP Limit, only numerics allowed.", Run("type \"RSVP Limit\" 2x", "tap btnMain"));
             Assert.Contains("ALERT Alert: RSVP Limit cannot be 0.", Run("type 2x 0", "tap btnMain"));
             Assert.Contains("ALERT Message: Please fill the Event details.", Run("type 0 5", "type \"About " + name + "\"", "tap btnMain"));
-            Assert.Contains("ALERT Alert: Invalid RSVP Limit, only numerics allowed.", Run("type 5 99999999999", "tap btnMain"));
+            Assert.Contains("ALERT Alert: Invalid RSVP Limit, only numerics allowed.", Run("answer OK", "type 5 99999999999", "tap btnMain"));
             Answer();
             Assert.Contains("== EventReviewPage", Run("screen"));
         }
