@@ -500,7 +500,7 @@ namespace ValleRo
                     // On any failure the overlay is hidden and the alert is shown, and the paging
                     // state is left unchanged.
                     getEventViewModel.IsLoading = false;
-                    await App.Instance.Alert("Message", "Oops, too many users trying to connect, Please try again", "OK");
+                    await App.Instance.Alert("Oops, too many users trying to connect, Please try again", "Message", "OK");
                    
                 }
             }
