@@ -218,8 +218,8 @@ namespace ValleRo
                 else
                 {
                     // isSearchedValue blocks a second search while one is loading. SetUserList
-                    // clears it on every path, so further typing starts a new search only after
-                    // the last one has returned.
+                    // clears it on every path, as GetUsers does when offline or on an error, so
+                    // further typing starts a new search only after the last one has returned.
                     if (txtUser.Text.Length >= 3 && !isSearchedValue)
                     {
                         isSearchedValue = true;
@@ -315,7 +315,7 @@ namespace ValleRo
                 stkListUsers.IsVisible = false;
             }
             else
-                listUsers.ItemsSource = userList;
+                listUsers.ItemsSource = profileViewModel.UserInfoList.GroupBy(x => new { x.UserId }).Select(x => x.FirstOrDefault());
 
             IsSelectedUsersVisible();
         }
@@ -511,6 +511,7 @@ namespace ValleRo
                 {
                     App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
                     profileViewModel.TapCount = 0;
+                    isSearchedValue = false;
                 }
 
                 profileViewModel.IsLoading = false;
@@ -519,6 +520,7 @@ namespace ValleRo
             {
                 profileViewModel.IsLoading = false;
                 profileViewModel.TapCount = 0;
+                isSearchedValue = false;
                 await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
             }
         }

@@ -133,12 +133,11 @@ namespace ValleRo
                                             IsDeleteIconVisible = groupType == "My Groups" && user.user_info.id != SessionManager.UserId
                                         });
                                     }
-
-                                    // Assigned only when the item has members. A group with no
-                                    // users leaves ListUsersOnDetail on its previous list, while
-                                    // GroupUserList was already replaced.
-                                    ListUsersOnDetail = GroupUserList;
                                 }
+
+                                // Assigned whether or not the item has members, so a group with no
+                                // users shows an empty list, not the previous group's members.
+                                ListUsersOnDetail = GroupUserList;
                             }
                         }
                         else
@@ -192,8 +191,8 @@ namespace ValleRo
                                             IsDeleteIconVisible = false
                                         });
                                     }
-                                    ListUsersOnDetail = GroupUserList;
                                 }
+                                ListUsersOnDetail = GroupUserList;
                             }
                         }
                         else
@@ -311,11 +310,11 @@ namespace ValleRo
                                         IsDeleteIconVisible = groupType == "My Groups" && user.user_info.id != SessionManager.UserId
                                     });
                                 }
-
-                                // The same rule as on first load applies: with no members, the
-                                // list shown earlier stays bound.
-                                ListUsersOnDetail = GroupUserList;
                             }
+
+                            // The same rule as on first load applies: with no members, an empty
+                            // list is bound.
+                            ListUsersOnDetail = GroupUserList;
                         }
                     }
                     else if (data.Success && data.ResponseObject != null && data.ResponseObject.Data != null && data.ResponseObject.Data.Count < 1)
@@ -381,9 +380,9 @@ namespace ValleRo
                 }
                 catch (Exception)
                 {
-                    // Exceptions are swallowed with no alert, so a failure leaves the toggles as
-                    // they were.
+                    // A failure leaves the toggles as they were and tells the user.
                     IsLoading = false;
+                    await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
                 }
             }
             // Runs on every path, including offline, so the spinner is always cleared.

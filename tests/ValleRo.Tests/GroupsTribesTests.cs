@@ -93,6 +93,22 @@ namespace ValleRo.Tests
             Assert.Contains("21. Page01 | 2 members", Run("screen"));
         }
 
+        [Fact]
+        public void Each_smart_suggestion_row_shows_only_its_own_interests()
+        {
+            var interests = RareInterests();
+            var bob = Other(Unique("Bob"), interests);
+            var titles = Api("GET", "/api/getinterests/", null, bob.Token)["response"].SelectMany(i => i["interest_activity"])
+                .ToDictionary(a => (int)a["id"], a => (string)a["title"]);
+            var cid = Other(Unique("Cid"), interests.Take(4).ToArray());
+            Me(interests);
+            Open();
+
+            var lines = Run("tap Groups", "screen").Split('\n');
+            Assert.Contains("ExtendedLabel: " + string.Join(", ", interests.Select(a => titles[a])) + ", ", lines);
+            Assert.Contains("ExtendedLabel: " + string.Join(", ", interests.Take(4).Select(a => titles[a])) + ", ", lines);
+        }
+
         // ---- 2. group details -------------------------------------------------------------------------
 
         [Fact]
@@ -113,6 +129,30 @@ namespace ValleRo.Tests
             Assert.Contains(me.Name + " Tester |", detail);
             Assert.Contains(bob.Name + " Tester |", detail);
             Assert.Contains("btnUpdate Button: Update", detail);
+        }
+
+        [Fact]
+        public void A_similar_interest_group_left_by_all_its_members_shows_none_of_the_group_opened_before()
+        {
+            // An interest nobody else holds: its group lists only the two users given it here.
+            var me = Me(Enumerable.Range(106, 33).ToArray());
+            var held = Enumerable.Range(1, 3).SelectMany(p => Api("GET", "/api/similarinterestgroup/?page=" + p, null, me.Token)["response"])
+                .Select(g => (int)g["id"] % 1000000).ToList();
+            var free = Enumerable.Range(106, 33).First(a => !held.Contains(a));
+            var other = free == 106 ? 107 : 106;
+            var bob = Other(Unique("Bob"), new[] { free, other });
+            Api("POST", "/api/setuserinterests/", new { interests = new[] { new { activity = free }, new { activity = other } } }, me.Token);
+            var names = Api("GET", "/api/similarinterestgroup/?page=1", null, me.Token)["response"].ToDictionary(g => (int)g["id"] % 1000000, g => (string)g["name"]);
+            Open();
+
+            Assert.Contains(bob.Name + " Tester |", Run("tap \"" + names[other] + "\"", "screen"));
+            Run("tap Back");
+            // Both members drop the interest while the list is showing.
+            foreach (var token in new[] { me.Token, bob.Token })
+                Api("POST", "/api/setuserinterests/", new { interests = new[] { new { activity = other } } }, token);
+            var detail = Run("tap \"" + names[free] + "\"", "screen");
+            Assert.Contains("== GroupDetailPage", detail);
+            Assert.DoesNotContain(bob.Name, detail);
         }
 
         // ---- 3. create and update a group -------------------------------------------------------------
@@ -368,6 +408,23 @@ namespace ValleRo.Tests
             Assert.Contains("No users found", Run("type txtUser " + Unique("Nobody"), "screen"));
             Assert.Contains("ALERT Alert: Please Select Users", Run("tap Save"));
             Assert.Contains("== AddUserPage", Run("answer OK", "screen"));
+        }
+
+        [Fact]
+        public void Removing_one_of_several_picked_tiles_keeps_the_search_hits_listed()
+        {
+            var bob = Other(Unique("Bob"));
+            var cid = Other(Unique("Cid"));
+            var dan = Other(Unique("Dan"));
+            Me();
+            Open();
+
+            Run("tap Groups", "tap +", "tap \"Add People\"", "type txtUser " + bob.Name, "screen", "select listUsers 1",
+                "type txtUser " + cid.Name, "screen", "select listUsers 1", "type txtUser " + dan.Name, "screen");
+            var screen = Run("tap \"" + bob.Name + " Tester\"", "screen");
+            Assert.Contains("1. " + dan.Name + " Tester |", screen);
+            Assert.DoesNotContain(bob.Name, screen);
+            Assert.Contains(cid.Name + " Tester", screen);
         }
 
         [Fact]
