@@ -219,6 +219,9 @@ namespace ValleRo
 			}
 			catch (Exception)
 			{
+				this.profileViewModel.IsLoading = false;
+				this._tapCount = 0;
+				await this.DisplayAlert("Alert", "Something went wrong, please try again after some time.", "OK");
 			}
 		}
 
@@ -279,6 +282,9 @@ namespace ValleRo
 			}
 			catch (Exception)
 			{
+				this.profileViewModel.IsLoading = false;
+				this._tapCount = 0;
+				await this.DisplayAlert("Alert", "Something went wrong, please try again after some time.", "OK");
 			}
 		}
 

@@ -216,7 +216,9 @@ namespace ValleRo
                     }  
                 }
             } catch (Exception) {
+                profileViewModel.IsLoading = false;
                 _tapCount = 0;           
+                await this.DisplayAlert ("Alert", "Something went wrong, please try again after some time.", "OK");
             }
         }
 
@@ -262,7 +264,9 @@ namespace ValleRo
                     }
                 }
             } catch (Exception) {
+                profileViewModel.IsLoading = false;
                 _tapCount = 0;           
+                await this.DisplayAlert ("Alert", "Something went wrong, please try again after some time.", "OK");
             }
         }
 

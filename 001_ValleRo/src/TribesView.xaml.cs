@@ -43,12 +43,13 @@ namespace ValleRo
                     profileViewModel.IsLoading = true;
                     profileViewModel.isUpdateTribe = false;
                     await Navigation.PushModalAsync(new AddTribePage("Create"));
-                    // If the push throws, IsLoading stays true; only _tapCount is reset.
+                    // If the push throws, the catch resets IsLoading and _tapCount alike.
                     profileViewModel.IsLoading = false;
                     _tapCount = 0;
                 }
                 catch (Exception)
                 {
+                    profileViewModel.IsLoading = false;
                     _tapCount = 0;
                 }
             }
