@@ -136,9 +136,9 @@ namespace ValleRo
 			if (this._tapCount < 1)
 			{
 				this._tapCount = 1;
-				// Not awaited, so the guard is reset at once and only blocks taps within this
-				// synchronous call.
-				this.Navigation.PushModalAsync(new AddUserPage());
+				// Awaited, so the guard stays set until the page is open and a second tap cannot
+				// open another.
+				await this.Navigation.PushModalAsync(new AddUserPage());
 				this._tapCount = 0;
 			}
 		}

@@ -160,22 +160,22 @@ namespace ValleRo
             grdUsers.Children.Add(flowlistView, 0, 0);
         }
 
-        void Cancel_Tapped(object sender, EventArgs e)
+        async void Cancel_Tapped(object sender, EventArgs e)
         {
-            // _tapCount stops the handler from running again while it is running. It is reset
-            // before returning so that later taps still work.
+            // _tapCount stops the handler from running again while it is running, the pop
+            // included. It is reset before returning so that later taps still work.
             if (_tapCount == 0)
             {
                 _tapCount = 1;
 
-                Navigation.PopModalAsync();
+                await Navigation.PopModalAsync();
 
                 _tapCount = 0;
             }
 
         }
 
-        void Save_Tapped(object sender, EventArgs e)
+        async void Save_Tapped(object sender, EventArgs e)
         {
             if (_tapCount == 0)
             {
@@ -191,7 +191,7 @@ namespace ValleRo
                         profileViewModel.SelectedUsersList.Add(item);
                     }
 
-                    Navigation.PopModalAsync();
+                    await Navigation.PopModalAsync();
                 }
                 else
                 {

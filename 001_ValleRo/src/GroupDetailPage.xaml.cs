@@ -41,25 +41,25 @@ namespace ValleRo
 
         }
 
-        private void Back_Tapped(object sender, EventArgs e)
+        private async void Back_Tapped(object sender, EventArgs e)
         {
-            // The guard is set and reset synchronously around the call, without waiting for the
-            // navigation to finish.
+            // The guard stays set until the navigation has finished, so a second tap cannot pop
+            // a second page.
             if (_tapCount < 1)
             {
                 _tapCount = 1;
-                Navigation.PopModalAsync();
+                await Navigation.PopModalAsync();
                 _tapCount = 0;
             }
 
         }
-        private void Edit_Clicked(object sender, EventArgs e)
+        private async void Edit_Clicked(object sender, EventArgs e)
         {
             if (_tapCount < 1)
             {
                 _tapCount = 1;
                 profileViewModel.isUpdateGroup = true;
-                Navigation.PushModalAsync(new CreateGroupPage("Update"));
+                await Navigation.PushModalAsync(new CreateGroupPage("Update"));
                 _tapCount = 0;
             }
 

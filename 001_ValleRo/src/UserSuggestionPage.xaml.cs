@@ -27,14 +27,14 @@ namespace ValleRo
             profileViewModel.SuggestedUserList.Where(w => w.Ischecked == true).Select(w => w.Ischecked = false).ToList();
         }
 
-        private void Back_Tapped(object sender, EventArgs e)
+        private async void Back_Tapped(object sender, EventArgs e)
         {
             if (_tapCount < 1)
             {
                 _tapCount = 1;
                 profileViewModel.IsSmartUsersVisible = false;
                 profileViewModel.IsSmartSeeAllUsersVisible = false;
-                Navigation.PopModalAsync();
+                await Navigation.PopModalAsync();
                 _tapCount = 0;
             }
 
