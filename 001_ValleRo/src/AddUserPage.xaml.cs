@@ -307,6 +307,10 @@ namespace ValleRo
             // Tiles are built only from userList, so a tapped tile's UserId is always in the list
             // when removal runs.
             userList.Remove(userList.Where(x => x.UserId == user.UserId).Single());
+            // A search row for the same person may be another object, made while the tile was
+            // already picked; it is unticked as well, since the search hits stay listed.
+            profileViewModel.UserInfoList.Where(w => w.UserId == user.UserId).Select(w => w.Ischecked = false).ToList();
+            profileViewModel.UserInfoList.Where(w => w.UserId == user.UserId).Select(w => w.IsUnchecked = true).ToList();
 
             if (userList.Count == 0)
             {
