@@ -160,22 +160,22 @@ namespace ValleRo
             grdUsers.Children.Add(flowlistView, 0, 0);
         }
 
-        void Cancel_Tapped(object sender, EventArgs e)
+        async void Cancel_Tapped(object sender, EventArgs e)
         {
-            // _tapCount stops the handler from running again while it is running. It is reset
-            // before returning so that later taps still work.
+            // _tapCount stops the handler from running again while it is running, the pop
+            // included. It is reset before returning so that later taps still work.
             if (_tapCount == 0)
             {
                 _tapCount = 1;
 
-                Navigation.PopModalAsync();
+                await Navigation.PopModalAsync();
 
                 _tapCount = 0;
             }
 
         }
 
-        void Save_Tapped(object sender, EventArgs e)
+        async void Save_Tapped(object sender, EventArgs e)
         {
             if (_tapCount == 0)
             {
@@ -191,7 +191,7 @@ namespace ValleRo
                         profileViewModel.SelectedUsersList.Add(item);
                     }
 
-                    Navigation.PopModalAsync();
+                    await Navigation.PopModalAsync();
                 }
                 else
                 {
@@ -218,8 +218,8 @@ namespace ValleRo
                 else
                 {
                     // isSearchedValue blocks a second search while one is loading. SetUserList
-                    // clears it on every path, so further typing starts a new search only after
-                    // the last one has returned.
+                    // clears it on every path, as GetUsers does when offline or on an error, so
+                    // further typing starts a new search only after the last one has returned.
                     if (txtUser.Text.Length >= 3 && !isSearchedValue)
                     {
                         isSearchedValue = true;
@@ -307,6 +307,10 @@ namespace ValleRo
             // Tiles are built only from userList, so a tapped tile's UserId is always in the list
             // when removal runs.
             userList.Remove(userList.Where(x => x.UserId == user.UserId).Single());
+            // A search row for the same person may be another object, made while the tile was
+            // already picked; it is unticked as well, since the search hits stay listed.
+            profileViewModel.UserInfoList.Where(w => w.UserId == user.UserId).Select(w => w.Ischecked = false).ToList();
+            profileViewModel.UserInfoList.Where(w => w.UserId == user.UserId).Select(w => w.IsUnchecked = true).ToList();
 
             if (userList.Count == 0)
             {
@@ -315,7 +319,7 @@ namespace ValleRo
                 stkListUsers.IsVisible = false;
             }
             else
-                listUsers.ItemsSource = userList;
+                listUsers.ItemsSource = profileViewModel.UserInfoList.GroupBy(x => new { x.UserId }).Select(x => x.FirstOrDefault());
 
             IsSelectedUsersVisible();
         }
@@ -511,6 +515,7 @@ namespace ValleRo
                 {
                     App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
                     profileViewModel.TapCount = 0;
+                    isSearchedValue = false;
                 }
 
                 profileViewModel.IsLoading = false;
@@ -519,6 +524,7 @@ namespace ValleRo
             {
                 profileViewModel.IsLoading = false;
                 profileViewModel.TapCount = 0;
+                isSearchedValue = false;
                 await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
             }
         }
