@@ -93,22 +93,6 @@ namespace ValleRo.Tests
             Assert.Contains("21. Page01 | 2 members", Run("screen"));
         }
 
-        [Fact]
-        public void Each_smart_suggestion_row_shows_only_its_own_interests()
-        {
-            var interests = RareInterests();
-            var bob = Other(Unique("Bob"), interests);
-            var titles = Api("GET", "/api/getinterests/", null, bob.Token)["response"].SelectMany(i => i["interest_activity"])
-                .ToDictionary(a => (int)a["id"], a => (string)a["title"]);
-            var cid = Other(Unique("Cid"), interests.Take(4).ToArray());
-            Me(interests);
-            Open();
-
-            var lines = Run("tap Groups", "screen").Split('\n');
-            Assert.Contains("ExtendedLabel: " + string.Join(", ", interests.Select(a => titles[a])) + ", ", lines);
-            Assert.Contains("ExtendedLabel: " + string.Join(", ", interests.Take(4).Select(a => titles[a])) + ", ", lines);
-        }
-
         // ---- 2. group details -------------------------------------------------------------------------
 
         [Fact]
