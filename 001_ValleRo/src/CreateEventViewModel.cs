@@ -1085,10 +1085,10 @@ namespace ValleRo
                             if (App.ImageByteStream != null && App.ImageByteStream.Length > 0)
                             {
                                 App.ImageStream = new MemoryStream(App.ImageByteStream);
-                                // The image name is the first 7 characters of a new GUID. It is
+                                // The image name is a new GUID's 32 hex digits. It is
                                 // generated only when an image is picked; ClearFields empties it,
                                 // so a later event without a photo sends no image name.
-                                this.uniqueImageName = Guid.NewGuid().ToString().Substring(0, 7);
+                                this.uniqueImageName = Guid.NewGuid().ToString("N");
                                 // The image is uploaded before the event is sent. If the service
                                 // call then fails, the object remains in the bucket.
                                 await new AWSServices().UploadAWSFile(App.ImageStream, App.AWSCurrentDetails.response.images_path.events, this.uniqueImageName);
