@@ -164,7 +164,7 @@ namespace ValleRo.Tests
             var detail = Detail(me, id);
             Assert.Equal(new[] { me.Id.ToString(), bob.Id.ToString() }, MemberIds(detail));
             Assert.Equal("Swimming", (string)detail["activities"][0]["activity"]["title"]);
-            Assert.Matches("^[0-9a-f]{7}\\.png$", (string)detail["image"]);
+            Assert.Matches("^[0-9a-f]{32}\\.png$", (string)detail["image"]);
         }
 
         [Fact]
@@ -432,7 +432,7 @@ namespace ValleRo.Tests
             Run("tap Save", "tap Camera", "tap \"Choose from Gallery\"", "tap btnCreateTribe", "answer OK");
             var tribePhoto = (string)Detail(me, tribeId)["image"];
             Assert.Equal(tribe, (string)Detail(me, tribeId)["name"]);
-            Assert.Matches("^[0-9a-f]{7}\\.png$", tribePhoto);
+            Assert.Matches("^[0-9a-f]{32}\\.png$", tribePhoto);
 
             // The group saved after it without a new photo keeps its own.
             Run("tap Groups", "tap " + group, "tap Update", "tap \"Update Group\"", "answer OK");
