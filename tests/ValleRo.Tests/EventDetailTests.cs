@@ -105,18 +105,21 @@ namespace ValleRo.Tests
             Assert.True(Rows(Run("screen"), "listEvents") > 20);
         }
 
+        /// <summary>Saves five hours of free time from now, for one interest, through the server's API.</summary>
+        void FreeTime(string token) => Api("POST", "/api/setfreetime/", new
+        {
+            start_date_time = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
+            end_date_time = DateTime.UtcNow.AddHours(5).ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
+            interests = new[] { new { activity_id = 101 } }
+        }, token);
+
         [Fact]
         public void Free_time_tab_lists_events_in_my_free_time()
         {
             var name = Unique("Free");
             NewEvent(Other("Olga"), name, hours: 0.1);
             var token = Me();
-            Api("POST", "/api/setfreetime/", new
-            {
-                start_date_time = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
-                end_date_time = DateTime.UtcNow.AddHours(5).ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
-                interests = new[] { new { activity_id = 101 } }
-            }, token);
+            FreeTime(token);
             Start();
             Run("tap Create", "tap \"Free Time\"");
             var screen = ScreenUntil(name);
@@ -128,12 +131,7 @@ namespace ValleRo.Tests
         public void After_an_account_with_free_time_signs_out_the_next_one_can_set_its_free_time()
         {
             var token = Me();
-            Api("POST", "/api/setfreetime/", new
-            {
-                start_date_time = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
-                end_date_time = DateTime.UtcNow.AddHours(5).ToString("yyyy-MM-dd HH:mm:00") + "+00:00",
-                interests = new[] { new { activity_id = 101 } }
-            }, token);
+            FreeTime(token);
             var email = Server.NewUser("Bea", "secret12", true, true, out _);
             Start();
             Run("tap Profile", "tap Settings", "tap \"Sign Out\"", "tap Sign In", "type Email " + email, "type txtPassword secret12", "tap Login");
