@@ -12,7 +12,7 @@ namespace IO.Swagger.Api
 {
     /// <summary>
     /// The app's generated-style backend client; each call goes to the same /api/ path as its
-    /// MainServices twin (ProfileViewModel.3-.6) and maps the {status, response} reply to the
+    /// MainServices twin (in the ProfileViewModel partial files) and maps the {status, response} reply to the
     /// shape its caller checks.
     /// </summary>
     public class UserApi

@@ -21,7 +21,7 @@ namespace IO.Swagger.Model
 
         /// <summary>
         /// Lets the group-detail reply of IUserService.GetGroupDetail be read in this shape too
-        /// (ProfileViewModel.2.cs); the rows have the same JSON names.
+        /// (ProfileViewModel.GroupsTribesUsers.cs); the rows have the same JSON names.
         /// </summary>
         public static implicit operator ResponseWrapper(ResponseData<ServiceResponse<List<GroupDetailObject>>> data)
         {

@@ -8,7 +8,7 @@ namespace ValleRo
     using NSServiceManager;
 
     /// <summary>
-    /// The calls that take a "{token}/{id}" or "{token}/{page}/{size}" path (ProfileViewModel.2.cs).
+    /// The calls that take a "{token}/{id}" or "{token}/{page}/{size}" path (ProfileViewModel.GroupsTribesUsers.cs).
     /// Each goes to the same backend path as its MainServices twin; the token itself is sent as the
     /// usual Authorization item.
     /// </summary>
