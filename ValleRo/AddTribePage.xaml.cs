@@ -101,9 +101,9 @@ namespace ValleRo
 			{
 				string updateUsers = string.Empty;
 				StringBuilder sb = new StringBuilder();
-				foreach (UserInfo userName in this.profileViewModel.SelectedUsersList)
+				foreach (UserInfo user in this.profileViewModel.SelectedUsersList)
 				{
-					sb.Append(userName.UserName + ", ");
+					sb.Append(user.UserName + ", ");
 				}
 
 				// Trim removes the trailing space, then Remove drops the final comma; e.g. "Ann,

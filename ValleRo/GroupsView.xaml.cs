@@ -122,7 +122,7 @@ namespace ValleRo
                     {
 
                         //for dynamic creation of horizontal list
-                        var cdlbobHorizontal = new StackLayout
+                        var cdstkHorizontal = new StackLayout
                         {
                             Orientation = StackOrientation.Horizontal,
                             HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -130,7 +130,7 @@ namespace ValleRo
                             Spacing = 0
                         };
                         //for dynamic creation of profile image
-                        var cdpdfbobHorizontal = new ImageCircle.Forms.Plugin.Abstractions.CircleImage
+                        var cdimgHorizontal = new ImageCircle.Forms.Plugin.Abstractions.CircleImage
                         {
                             Aspect = Aspect.AspectFill,
                             HorizontalOptions = LayoutOptions.Start,
@@ -141,7 +141,7 @@ namespace ValleRo
                             Source = "defaultProfileImage.png",
                         };
                         //for dynamic creation of Name text
-                        var cdlblbobHorizontal = new ExtendedLabel
+                        var cdlblHorizontal = new ExtendedLabel
                         {
                             FontFace = FontFace.London1960,
                             Text = profileViewModel.SuggestedTribeUserList[i].Firstname + " " + profileViewModel.SuggestedTribeUserList[i].Lastname,
@@ -152,7 +152,7 @@ namespace ValleRo
                             TextColor = Color.FromHex("#000")
                         };
                         //for dynamic creation of location text
-                        var cdlblLocationbobHorizontal = new ExtendedLabel
+                        var cdlblLocationHorizontal = new ExtendedLabel
                         {
                             FontFace = FontFace.London1960,
                             Text = profileViewModel.SuggestedTribeUserList[i].City + ", " + profileViewModel.SuggestedTribeUserList[i].State + ", " + profileViewModel.SuggestedTribeUserList[i].Country,
@@ -173,7 +173,7 @@ namespace ValleRo
                                 activityStringBuilder.Append(item.Activity.Title + ", ");
                             }
                         }
-                        var cdlblinterestsbobHorizontal = new ExtendedLabel
+                        var cdlblinterestsHorizontal = new ExtendedLabel
                         {
                             FontFace = FontFace.London1960,
                             Text = activityStringBuilder.ToString(),
@@ -184,7 +184,7 @@ namespace ValleRo
                             TextColor = Color.FromHex("#434343")
                         };
                         //for dynamic creation of Add to Tribe button
-                        var cdbtnAddTotribebobHorizontal = new ExtendedButton
+                        var cdbtnAddTotribeHorizontal = new ExtendedButton
                         {
                             HorizontalOptions = LayoutOptions.Fill,
                             FontFace = FontFace.NewYork1960,
@@ -197,7 +197,7 @@ namespace ValleRo
                             TextColor = Color.FromHex("#fff"),
                             Margin = new Thickness(0, 7, 10, 0),
                         };
-                        cdbtnAddTotribebobHorizontal.Clicked += AddToTribe_Clicked;
+                        cdbtnAddTotribeHorizontal.Clicked += AddToTribe_Clicked;
                         // Button height and corner radius depend on the platform; any other
                         // platform gets 0 for both.
                         double ht = 0;
@@ -227,15 +227,15 @@ namespace ValleRo
                                 cr = 0;
                                 break;
                         }
-                        cdbtnAddTotribebobHorizontal.BorderRadius = cr;
-                        cdbtnAddTotribebobHorizontal.HeightRequest = ht;
+                        cdbtnAddTotribeHorizontal.BorderRadius = cr;
+                        cdbtnAddTotribeHorizontal.HeightRequest = ht;
                         //dynamic horizontal adding
-                        cdlbobHorizontal.Children.Add(cdpdfbobHorizontal);
-                        cdlbobHorizontal.Children.Add(cdlblbobHorizontal);
-                        cdlbobHorizontal.Children.Add(cdlblLocationbobHorizontal);
-                        cdlbobHorizontal.Children.Add(cdlblinterestsbobHorizontal);
-                        cdlbobHorizontal.Children.Add(cdbtnAddTotribebobHorizontal);
-                        stkSmartUsers.Children.Add(cdlbobHorizontal);
+                        cdstkHorizontal.Children.Add(cdimgHorizontal);
+                        cdstkHorizontal.Children.Add(cdlblHorizontal);
+                        cdstkHorizontal.Children.Add(cdlblLocationHorizontal);
+                        cdstkHorizontal.Children.Add(cdlblinterestsHorizontal);
+                        cdstkHorizontal.Children.Add(cdbtnAddTotribeHorizontal);
+                        stkSmartUsers.Children.Add(cdstkHorizontal);
 
                         //for maximum 3 records only
                         if (i == 2)
@@ -418,9 +418,9 @@ namespace ValleRo
                     _tapCount = 1;
                     // A non-Groups item gives null here, and reading GroupId then throws; the
                     // catch resets the guard.
-                    var groupList = e.Item as Groups;
+                    var tappedGroup = e.Item as Groups;
 
-                    profileViewModel.TappedGroupId = groupList.GroupId;
+                    profileViewModel.TappedGroupId = tappedGroup.GroupId;
                     ((ListView)sender).SelectedItem = null;
                     await Navigation.PushModalAsync(new GroupDetailPage());
                     _tapCount = 0;

@@ -453,7 +453,7 @@ namespace ValleRo
 				interestStack.Children.Add(interestImage);
 				interestStack.Children.Add(title);
 
-				var options = new Image
+				var selectedOverlay = new Image
 				{
 					Source = "selectedInterest.png",
 					VerticalOptions = LayoutOptions.Center,
@@ -462,11 +462,11 @@ namespace ValleRo
 					WidthRequest = 99
 				};
 				// The selected overlay is visible only while the item's is_active flag is true.
-				options.SetBinding(Image.IsVisibleProperty, "is_active");
+				selectedOverlay.SetBinding(Image.IsVisibleProperty, "is_active");
 
 				mainGrid.Children.Add(background, 0, 0);
 				mainGrid.Children.Add(interestStack, 0, 0);
-				mainGrid.Children.Add(options, 0, 0);
+				mainGrid.Children.Add(selectedOverlay, 0, 0);
 
 
 				return mainGrid;

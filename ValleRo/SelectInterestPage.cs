@@ -82,10 +82,10 @@ namespace ValleRo
 			foreach (var item in list)
 			{
 				var listCount = item.interest_activity.Count;
-				var extra = listCount / 3;
+				var fullRows = listCount / 3;
 				// Rows of three tiles, rounded up, for example 7 activities give 7 / 3 = 2 with
 				// remainder 1, so 3 rows and a height of 300.
-				listCount = listCount % 3 > 0 ? extra + 1 : extra;
+				listCount = listCount % 3 > 0 ? fullRows + 1 : fullRows;
 				// Each row is given 100 units, and the same height is used for the list and for
 				// the expanded accordion section.
 				var accordianContent = BuildNestedAccordion(item.interest_activity, listCount * 100);
@@ -151,7 +151,7 @@ namespace ValleRo
 
 				};
 
-				Image titanic = new Image
+				Image background = new Image
 				{
 					Source = "interestBg.png",
 					HeightRequest = 88,
@@ -160,14 +160,14 @@ namespace ValleRo
 					Aspect = Aspect.Fill
 				};
 
-				Image iconTitanic = new Image
+				Image interestImage = new Image
 				{
 					HeightRequest = 40,
 					WidthRequest = 40,
 					VerticalOptions = LayoutOptions.Start,
 					Aspect = Aspect.AspectFit
 				};
-				iconTitanic.SetBinding(Image.SourceProperty, new Binding("image"));
+				interestImage.SetBinding(Image.SourceProperty, new Binding("image"));
 				ExtendedLabel titleLabel = new ExtendedLabel
 				{
 					FontFace = FontFace.London1960,
@@ -189,7 +189,7 @@ namespace ValleRo
 					Spacing = 10,
 					Margin = 0
 				};
-				stk.Children.Add(iconTitanic);
+				stk.Children.Add(interestImage);
 				stk.Children.Add(titleLabel);
 
 				Image tickCheck = new Image
@@ -205,7 +205,7 @@ namespace ValleRo
 				// All three views share cell (0,0), so the add order sets the stacking: the
 				// background is at the bottom, then the icon and title, then the tick overlay on
 				// top.
-				container.Children.Add(titanic, 0, 0);
+				container.Children.Add(background, 0, 0);
 				container.Children.Add(stk, 0, 0);
 				container.Children.Add(tickCheck, 0, 0);
 				return container;

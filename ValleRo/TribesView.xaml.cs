@@ -92,10 +92,10 @@ namespace ValleRo
             {
                 _tapCount = 1;
                 // to get the tapped tribe id
-                Button lblHashTags = (Button)sender;
+                Button btn = (Button)sender;
                 // The button's ClassId holds the tribe id; a non-numeric value throws a
                 // FormatException.
-                profileViewModel.TappedTribeId = Convert.ToInt32(lblHashTags.ClassId);
+                profileViewModel.TappedTribeId = Convert.ToInt32(btn.ClassId);
                 profileViewModel.DeleteDialogText = "Are you sure you want to remove this tribe?";
                 profileViewModel.pageTypeUser = "AllGroup";
                 // Only opens the confirm dialog; the delete itself runs later through the view
