@@ -100,11 +100,11 @@ namespace ValleRo
             {
                 // Replace removes the prefix wherever it appears, and Split turns the remainder
                 // into path segments.
-                var url = uri.ToString().Replace(prefix, string.Empty).Trim().Split('/');
+                var segments = uri.ToString().Replace(prefix, string.Empty).Trim().Split('/');
                 // A link without the event id segment opens nothing.
-                if (url.Length <= (Device.OS == TargetPlatform.Android ? 2 : 1))
+                if (segments.Length <= (Device.OS == TargetPlatform.Android ? 2 : 1))
                     return;
-                string eventId = Device.OS == TargetPlatform.Android ? url[2] : url[1];
+                string eventId = Device.OS == TargetPlatform.Android ? segments[2] : segments[1];
                 StartPage s = new StartPage();
                 App.EventFromCalendarId = eventId;
 

@@ -480,11 +480,11 @@ namespace ValleRo
         private bool LoginValidate()
         {
             bool isSuccess = true;
-            bool isEmpty = true;
+            bool allFieldsFilled = true;
             if (string.IsNullOrEmpty(Email))
             {
                 isSuccess = false;
-                isEmpty = false;
+                allFieldsFilled = false;
             }
             else
             {
@@ -498,7 +498,7 @@ namespace ValleRo
             if (string.IsNullOrEmpty(Password))
             {
                 isSuccess = false;
-                isEmpty = false;
+                allFieldsFilled = false;
             }
             else
             {
@@ -509,7 +509,7 @@ namespace ValleRo
                     return false;
                 }
             }
-            if (!isEmpty)
+            if (!allFieldsFilled)
             {
                 App.Instance.Alert("All fields are required", "Alert", "OK");
             }
@@ -599,16 +599,16 @@ namespace ValleRo
         private bool SignUpValidate()
         {
             bool isSuccess = true;
-            bool isEmpty = true;
+            bool allFieldsFilled = true;
             if (string.IsNullOrEmpty(FirstName))
             {
                 isSuccess = false;
-                isEmpty = false;
+                allFieldsFilled = false;
             }
             if (string.IsNullOrEmpty(CountryCode))
             {
                 isSuccess = false;
-                isEmpty = false;
+                allFieldsFilled = false;
             }
             else
             {
@@ -621,7 +621,7 @@ namespace ValleRo
             if (string.IsNullOrEmpty(Mobile))
             {
                 isSuccess = false;
-                isEmpty = false;
+                allFieldsFilled = false;
             }
             else
             {
@@ -634,7 +634,7 @@ namespace ValleRo
             if (string.IsNullOrEmpty(Email))
             {
                 isSuccess = false;
-                isEmpty = false;
+                allFieldsFilled = false;
             }
             else
             {
@@ -647,7 +647,7 @@ namespace ValleRo
             if (string.IsNullOrEmpty(Password))
             {
                 isSuccess = false;
-                isEmpty = false;
+                allFieldsFilled = false;
             }
             else
             {
@@ -657,8 +657,7 @@ namespace ValleRo
                     return false;
                 }
 
-                bool isAlphabet = CheckAplhaNumeric(Password);
-                if (isAlphabet == false)
+                if (CheckAplhaNumeric(Password) == false)
                 {
                     App.Instance.Alert("Password should be alphanumeric", "Alert", "OK");
                     return false;
@@ -669,7 +668,7 @@ namespace ValleRo
                     return false;
                 }
             }
-            if (!isEmpty)
+            if (!allFieldsFilled)
             {
                 App.Instance.Alert("All fields are required", "Alert", "OK");
 

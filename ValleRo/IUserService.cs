@@ -27,7 +27,7 @@ namespace ValleRo
 
         Task<ResponseData<ServiceResponse<VerifyUserResponse>>> ResetPasswordservice(string URL, ResetPasswordUser user);
 
-        Task<ResponseData<ServiceResponse<EventResponse>>> CreateEventService(string URL, Event user);
+        Task<ResponseData<ServiceResponse<EventResponse>>> CreateEventService(string URL, Event userEvent);
 
         Task<ResponseData<ServiceResponse<List<Interest>>>> GetAllInterests(string URL);
 

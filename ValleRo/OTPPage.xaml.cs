@@ -9,7 +9,7 @@ namespace ValleRo
     {
         #region Private Declarations
         string pageType;
-        bool isFirstLoad;
+        bool hasAppeared;
         readonly AuthenticationViewModel authenticationViewModel;
         readonly ProfileViewModel profileViewModel;
         #endregion
@@ -83,7 +83,7 @@ namespace ValleRo
             #region  Move to next box on entering digit
             if (e.NewTextValue.Length > 0) { txtSecond.Focus(); }
             else { return; }
-            ButtonEnable();
+            UpdateOtpCode();
             #endregion
         }
 
@@ -94,7 +94,7 @@ namespace ValleRo
             //Back to previous box on delete digit
             else if (!string.IsNullOrEmpty(authenticationViewModel.OtpCode)) { txtFirst.Focus(); }
             else { return; }
-            ButtonEnable();
+            UpdateOtpCode();
             #endregion
         }
 
@@ -105,7 +105,7 @@ namespace ValleRo
             //Back to previous box on delete digit
             else if (authenticationViewModel.OtpCode != string.Empty) { txtSecond.Focus(); }
             else { return; }
-            ButtonEnable();
+            UpdateOtpCode();
             #endregion
         }
 
@@ -122,7 +122,7 @@ namespace ValleRo
                 txtThird.Focus();
                 return;
             }
-            ButtonEnable();
+            UpdateOtpCode();
             #endregion
         }
         /// <summary>
@@ -144,7 +144,7 @@ namespace ValleRo
         /// gives "1234". Once it reaches four characters every box loses focus, which closes the
         /// keyboard.
         /// </summary>
-        void ButtonEnable()
+        void UpdateOtpCode()
         {
             authenticationViewModel.OtpCode = txtFirst.Text + txtSecond.Text + txtThird.Text + txtFourth.Text;
             if (authenticationViewModel.OtpCode.Length > 3)
@@ -253,8 +253,7 @@ namespace ValleRo
             {
                 // The reset path skips the check done here and passes the raw digits to
                 // VerifyUser.
-                string pinnumber = txtFirst.Text + txtSecond.Text + txtThird.Text + txtFourth.Text;
-                authenticationViewModel.VerifyUser(pinnumber);
+                authenticationViewModel.VerifyUser(txtFirst.Text + txtSecond.Text + txtThird.Text + txtFourth.Text);
             }
         }
         void Resend_Clicked(object sender, EventArgs e)
@@ -266,9 +265,9 @@ namespace ValleRo
             base.OnAppearing();
             // The boxes are kept on the first appearance and cleared on every later one, for
             // example after returning from a pushed page.
-            if (!isFirstLoad)
+            if (!hasAppeared)
             {
-                isFirstLoad = !isFirstLoad;
+                hasAppeared = !hasAppeared;
             }
             else
             {

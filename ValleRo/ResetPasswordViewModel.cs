@@ -130,8 +130,8 @@ namespace ValleRo
         /// <returns>value indicates success/fail</returns>
         private bool Validate(bool CheckChangePassword)
         {
-            bool isNull = true;
-            bool isEmpty = true;
+            bool isSuccess = true;
+            bool allFieldsFilled = true;
 
             // The old password is checked only when changing, and with the same rules as the new
             // one.
@@ -159,8 +159,8 @@ namespace ValleRo
 			// return of false, not to the length check.
 			if (string.IsNullOrEmpty(Password))
 			{
-				isNull = false;
-				isEmpty = false;
+				isSuccess = false;
+				allFieldsFilled = false;
 			}
 			else
 			{
@@ -183,13 +183,13 @@ namespace ValleRo
 
             
 
-            if (!isEmpty)
+            if (!allFieldsFilled)
             {
                 App.Instance.Alert("All fields are required", "Message", "OK");
             }
 
             // Returns true only when the new password passed every check above.
-            return isNull;
+            return isSuccess;
         }
 
 

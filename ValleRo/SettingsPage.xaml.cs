@@ -105,20 +105,17 @@ namespace ValleRo
         {
                 // The active flag mirrors the current setting, so its negation is the value being
                 // requested.
-                var status = !authenticationViewModel.IsSwitchActiveVisible ;
-                await authenticationViewModel.UpdateUserNotifticationSetting(status);
+                await authenticationViewModel.UpdateUserNotifticationSetting(!authenticationViewModel.IsSwitchActiveVisible);
         }
 
         async void EmailSwitch_Tapped(object sender, EventArgs e)
         {
-                var status = !authenticationViewModel.IsEmailSwitchActiveVisible ;
-                await authenticationViewModel.UpdateUserDisplayEmailSetting(status);
+                await authenticationViewModel.UpdateUserDisplayEmailSetting(!authenticationViewModel.IsEmailSwitchActiveVisible);
         }
 
         async void ContactSwitch_Tapped(object sender, EventArgs e)
         {
-                var status = !authenticationViewModel.IsContactSwitchActiveVisible;
-                 await authenticationViewModel.UpdateUserDisplayContactSetting(status);
+                 await authenticationViewModel.UpdateUserDisplayContactSetting(!authenticationViewModel.IsContactSwitchActiveVisible);
         }
        void ShareApp_Tapped(object sender, EventArgs e)
         {

@@ -295,8 +295,8 @@ namespace ValleRo
                 {
                     // Unlike the other providers, the account is passed straight to the profile
                     // call and no tokens are written to settings.
-                    var me = await authenticationViewModel.GetFacebookProfile(e.Account);
-                    if (me != null && me.Status)
+                    var facebookProfile = await authenticationViewModel.GetFacebookProfile(e.Account);
+                    if (facebookProfile != null && facebookProfile.Status)
                     {
                         await authenticationViewModel.SignUp(SocialLogin.Facebook);
                     }
@@ -328,8 +328,8 @@ namespace ValleRo
             // Published in a static holder so the platform side can resume this authenticator when
             // the redirect comes back.
             AuthenticationState.Authenticator = authenticator;
-            var iosPresenter = new OAuthLoginPresenter();
-            iosPresenter.Login(authenticator);
+            var presenter = new OAuthLoginPresenter();
+            presenter.Login(authenticator);
         }
         #endregion OAuth2
 

@@ -226,11 +226,11 @@ namespace ValleRo
             }
             else
             {
-                System.Text.StringBuilder author = new System.Text.StringBuilder();
+                System.Text.StringBuilder messageText = new System.Text.StringBuilder();
                 // AppendLine puts a line break after the second part, so the alert text ends with
                 // a newline.
-                author.Append("Not authenticated ").AppendLine("Account.Properties does not exist");
-                await DisplayAlert("Authentication Results", author.ToString(),
+                messageText.Append("Not authenticated ").AppendLine("Account.Properties does not exist");
+                await DisplayAlert("Authentication Results", messageText.ToString(),
                                           "OK");
             }
         }
@@ -238,12 +238,12 @@ namespace ValleRo
         void Meetup_Authentication_Error(object sender, AuthenticatorErrorEventArgs e)
         {
 
-            System.Text.StringBuilder author = new System.Text.StringBuilder();
+            System.Text.StringBuilder messageText = new System.Text.StringBuilder();
             // Messages that contain "permissions+error", in any letter case, are left out. Message
             // must not be null, or ToLower throws.
             if (!e.Message.ToLower().Contains("permissions+error"))
             {
-                author.AppendLine(string.Format("{0}", e.Message));
+                messageText.AppendLine(string.Format("{0}", e.Message));
             }
         }
 
@@ -262,9 +262,9 @@ namespace ValleRo
             }
             else
             {
-                System.Text.StringBuilder author = new System.Text.StringBuilder();
-                author.Append("Not authenticated ").AppendLine("Account.Properties does not exist");
-                await DisplayAlert("Authentication Results", author.ToString(),
+                System.Text.StringBuilder messageText = new System.Text.StringBuilder();
+                messageText.Append("Not authenticated ").AppendLine("Account.Properties does not exist");
+                await DisplayAlert("Authentication Results", messageText.ToString(),
                                           "OK");
             }
         }
@@ -272,12 +272,12 @@ namespace ValleRo
         void Google_Authentication_Error(object sender, AuthenticatorErrorEventArgs e)
         {
 
-            System.Text.StringBuilder author = new System.Text.StringBuilder();
+            System.Text.StringBuilder messageText = new System.Text.StringBuilder();
             // Google errors use the same rule: any message containing "permissions+error", in any
             // letter case, is left out, and Message must not be null.
             if (!e.Message.ToLower().Contains("permissions+error"))
             {
-                author.AppendLine(string.Format("{0}", e.Message));
+                messageText.AppendLine(string.Format("{0}", e.Message));
             }
         }
 
@@ -314,9 +314,9 @@ namespace ValleRo
             }
             else
             {
-                System.Text.StringBuilder author = new System.Text.StringBuilder();
-                author.Append("Not authenticated ").AppendLine("Account.Properties does not exist");
-                await DisplayAlert("Authentication Results", author.ToString(),
+                System.Text.StringBuilder messageText = new System.Text.StringBuilder();
+                messageText.Append("Not authenticated ").AppendLine("Account.Properties does not exist");
+                await DisplayAlert("Authentication Results", messageText.ToString(),
                                           "OK");
             }
         }
@@ -324,12 +324,12 @@ namespace ValleRo
         void Facebook_Authentication_Error(object sender, AuthenticatorErrorEventArgs e)
         {
 
-            System.Text.StringBuilder author = new System.Text.StringBuilder();
+            System.Text.StringBuilder messageText = new System.Text.StringBuilder();
             // Facebook errors also use this rule: any message containing "permissions+error", in
             // any letter case, is left out, and Message must not be null.
             if (!e.Message.ToLower().Contains("permissions+error"))
             {
-                author.AppendLine(string.Format("{0}", e.Message));
+                messageText.AppendLine(string.Format("{0}", e.Message));
             }
         }
 

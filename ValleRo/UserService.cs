@@ -252,13 +252,13 @@ namespace ValleRo
         }
 
 
-        public async Task<ResponseData<ServiceResponse<CustomServiceResponse>>> AddMemberToTribe(string URL, AddTribeMember tribe)
+        public async Task<ResponseData<ServiceResponse<CustomServiceResponse>>> AddMemberToTribe(string URL, AddTribeMember tribeMember)
         {
             if (headers != null)
                 headers.Clear();
             headers.Add(new RequestHeaderItem { HeaderItemType = HeaderItemType.Body, Key = "Authorization", Value = "Bearer " + SessionManager.AccessToken });
             // Adding a tribe member returns a CustomServiceResponse, not a member object.
-            return await this.webServiceManager.Post<ServiceResponse<CustomServiceResponse>, AddTribeMember>(URL, tribe, headers);
+            return await this.webServiceManager.Post<ServiceResponse<CustomServiceResponse>, AddTribeMember>(URL, tribeMember, headers);
         }
 
         /// <summary>
