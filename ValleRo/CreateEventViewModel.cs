@@ -1002,20 +1002,20 @@ namespace ValleRo
                 this.Country = result.Length > 2 ? result[2].Trim() : result.Length > 1 ? result[1].Trim() : result[0].Trim();
             }
 
-            foreach (SetInterest a in this.SelectedCreateInterests)
+            foreach (SetInterest selectedInterest in this.SelectedCreateInterests)
             {
                 listInterests.Add(new CreateInterest
                 {
-                    activity_id = a.activity
+                    activity_id = selectedInterest.activity
                 });
             }
 
             List<Group> listGroups = new List<Group>();
-            foreach (SelectedGroup a1 in this.SelectedGroupList)
+            foreach (SelectedGroup selectedGroup in this.SelectedGroupList)
             {
                 listGroups.Add(new Group
                 {
-                    attendeegroup_id = a1.GroupId
+                    attendeegroup_id = selectedGroup.GroupId
                 });
             }
 
@@ -1446,11 +1446,11 @@ namespace ValleRo
         {
             List<CreateInterest> listInterests = new List<CreateInterest>();
 
-            foreach (SetInterest a in this.SelectedCreateInterests)
+            foreach (SetInterest selectedInterest in this.SelectedCreateInterests)
             {
                 listInterests.Add(new CreateInterest
                 {
-                    activity_id = a.activity
+                    activity_id = selectedInterest.activity
                 });
             }
 
@@ -1643,9 +1643,9 @@ namespace ValleRo
             {
                 var result = string.Empty;
                 var resultList = new StringBuilder();
-                foreach (InterestActivity b in this.listSelectedInterest)
+                foreach (InterestActivity selectedInterest in this.listSelectedInterest)
                 {
-                    resultList.Append(b.title + ", ");
+                    resultList.Append(selectedInterest.title + ", ");
                 }
                 result = resultList.ToString().Trim();
                 // Trimming removes the final space and Remove drops the trailing comma. "A, B, "
@@ -1678,13 +1678,13 @@ namespace ValleRo
                     this.listSelectedInterest.Clear();
                     this.SelectedCreateInterests.Clear();
                     var resultList = new StringBuilder();
-                    foreach (UserFreeTimeActivity b in SessionManager.UserFreeTime.user_free_time_activity)
+                    foreach (UserFreeTimeActivity freeTimeActivity in SessionManager.UserFreeTime.user_free_time_activity)
                     {
-                        resultList.Append(b.activity.title + ", ");
-                        this.listSelectedInterest.Add(b.activity);
+                        resultList.Append(freeTimeActivity.activity.title + ", ");
+                        this.listSelectedInterest.Add(freeTimeActivity.activity);
                         this.SelectedCreateInterests.Add(new SetInterest
                         {
-                            activity = b.activity.id
+                            activity = freeTimeActivity.activity.id
                         });
                     }
 

@@ -44,11 +44,9 @@ namespace ValleRo
         {
             // The handlers ignore their event args and read the view model, so calling them here
             // fills the labels from the saved values when the page opens.
-            DateChangedEventArgs args = new DateChangedEventArgs(DateTime.Now, createEventViewModel.EventFromDate);
-            FromDate_PropertyChanged(dtPkrFromDate, args);
+            FromDate_PropertyChanged(dtPkrFromDate, new DateChangedEventArgs(DateTime.Now, createEventViewModel.EventFromDate));
 
-            DateChangedEventArgs args2 = new DateChangedEventArgs(DateTime.Now, createEventViewModel.EventToDate);
-            ToDate_PropertyChanged(dtPkrToDate, args2);
+            ToDate_PropertyChanged(dtPkrToDate, new DateChangedEventArgs(DateTime.Now, createEventViewModel.EventToDate));
 
             // The picker is set before its handler is called explicitly, so the labels show the
             // stored time even when setting Time raises no change.
@@ -119,8 +117,7 @@ namespace ValleRo
             var date = new DateTime(Time.Ticks);
             // The invariant culture keeps the AM/PM marker in English whatever the device language
             // is.
-            string _time = date.ToString("h:mm tt", CultureInfo.InvariantCulture);
-            label.Text = _time;
+            label.Text = date.ToString("h:mm tt", CultureInfo.InvariantCulture);
         }
 
         void TimePkrFromTime_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -25,7 +25,7 @@ namespace ValleRo
         {
             InitializeComponent();
             createEventViewModel = ServiceContainer.Resolve<CreateEventViewModel>();
-            BindingContext = (object)createEventViewModel;
+            BindingContext = createEventViewModel;
             SetScreenDesign();
             dtPkrRsvpDate.DateSelected += RsvpDate_PropertyChanged;
             // The name label is held to 60% of the screen width, for example 216 on a 360-wide

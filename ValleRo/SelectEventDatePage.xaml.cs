@@ -201,8 +201,7 @@ namespace ValleRo
             // A TimeSpan under one day becomes a time on 1 Jan 0001, so only the clock part is
             // formatted; 13:05 shows as "1:05 PM".
             DateTime dt = new DateTime(Time.Ticks);
-            string str = dt.ToString("h:mm tt", System.Globalization.CultureInfo.InvariantCulture);
-            label.Text = str;
+            label.Text = dt.ToString("h:mm tt", System.Globalization.CultureInfo.InvariantCulture);
         }
    
         void TimePkrFromTime_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
