@@ -34,9 +34,8 @@ namespace ValleRo
                     // The PUT carries an empty body. Only the id in the path identifies what is
                     // deleted.
                     LikeEventResponse postObj = new LikeEventResponse();
-                    var p = await new MainServices().Put<ResponseWrapper>("/api/cancelgroup/" + Id + "/", postObj);
+                    var res = await new MainServices().Put<ResponseWrapper>("/api/cancelgroup/" + Id + "/", postObj);
 
-                    ResponseWrapper res = p as ResponseWrapper;
                     if (res != null && res.Status == 200 && res.Response != null)
                     {
                         IsDeleteOptionVisible = false;
@@ -74,7 +73,7 @@ namespace ValleRo
                             await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
                         }
                     }
-                    p = null;
+                    res = null;
                 }
                 else
                 {
@@ -105,16 +104,14 @@ namespace ValleRo
                 IsLoading = true;
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    int GroupID = TappedGroupId;
                     // The generated Bodydata constructor takes 31 optional fields. All of them
                     // start null and only UserId is set, so the request carries just the member to
                     // remove.
                     var reqObj = new Bodydata(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
                         null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
                     reqObj.UserId = TappedUserToRemoveId;
-                    var p = await new MainServices().Put<ResponseWrapper>("/api/removegroupmember/" + GroupID, reqObj);
+                    var res = await new MainServices().Put<ResponseWrapper>("/api/removegroupmember/" + TappedGroupId, reqObj);
 
-                    ResponseWrapper res = p as ResponseWrapper;
                     if (res != null && res.Status == 200 && res.Response != null)
                     {
                         IsDeleteOptionVisible = false;
@@ -139,7 +136,7 @@ namespace ValleRo
                             await App.Instance.Alert("Cannot fetch the data now. Please try again after some time", "Alert", "OK");
                         }
                     }
-                    p = null;
+                    res = null;
                 }
                 else
                 {
@@ -168,9 +165,8 @@ namespace ValleRo
                 Bodydata reqObj = new Bodydata(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
                     null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
                 reqObj.Comment = ReasonToCancelMessage;
-                var p = await new MainServices().Put<ResponseWrapper>("/api/cancelevent/" + TappedEventToCancelId + "/", reqObj);
+                var res = await new MainServices().Put<ResponseWrapper>("/api/cancelevent/" + TappedEventToCancelId + "/", reqObj);
 
-                ResponseWrapper res = p as ResponseWrapper;
                 if (res != null && res.Status == 200 && res.Response != null)
                 {
                     await App.Instance.Alert("Cancelled Successfully", "Alert", "OK");
@@ -216,9 +212,8 @@ namespace ValleRo
                 {
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
-                        var p = await new MainServices().Get<ResponseArrayWrapper>("/api/similarinterestgroup/?page=" + pageNoGroup);
+                        var res = await new MainServices().Get<ResponseArrayWrapper>("/api/similarinterestgroup/?page=" + pageNoGroup);
 
-                        ResponseArrayWrapper res = p as ResponseArrayWrapper;
                         // A null response, a status other than 200 or an empty page all end paging
                         // for this call.
                         if (res != null && res.Status == 200 && res.Response != null && res.Response.Count > 0)
@@ -250,9 +245,8 @@ namespace ValleRo
                 {
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
-                        var p = await new MainServices().Get<ResponseArrayWrapper>("/api/mygroups/?page=" + pageNoGroup);
+                        var res = await new MainServices().Get<ResponseArrayWrapper>("/api/mygroups/?page=" + pageNoGroup);
 
-                        ResponseArrayWrapper res = p as ResponseArrayWrapper;
                         if (res != null && res.Status == 200 && res.Response != null && res.Response.Count > 0)
                         {
                             foreach (var item in res.Response)
@@ -279,9 +273,8 @@ namespace ValleRo
                 {
                     if (!string.IsNullOrEmpty(SessionManager.AccessToken))
                     {
-                        var p = await new MainServices().Get<ResponseArrayWrapper>("/api/customgroups/?page=" + pageNoGroup);
+                        var res = await new MainServices().Get<ResponseArrayWrapper>("/api/customgroups/?page=" + pageNoGroup);
 
-                        ResponseArrayWrapper res = p as ResponseArrayWrapper;
                         if (res != null && res.Status == 200 && res.Response != null && res.Response.Count > 0)
                         {
                             foreach (var item in res.Response)
@@ -319,9 +312,8 @@ namespace ValleRo
             // Without an access token no request is made and the result is false.
             if (!string.IsNullOrEmpty(SessionManager.AccessToken))
             {
-                var p = await new MainServices().Get<ResponseArrayWrapper>("/api/mytribes/?page=" + pageNoTribe);
+                var res = await new MainServices().Get<ResponseArrayWrapper>("/api/mytribes/?page=" + pageNoTribe);
 
-                ResponseArrayWrapper res = p as ResponseArrayWrapper;
                 if (res != null && res.Status == 200 && res.Response != null && res.Response.Count > 0)
                 {
                     foreach (var tribe in res.Response)

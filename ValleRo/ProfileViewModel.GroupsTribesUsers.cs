@@ -135,11 +135,11 @@ namespace ValleRo
                     activitiesStringBuilder.Length = 0;
                     if (item.Activities != null && item.Activities.Count > 0)
                     {
-                        foreach (UserActivity str in item.Activities)
+                        foreach (UserActivity userActivity in item.Activities)
                         {
                             // Every title is followed by ", ", including the last. For example,
                             // "Hiking" and "Chess" give "Hiking, Chess, ".
-                            activitiesStringBuilder.Append(str.Activity.Title + ", ");
+                            activitiesStringBuilder.Append(userActivity.Activity.Title + ", ");
                         }
                     }
                     SuggestedUserList.Add(new UserInfo
@@ -172,9 +172,9 @@ namespace ValleRo
                     activitiesStringBuilder.Length = 0;
                     if (item.Activities != null && item.Activities.Count > 0)
                     {
-                        foreach (UserActivity str in item.Activities)
+                        foreach (UserActivity userActivity in item.Activities)
                         {
-                            activitiesStringBuilder.Append(str.Activity.Title + ", ");
+                            activitiesStringBuilder.Append(userActivity.Activity.Title + ", ");
                         }
                     }
                     SuggestedUserList.Add(new UserInfo
@@ -870,11 +870,9 @@ namespace ValleRo
                         {
                             SetUserMessage("", "");
 
-                            ObservableCollection<ResponseArray> list = response.ResponseData.Response.ResponseArray;
-
                             // Replacing the collection rather than adding to it discards any
                             // detail loaded before.
-                            TribesList = list;
+                            TribesList = response.ResponseData.Response.ResponseArray;
                             IsLoading = false;
 
                         }

@@ -52,21 +52,21 @@ namespace ValleRo
 							if (tribesDetailWrapper != null && tribesDetailWrapper.Status == 200 && tribesDetailWrapper.Response != null && tribesDetailWrapper.Response.Count > 0) {
 								// Every entry in the response overwrites the same tribe fields, so
 								// when several come back the last one wins.
-								foreach (ResponseArray tribes in tribesDetailWrapper.Response) {
+								foreach (ResponseArray tribe in tribesDetailWrapper.Response) {
 
-									TribeName = tribes.Name; 
-									TribeId = tribes.Id.Value;
-									TribeIcon = !string.IsNullOrEmpty (tribes.Image) ? PageHelper.GetGroupImage (tribes.Image) : "defaultProfileImage.png";
-									if (!string.IsNullOrEmpty (tribes.Image)) {
+									TribeName = tribe.Name; 
+									TribeId = tribe.Id.Value;
+									TribeIcon = !string.IsNullOrEmpty (tribe.Image) ? PageHelper.GetGroupImage (tribe.Image) : "defaultProfileImage.png";
+									if (!string.IsNullOrEmpty (tribe.Image)) {
 										// tribeImage keeps its earlier value when the response has
 										// no image, while TribeIcon falls back to the default
 										// picture.
-										tribeImage = tribes.Image;									
+										tribeImage = tribe.Image;									
 									}
 
 									/*** Users of Tribes/Groups List  **/
-									if (tribes.Users != null && tribes.Users.Count > 0) {
-										foreach (UserEvents tribeuser in tribes.Users) {
+									if (tribe.Users != null && tribe.Users.Count > 0) {
+										foreach (UserEvents tribeuser in tribe.Users) {
 											string share_interest = string.Empty;
 											if (tribeuser.UserInfo.Activities != null && tribeuser.UserInfo.Activities.Count > 0) {
 												StringBuilder sb = new StringBuilder ();

@@ -250,8 +250,7 @@ namespace ValleRo
                 else
                 {
                     // Any exception from the request is caught below and shown as a generic alert.
-                    var status = await GetSmartUsers();
-                    SetSmartUsersList(status, SuggestedTribeUserList);
+                    SetSmartUsersList(await GetSmartUsers(), SuggestedTribeUserList);
                 }
                 IsLoading = false;
                 TapCount = 0;
@@ -277,8 +276,7 @@ namespace ValleRo
                 else
                 {
                     // Same flow as LoadSmartUsers, applied to the groups list.
-                    var status = await GetTribes();
-                    SetTribesList(status, TribesList);
+                    SetTribesList(await GetTribes(), TribesList);
                 }
                 IsLoading = false;
                 TapCount = 0;

@@ -875,7 +875,7 @@ namespace ValleRo
                 {
 
                     UsersList.Clear();
-                    List<SearchUserObject> u = new List<SearchUserObject>();
+                    List<SearchUserObject> alreadySelected = new List<SearchUserObject>();
                     // The search results replace UsersList. Users already in SelectedUsersList are
                     // then removed, matching their ids.
                     // Removal is done in a second pass because removing inside the foreach over
@@ -888,11 +888,11 @@ namespace ValleRo
                         {
                             if (id1 == selecteUser.UserId)
                             {
-                                u.Add(detail);
+                                alreadySelected.Add(detail);
                             }
                         }
                     }
-                    foreach (var userInfo in u)
+                    foreach (var userInfo in alreadySelected)
                     {
                         UsersList.Remove(userInfo);
                     }
@@ -942,8 +942,7 @@ namespace ValleRo
 						// DefaultHeader is cleared on the shared ApiClient configuration after
 						// success. This affects later calls made through that configuration.
 						profileApi.ApiClient.Configuration.DefaultHeader.Clear();
-						string alertMessage = "Our administrator will contact you within 7 business days.";
-						await App.Instance.Alert("Your request was submitted succesfully!", alertMessage, "Ok");
+						await App.Instance.Alert("Your request was submitted succesfully!", "Our administrator will contact you within 7 business days.", "Ok");
 
                         // The submitted values are copied to PageHelper before the page is
                         // replaced. ContactUsPage can then show them, since this view model's
@@ -1084,11 +1083,11 @@ namespace ValleRo
             {
                 IsEventListVisible = true;
                 IsStackMessageVisible = false;
-                // tapCount cycles the row colours in the order 0,1,2,0,1,2. The default branch
+                // colorIndex cycles the row colours in the order 0,1,2,0,1,2. The default branch
                 // resets it to 0 and then increments it to 1. Rows therefore come out #1485e6,
                 // #192249, #59c4f3 and then repeat. The cycle restarts at the top of every page,
                 // so each page begins with #1485e6.
-                int tapCount = 0;
+                int colorIndex = 0;
                 
                 foreach (var result in list)
                 {
@@ -1105,20 +1104,20 @@ namespace ValleRo
                     }
 
                     string color;
-                    switch(tapCount)
+                    switch(colorIndex)
                     {
                         case 1:
                             color = "#192249";
-                            tapCount = tapCount + 1;
+                            colorIndex = colorIndex + 1;
                             break;
                         case 2:
                             color = "#59c4f3";
-                            tapCount = tapCount + 1;
+                            colorIndex = colorIndex + 1;
                             break;
                         default:
-                            tapCount = 0;
+                            colorIndex = 0;
                             color = "#1485e6";
-                            tapCount = tapCount + 1;
+                            colorIndex = colorIndex + 1;
                             break;
                     }
                     // IsCrossIconVisible is a shared property that is only reassigned when this
@@ -1152,7 +1151,7 @@ namespace ValleRo
             {
                 IsEventListVisible = true;
                 IsStackMessageVisible = false;
-                int tapCount = 0;
+                int colorIndex = 0;
                 foreach (var result in list)
                 {
                     string color;
@@ -1163,20 +1162,20 @@ namespace ValleRo
                         var localTime = dt.ToLocalTime();
                         eventdteTime = localTime.ToString("ddd, MMM dd").ToUpperInvariant() + ", " + localTime.ToString("h:mm tt");
                     }
-                    switch (tapCount)
+                    switch (colorIndex)
                     {
                         case 1:
                             color = "#192249";
-                            tapCount = tapCount + 1;
+                            colorIndex = colorIndex + 1;
                             break;
                         case 2:
                             color = "#59c4f3";
-                            tapCount = tapCount + 1;
+                            colorIndex = colorIndex + 1;
                             break;
                         default:
-                            tapCount = 0;
+                            colorIndex = 0;
                             color = "#1485e6";
-                            tapCount = tapCount + 1;
+                            colorIndex = colorIndex + 1;
                             break;
                     }
                     if (result.StartDate != null && pageType == "MyEvents Upcoming")
@@ -1234,17 +1233,17 @@ namespace ValleRo
                         foreach (var item in list)
                         {
                             var detail = item as Groups;
-                            groupIds.Add((int)detail.id);
-                            IndividualGrp dict = new IndividualGrp();
-                            dict.id = (int)detail.id;
+                            groupIds.Add(detail.id);
+                            IndividualGrp individualGroup = new IndividualGrp();
+                            individualGroup.id = detail.id;
                             // Every selected id is also queued in IndividualGroupDetails. A
                             // non-empty queue makes the branch below call GroupDeleteAsync once
                             // per id, in addition to the bulk call.
-                            IndividualGroupDetails.Add(dict);
+                            IndividualGroupDetails.Add(individualGroup);
                            
                             foreach (var groupItem in GroupsList)
                             {
-                                if (groupItem.Id.Equals((int)detail.id))
+                                if (groupItem.Id.Equals(detail.id))
                                 {
                                     tempGroupList.Add(new Groups
                                     {
@@ -1258,7 +1257,7 @@ namespace ValleRo
                                 }
                             }
                         }
-                        var userDetails = new AddFavouriteApi()
+                        var deleteRequest = new AddFavouriteApi()
                         {
                             favourites = groupIds
                         };
@@ -1268,14 +1267,14 @@ namespace ValleRo
                         // return null, and Remove(null) is a no-op.
                         foreach (var group in tempGroupList)
                         {
-                            GroupsList.Remove(GroupsList.FirstOrDefault(r => r.Id.Equals((int)group.id)));
+                            GroupsList.Remove(GroupsList.FirstOrDefault(r => r.Id.Equals(group.id)));
                         }
 
                         // DeleteCount is captured before the await. The success alert therefore
                         // reports the number of items selected, not the number the server
                         // confirmed.
                         DeleteCount = list.Count;
-                        var result = await groupsApi.GroupDelete2WithHttpInfoAsync(userDetails);
+                        var result = await groupsApi.GroupDelete2WithHttpInfoAsync(deleteRequest);
                         // The first condition reads PageHelper.IndividualGroupDetails. The second
                         // reads the IndividualGroupDetails the loop above filled. Which branch
                         // runs depends on whether these two are the same list.
@@ -1291,8 +1290,7 @@ namespace ValleRo
                         }
                         else if (result != null && IndividualGroupDetails.Count > 0)
                         {
-                            var groupIDs = IndividualGroupDetails;
-                            foreach (var item in groupIDs)
+                            foreach (var item in IndividualGroupDetails)
                             {
                                 // Each per-group delete is wrapped separately, so one failure does
                                 // not stop the rest. The alert below is shown regardless of how
@@ -1328,12 +1326,11 @@ namespace ValleRo
                         // ObservableCollection while enumerating it throws. Clearing
                         // TribesListItems empties the whole detail list, not only the removed
                         // item.
-                        foreach (var result1 in TribesList)
+                        foreach (var tribe in TribesList)
                         {
-                            if (result1.Id.Equals(TappedTribeId))
+                            if (tribe.Id.Equals(TappedTribeId))
                             {
-                                var result2 = result1;
-                                TribesList.Remove(result2);
+                                TribesList.Remove(tribe);
                                 TribesListItems.Clear();
                                 break;
                             }
@@ -1348,12 +1345,11 @@ namespace ValleRo
                         {
                             await PageHelper.DisplayAlert("Removal Successful!", "Following removed successfully.", "Ok");
                         }
-                        foreach (var result1 in GroupsList)
+                        foreach (var group in GroupsList)
                         {
-                            if (result1.Id.Equals(TappedGroupId))
+                            if (group.Id.Equals(TappedGroupId))
                             {
-                                var result2 = result1;
-                                GroupsList.Remove(result2);
+                                GroupsList.Remove(group);
                                 GroupsListElements.Clear();
                                 break;
                             }
