@@ -44,20 +44,20 @@ namespace ValleRo
         public Activity2 activity { get; set; }
     }
 
-    public class Response1
+    public class SimilarInterestGroup
     {
         public int id { get; set; }
         public string name { get; set; }
         public string image { get; set; }
-        public List<User1> users { get; set; }
+        public List<SimilarInterestGroupUser> users { get; set; }
     }
 
     /// <summary>
     /// Holds a list of groups under response, plus a separate status code.
     /// </summary>
-    public class RootObject
+    public class SimilarInterestGroupDetailResponse
     {
-        public List<Response1> response { get; set; }
+        public List<SimilarInterestGroup> response { get; set; }
         public int status { get; set; }
     }
 }

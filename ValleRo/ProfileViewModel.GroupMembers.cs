@@ -147,7 +147,7 @@ namespace ValleRo
                     }
                     else
                     {
-                        var data = await new MainServices().Get<RootObject>("/api/similarinterestgroupdetails/" + TappedGroupId + "/");
+                        var data = await new MainServices().Get<SimilarInterestGroupDetailResponse>("/api/similarinterestgroupdetails/" + TappedGroupId + "/");
                         // A null reply, any status other than 200 or a null response all lead to
                         // the same alert.
                         if (data != null && data.status == 200 && data.response != null)

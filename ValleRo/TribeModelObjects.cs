@@ -22,9 +22,9 @@ namespace ValleRo
     }
 
     /// <summary>
-    /// Member of a similar-interest group detail (Response1.users).
+    /// Member of a similar-interest group detail (SimilarInterestGroup.users).
     /// </summary>
-    public class User1 : UserInfoObject
+    public class SimilarInterestGroupUser : UserInfoObject
     {
     }
 

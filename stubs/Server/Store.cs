@@ -162,7 +162,7 @@ public sealed class Store
 
     public List<object> Activities(IEnumerable<int> ids) => ids.Select(id => (object)new { activity = ActivityJson(id) }).ToList();
 
-    /// <summary>A user as a member/attendee/search row (user_info, SearchUserObject, User1).</summary>
+    /// <summary>A user as a member/attendee/search row (user_info, SearchUserObject, SimilarInterestGroupUser).</summary>
     public object UserRow(User u) => new
     {
         id = u.Id,
