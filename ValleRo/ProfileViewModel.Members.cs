@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 
 namespace ValleRo
 {
-    // The members the other pieces use and none declares.
+    // The members the other partial files use and none declares.
     public partial class ProfileViewModel : BaseViewModel
     {
         bool eventFirstTime = true;
@@ -14,12 +14,12 @@ namespace ValleRo
 
         string UserInterests { get; set; }
 
-        // No view shows the message these pieces set.
+        // No view shows the message the other partial files set.
         void SetUserMessage(string message, string image)
         {
         }
 
-        // Of the user these pieces set, only the image is read again (by the profile's save).
+        // Of the user the other partial files set, only the image is read again (by the profile's save).
         void SetUser(string image, string firstname, string lastname, string city, string state, string country, int? smartBuddies)
         {
             userImage = image;

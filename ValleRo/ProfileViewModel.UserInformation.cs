@@ -275,7 +275,7 @@ namespace ValleRo
                 }
                 else
                 {
-                    // Same flow as LoadSmartUsers, applied to the groups list.
+                    // Same flow as LoadSmartUsers, applied to the tribes list.
                     SetTribesList(await GetTribes(), TribesList);
                 }
                 IsLoading = false;
