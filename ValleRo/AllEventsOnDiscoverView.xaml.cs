@@ -29,7 +29,7 @@ namespace ValleRo
 		int _lastItemAppearedIdx;
 		int minItem = 4;
 		string tabSelected;
-		string eventType;
+		string eventsUrl;
 
 		/// <summary>
 		/// Shared re-entry guard for navigation taps and group loading: 1 while an action runs, 0
@@ -69,7 +69,7 @@ namespace ValleRo
 		{
 			TabPageGesture(tab1, lblSimilarInterestEvents, SimilarInterestGroupsEventsBox);
 			pageNo = 1;
-			eventType = App.ServerUrl + "/api/getinterests/";
+			eventsUrl = App.ServerUrl + "/api/getinterests/";
 			isLastValueEmty = false;
 			eventLists.Clear();
 			tabSelected = "similarInterest";
@@ -206,18 +206,18 @@ namespace ValleRo
 			listEvents.IsVisible = true;
 			listgroups.IsVisible = false;
 
-			var arg = sender as ExtendedStackLayout;
-			if (arg != null)
-				switch (arg.EventListType)
+			var tappedTab = sender as ExtendedStackLayout;
+			if (tappedTab != null)
+				switch (tappedTab.EventListType)
 				{
 					// Only the recommended and similar-interest tabs have tab highlights. The
 					// free-time and all-events cases leave the highlight as it was.
 					case EventListType.RecommendedEvents:
-						if (arg.EventListType != CurrentEventListType) TabPageGesture(tab1, lblRecommendedEvents, RecommendedEventsBox);
+						if (tappedTab.EventListType != CurrentEventListType) TabPageGesture(tab1, lblRecommendedEvents, RecommendedEventsBox);
 						// Each event tab restarts paging: page 1, a new endpoint, end-of-data
 						// cleared, items cleared, and then the load.
 						pageNo = 1;
-						eventType = App.ServerUrl + "/api/recommendedevents/?page=";
+						eventsUrl = App.ServerUrl + "/api/recommendedevents/?page=";
 						isLastValueEmty = false;
 						eventLists.Clear();
 						// This load runs before tabSelected and the headers change. Because the
@@ -225,27 +225,27 @@ namespace ValleRo
 						// texts may be set after the message is already showing.
 						GetEventsList();
 						tabSelected = "recommended";
-						CurrentEventListType = arg.EventListType;
+						CurrentEventListType = tappedTab.EventListType;
 						SetHeadersAndMessages();
 						break;
 					case EventListType.FreeTimeEvents:
 						pageNo = 1;
-						eventType = App.ServerUrl + "/api/freetimeevents/?page=";
+						eventsUrl = App.ServerUrl + "/api/freetimeevents/?page=";
 						isLastValueEmty = false;
 						eventLists.Clear();
 						GetEventsList();
 						tabSelected = "freeTime";
-						CurrentEventListType = arg.EventListType;
+						CurrentEventListType = tappedTab.EventListType;
 						SetHeadersAndMessages();
 						break;
 					case EventListType.SimilarInterestGroups:
-						if (arg.EventListType != CurrentEventListType) TabPageGesture(tab1, lblSimilarInterestEvents, SimilarInterestGroupsEventsBox);
-						// Groups page through profileViewModel, not pageNo and eventType, so the
+						if (tappedTab.EventListType != CurrentEventListType) TabPageGesture(tab1, lblSimilarInterestEvents, SimilarInterestGroupsEventsBox);
+						// Groups page through profileViewModel, not pageNo and eventsUrl, so the
 						// event paging state is left as it was.
 						tabSelected = "similarInterest";
 						stackListing.IsVisible = true;
 						stackMessage.IsVisible = false;
-						CurrentEventListType = arg.EventListType;
+						CurrentEventListType = tappedTab.EventListType;
 						getEventViewModel.profileViewModel.groupsMenuType = GroupsMenu.SimilarGroups;
 
 						getEventViewModel.profileViewModel.tempGroupList.Clear();
@@ -263,12 +263,12 @@ namespace ValleRo
 						break;
 					default:
 						pageNo = 1;
-						eventType = App.ServerUrl + "/api/allevents/?page=";
+						eventsUrl = App.ServerUrl + "/api/allevents/?page=";
 						isLastValueEmty = false;
 						eventLists.Clear();
 						GetEventsList();
 						tabSelected = "allEvents";
-						CurrentEventListType = arg.EventListType;
+						CurrentEventListType = tappedTab.EventListType;
 						SetHeadersAndMessages();
 						break;
 				}
@@ -332,16 +332,16 @@ namespace ValleRo
 
 				// IndexOf gives -1 when the item is not in eventLists. That value falls into the
 				// "near the top" branch and shows the banner.
-				var currentItem = eventLists.IndexOf((EventListing)e.Item);
+				var currentItemIdx = eventLists.IndexOf((EventListing)e.Item);
 
 				// The banner hides only while the index is rising, which means scrolling down. It
 				// shows again only near the top, at index 0 or 1.
-				if (currentItem > minItem && currentItem > _lastItemAppearedIdx)
+				if (currentItemIdx > minItem && currentItemIdx > _lastItemAppearedIdx)
 				{
 					stackBanner.FadeTo(0, 1000);
 					stackBanner.IsVisible = false;
 				}
-				else if (currentItem < 2)
+				else if (currentItemIdx < 2)
 				{
 					stackBanner.IsVisible = true;
 					stackBanner.FadeTo(1, 1000);
@@ -400,12 +400,12 @@ namespace ValleRo
 				else if (!isLastValueEmty)
 				{
 					getEventViewModel.IsLoading = true;
-					var requestedType = eventType;
+					var requestedUrl = eventsUrl;
 					var requestedPage = pageNo;
-					var isSuccess = await getEventViewModel.GetEvents(eventType, pageNo);
+					var isSuccess = await getEventViewModel.GetEvents(eventsUrl, pageNo);
 					// A tab switch, or another load of the same page that finished first, has moved
-					// eventType or pageNo on meanwhile: this reply is stale and adds nothing.
-					if (requestedType != eventType || requestedPage != pageNo)
+					// eventsUrl or pageNo on meanwhile: this reply is stale and adds nothing.
+					if (requestedUrl != eventsUrl || requestedPage != pageNo)
 						return;
 					// The first page (pageNo 1) differs from later pages in two ways: items
 					// without an image get the default picture, and a failed load shows the
@@ -415,20 +415,20 @@ namespace ValleRo
 						stackListing.IsVisible = true;
 						stackMessage.IsVisible = false;
 						var count = 0;
-						foreach (var events in getEventViewModel.EventsList)
+						foreach (var eventListing in getEventViewModel.EventsList)
 						{
-							if (!string.IsNullOrEmpty(events.start_date) && !string.IsNullOrEmpty(events.start_time))
+							if (!string.IsNullOrEmpty(eventListing.start_date) && !string.IsNullOrEmpty(eventListing.start_time))
 							{
 								// start_date and start_time are joined with a space and parsed
 								// with the device's culture, then shifted with ToLocalTime.
 								// Example: "2024-03-05" and "14:30" give a text like "TUE, MAR 05,
 								// 2:30 PM", before any time-zone shift.
-								var datetime = DateTime.Parse(events.start_date + " " + events.start_time);
+								var datetime = DateTime.Parse(eventListing.start_date + " " + eventListing.start_time);
 								var _eventDate = datetime.ToLocalTime();
-								events.dateTimeInfo = _eventDate.ToString("ddd, MMM dd").ToUpper() + ", " + _eventDate.ToString("h:mm tt");
+								eventListing.dateTimeInfo = _eventDate.ToString("ddd, MMM dd").ToUpper() + ", " + _eventDate.ToString("h:mm tt");
 							}
 
-							events.image = string.IsNullOrEmpty(events.image) ? "eventDefaultImage.png" : PageHelper.GetEventImage(events.image);
+							eventListing.image = string.IsNullOrEmpty(eventListing.image) ? "eventDefaultImage.png" : PageHelper.GetEventImage(eventListing.image);
 
 							// Cycles three background colours by position within this page: 0
 							// takes the default colour, 1 and 2 take the others, then the count
@@ -437,22 +437,22 @@ namespace ValleRo
 							switch (count)
 							{
 								case 1:
-									events.bgColor = "#192249";
+									eventListing.bgColor = "#192249";
 									count++;
 									break;
 								case 2:
-									events.bgColor = "#59c4f3";
+									eventListing.bgColor = "#59c4f3";
 									count++;
 									break;
 								default:
 									count = 0;
-									events.bgColor = "#1485e6";
+									eventListing.bgColor = "#1485e6";
 									count++;
 									break;
 							}
 
 
-							eventLists.Add(events);
+							eventLists.Add(eventListing);
 						}
 						listEvents.ItemsSource = eventLists;
 						// Advances only after a successful load, so a failed page is requested
@@ -465,35 +465,35 @@ namespace ValleRo
 						stackListing.IsVisible = true;
 						stackMessage.IsVisible = false;
 						var count = 0;
-						foreach (var events in getEventViewModel.EventsList)
+						foreach (var eventListing in getEventViewModel.EventsList)
 						{
-							if (!string.IsNullOrEmpty(events.start_date) && !string.IsNullOrEmpty(events.start_time))
+							if (!string.IsNullOrEmpty(eventListing.start_date) && !string.IsNullOrEmpty(eventListing.start_time))
 							{
-								var datetime = DateTime.Parse(events.start_date + " " + events.start_time);
+								var datetime = DateTime.Parse(eventListing.start_date + " " + eventListing.start_time);
 								var _eventDate = datetime.ToLocalTime();
-								events.dateTimeInfo = _eventDate.ToString("ddd, MMM dd").ToUpper() + ", " + _eventDate.ToString("h:mm tt");
+								eventListing.dateTimeInfo = _eventDate.ToString("ddd, MMM dd").ToUpper() + ", " + _eventDate.ToString("h:mm tt");
 							}
 
-							events.image = PageHelper.GetEventImage(events.image);
+							eventListing.image = PageHelper.GetEventImage(eventListing.image);
 
 							switch (count)
 							{
 								case 1:
-									events.bgColor = "#192249";
+									eventListing.bgColor = "#192249";
 									count++;
 									break;
 								case 2:
-									events.bgColor = "#59c4f3";
+									eventListing.bgColor = "#59c4f3";
 									count++;
 									break;
 								default:
 									count = 0;
-									events.bgColor = "#1485e6";
+									eventListing.bgColor = "#1485e6";
 									count++;
 									break;
 							}
 
-							eventLists.Add(events);
+							eventLists.Add(eventListing);
 						}
 						listEvents.ItemsSource = eventLists;
 						pageNo = pageNo + 1;

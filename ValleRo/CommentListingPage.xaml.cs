@@ -48,8 +48,7 @@ namespace ValleRo
 
         private void SetScreenDesign()
         {
-            var platform = Device.RuntimePlatform;
-            if (platform == Device.Android)
+            if (Device.RuntimePlatform == Device.Android)
             {
                 // On Android the edit and delete popup frames get a corner radius of 3; other
                 // platforms keep the default.
@@ -113,8 +112,8 @@ namespace ValleRo
 
                 // A false result leaves commentList and pageNo untouched; the visibility of the
                 // list and the empty message is then left as it was.
-                bool commentList = await createEventViewModel.GetAllComments(pageNo);
-                if (commentList)
+                bool isLoaded = await createEventViewModel.GetAllComments(pageNo);
+                if (isLoaded)
                 {
                     foreach (var item in createEventViewModel.CommentList)
                     {
@@ -161,8 +160,8 @@ namespace ValleRo
             {
                 createEventViewModel.IsLoading = true;
 
-                bool commentList = await createEventViewModel.GetAllComments(pageNo);
-                if (commentList)
+                bool isLoaded = await createEventViewModel.GetAllComments(pageNo);
+                if (isLoaded)
                 {
                     foreach (var item in createEventViewModel.CommentList)
                     {
@@ -184,7 +183,7 @@ namespace ValleRo
                     createEventViewModel.IsLoading = false;
                 }
 
-                else if (!commentList && pageNo == 1 && createEventViewModel.CommentList.Count == 0)
+                else if (!isLoaded && pageNo == 1 && createEventViewModel.CommentList.Count == 0)
                 {
                     list.Clear();
                     listComments.ItemsSource = null;
@@ -227,11 +226,11 @@ namespace ValleRo
                 IEnumerable<CommentDetail> CommentDetailList = GetCommentDetail();
                 if (CommentDetailList != null && CommentDetailList.Count() > 0)
                 {
-                    var assets = CommentDetailList.FirstOrDefault();
-                    imageUserProfileEditPopup.Source = assets.UserIcon;
-                    lblUserNameEditPopup.Text = assets.UserName;
-                    lblCommentDateEditPopup.Text = assets.CommentDate;
-                    editorCommentTextEditPopup.Text = assets.CommentText;
+                    var commentDetail = CommentDetailList.FirstOrDefault();
+                    imageUserProfileEditPopup.Source = commentDetail.UserIcon;
+                    lblUserNameEditPopup.Text = commentDetail.UserName;
+                    lblCommentDateEditPopup.Text = commentDetail.CommentDate;
+                    editorCommentTextEditPopup.Text = commentDetail.CommentText;
                 }
 
                 grdOverlayDelete.IsVisible = true;

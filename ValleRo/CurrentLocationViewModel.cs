@@ -60,8 +60,8 @@ namespace ValleRo
                 {
                     if (CrossGeolocator.Current.IsGeolocationEnabled)
                     {
-                        var location = CrossGeolocator.Current;
-                        if (location != null)
+                        var geolocator = CrossGeolocator.Current;
+                        if (geolocator != null)
                         {
                             // One-second timeout; a timeout or other failure ends in the catch
                             // below with the same alert as a denial.

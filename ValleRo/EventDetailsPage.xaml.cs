@@ -34,7 +34,7 @@ namespace ValleRo
             createEventViewModel.IsCalendarPermissionAsked = false;
         }
 
-        bool isFirstLoad;
+        bool rsvpAlertShown;
         private int userIndex;
 
         /// <summary>
@@ -83,14 +83,14 @@ namespace ValleRo
                 }
 
 
-                // isFirstLoad makes the RSVP alert show at most once per page instance, even
+                // rsvpAlertShown makes the RSVP alert show at most once per page instance, even
                 // though OnAppearing repeats. It is only set once RsvpLimitReached has a value, so
                 // the check is repeated until one arrives.
-                if (!isFirstLoad)
+                if (!rsvpAlertShown)
                 {
                     if (!string.IsNullOrEmpty(createEventViewModel.RsvpLimitReached))
                     {
-                        isFirstLoad = !isFirstLoad;
+                        rsvpAlertShown = !rsvpAlertShown;
 
                         // "Yes" means the attendee cap is hit. Any other non-empty value is
                         // treated as the RSVP close date having passed.
@@ -226,7 +226,7 @@ namespace ValleRo
             gridParentUserInfo.VerticalOptions = LayoutOptions.StartAndExpand;
             gridParentUserInfo.Spacing = 4;
 
-            var ProfileImage = new ImageCircle.Forms.Plugin.Abstractions.CircleImage
+            var attendeeImage = new ImageCircle.Forms.Plugin.Abstractions.CircleImage
             {
                 Aspect = Aspect.AspectFill,
                 HeightRequest = 50,
@@ -256,7 +256,7 @@ namespace ValleRo
                 TextColor = Color.FromHex("#707070"),
             };
 
-            gridParentUserInfo.Children.Add(ProfileImage);
+            gridParentUserInfo.Children.Add(attendeeImage);
             gridParentUserInfo.Children.Add(name);
             gridParentUserInfo.Children.Add(city);
             gridUsers.Children.Add(gridParentUserInfo, i, 1);
@@ -273,7 +273,7 @@ namespace ValleRo
 
             // The double space in "MMM  dd" is emitted as is. Example output: "SAT, MAR  05, 7:30
             // PM - SAT, MAR  05, 10:00 PM".
-            this.lblEventDate.Text = Convert.ToDateTime(dtEventStart.Date).ToString("ddd, MMM  dd").ToUpperInvariant() + ", "
+            this.lblEventDate.Text = dtEventStart.Date.ToString("ddd, MMM  dd").ToUpperInvariant() + ", "
                          + dtEventStart.ToString("h:mm tt").ToUpperInvariant() + " - "
                          + Convert.ToDateTime(dtEventEnd.Date).ToString("ddd, MMM  dd").ToUpperInvariant() + ", "
                          + dtEventEnd.ToString("h:mm tt").ToUpperInvariant();

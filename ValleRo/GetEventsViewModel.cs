@@ -93,13 +93,13 @@ namespace ValleRo
 			}
 		}
 
-		public async Task<bool> GetEvents(string eventsType,int pageNo)
+		public async Task<bool> GetEvents(string eventsUrl,int pageNo)
 		{
 			try
 			{
-				// The page number is appended directly to eventsType, so eventsType must end where
+				// The page number is appended directly to eventsUrl, so eventsUrl must end where
 				// the page value belongs, e.g. "...?page=" plus 3.
-				var eventResponse = await userService.GetEventListing(String.Concat(eventsType, pageNo));
+				var eventResponse = await userService.GetEventListing(String.Concat(eventsUrl, pageNo));
 				// ResponseObject and Data are not checked for null, so a null there throws and the
 				// catch returns false.
 				if (eventResponse != null && eventResponse.ResponseObject.Data.Count > 0)

@@ -232,18 +232,18 @@ namespace ValleRo
         /// <summary>
         /// Handles the tapped event of tab gesture control.
         /// </summary>
-        /// <param name="tabName">Tab identifier.</param>
+        /// <param name="tabView">Tab identifier.</param>
         /// <param name="ActiveImage">Selected image.</param>
         /// <param name="InActiveImage">Deselected image.</param>
         /// <param name="lbl">Label.</param>
         /// <param name="box">Box.</param>
-        private void TabPageGesture(ContentView tabName, Image ActiveImage, Image InActiveImage, Label lbl, BoxView box)
+        private void TabPageGesture(ContentView tabView, Image ActiveImage, Image InActiveImage, Label lbl, BoxView box)
         {
             try
             {
 				// The grid holds only the selected tab's view at cell (0, 0).
 				this.grdInnerView.Children.Clear();
-                this.grdInnerView.Children.Add(tabName, 0, 0);
+                this.grdInnerView.Children.Add(tabView, 0, 0);
 
                 // Every tab is reset to its inactive look first, then only the chosen tab is
                 // marked active, so exactly one tab is highlighted.

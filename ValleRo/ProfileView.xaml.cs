@@ -336,7 +336,7 @@ namespace ValleRo
                         _tapCount = 1;
                         profileViewModel.IsLoading = true;
                         App.UserPageType = "UserIntrestPage";
-                        createEventViewModel.UserIntrestsList.Clear(); ;
+                        createEventViewModel.UserIntrestsList.Clear();
                         var response = await userService.GetUserInterests(App.ServerUrl + "/api/getuserinterests/");
                         if (response.Success && response.ResponseObject.StatusCode == 200)
                         {

@@ -187,7 +187,7 @@ namespace ValleRo
                                         break;
                                     default:
                                         index = 0;
-                                        item.bgColor = "#1485e6"; ;
+                                        item.bgColor = "#1485e6";
                                         index++;
                                         break;
                                 }
@@ -228,7 +228,7 @@ namespace ValleRo
                                         break;
                                     default:
                                         index = 0;
-                                        item.bgColor = "#1485e6"; ;
+                                        item.bgColor = "#1485e6";
                                         index++;
                                         break;
                                 }

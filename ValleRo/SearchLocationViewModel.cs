@@ -123,7 +123,7 @@ namespace ValleRo
 		{
 			// Coordinates are formatted with the invariant culture so the decimal separator is
 			// always a dot, e.g. 12.5 and not "12,5" on a comma-decimal device.
-			GeocodeDetailWrapper myDeserializedClass = await ((IPlacesService)new PlacesService()).GoogleGeocodeDataAsync
+			GeocodeDetailWrapper geocodeResult = await new PlacesService().GoogleGeocodeDataAsync
 			(lat.ToString(CultureInfo.InvariantCulture), lng.ToString(CultureInfo.InvariantCulture));
 
 			var country = string.Empty;
@@ -133,9 +133,9 @@ namespace ValleRo
 			// Only the first geocode result is read. Each component is matched by its first type
 			// only, so a component whose primary type differs is skipped even if it also carries
 			// the wanted type.
-			if (myDeserializedClass.results.ToList().Count > 0)
+			if (geocodeResult.results.ToList().Count > 0)
 			{
-				var address = myDeserializedClass.results.FirstOrDefault();
+				var address = geocodeResult.results.FirstOrDefault();
 
 				if (address.address_components.Where(p => p.types[0].Equals("country"))
 									.Select(p => p.long_name).Any())

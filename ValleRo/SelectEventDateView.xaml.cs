@@ -17,7 +17,7 @@ namespace ValleRo
         bool isLastValueEmty;
         int _lastItemAppearedIdx; //Variable To Save The Latest Appearing Item Index To Show/Hide The Banner While Scrolling
         string tabSelected;
-        string eventType;
+        string eventsUrl;
         readonly Tab1 tab1;
         int minItem = 4;
         readonly ObservableCollection<EventListing> eventLists = new ObservableCollection<EventListing>();
@@ -35,7 +35,7 @@ namespace ValleRo
             BindingContext = getEventViewModel;
             listEvents.ItemAppearing += ListEvents_ItemAppearing;
             // The list raises LoadMoreCommand to fetch the next page. GetEventsList reads pageNo,
-            // eventType and isLastValueEmty, so those must be set before the list scrolls.
+            // eventsUrl and isLastValueEmty, so those must be set before the list scrolls.
             listEvents.LoadMoreCommand = new Command(GetEventsList);
             SetDefaultData(); //To Set default Tab and Bind Data to List
             getEventViewModel.CheckAndSetNotificationCount();
@@ -48,7 +48,7 @@ namespace ValleRo
                 TabPageGesture(tab1, lblRecommendedEvents, RecommendedEventsBox);
                 pageNo = 1;
                 // The URL ends in "?page=" and is passed to GetEvents together with pageNo.
-                eventType = App.ServerUrl + "/api/recommendedevents/?page=";
+                eventsUrl = App.ServerUrl + "/api/recommendedevents/?page=";
                 isLastValueEmty = false;
                 eventLists.Clear();
                 tabSelected = "recommended";
@@ -66,7 +66,7 @@ namespace ValleRo
         {
             TabPageGesture(tab1, lblAllEvents, AllEventsBox);
             pageNo = 1;
-            eventType = App.ServerUrl + "/api/allevents/?page=";
+            eventsUrl = App.ServerUrl + "/api/allevents/?page=";
             isLastValueEmty = false;
             // Clearing the shared collection with pageNo at 1 starts the new list from the first
             // page. Without it, rows from the previous tab stay above the new rows.
@@ -119,7 +119,7 @@ namespace ValleRo
                 // The flag is reset before returning, or the screen stays locked after the offline
                 // alert.
                 _tapCount = 0;
-                return; ;
+                return;
             }
             await Navigation.PushModalAsync(new SearchLocationPage("location", false));
             _tapCount = 0;
@@ -141,7 +141,7 @@ namespace ValleRo
             {
                 await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
                 _tapCount = 0;
-                return; ;
+                return;
             }
             // The new-notification flag is cleared and the icon is reset before the page opens, so
             // the badge is gone when the user comes back.
@@ -166,7 +166,7 @@ namespace ValleRo
             {
                 await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
                 _tapCount = 0;
-                return; ;
+                return;
             }
             await Navigation.PushModalAsync(new SearchEventsPage());
             _tapCount = 0;
@@ -187,7 +187,7 @@ namespace ValleRo
             {
                 await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
                 _tapCount = 0;
-                return; ;
+                return;
             }
             getEventViewModel.IsLoading = true;
             Button eventBtn = (Button)sender;
@@ -218,7 +218,7 @@ namespace ValleRo
             if (!CrossConnectivity.Current.IsConnected)
             {
                 await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
-                return; ;
+                return;
             }
             listEvents.IsVisible = true;
             listgroups.IsVisible = false;
@@ -235,7 +235,7 @@ namespace ValleRo
                         // Recommended does not call GetEventsList. SetHeadersAndMessages hides the
                         // list and shows the create-event panel instead.
                         pageNo = 1;
-                        eventType = App.ServerUrl + "/api/recommendedevents/?page=";
+                        eventsUrl = App.ServerUrl + "/api/recommendedevents/?page=";
                         isLastValueEmty = false;
                         eventLists.Clear();
                         tabSelected = "recommended";
@@ -246,7 +246,7 @@ namespace ValleRo
                         if (stackList.EventListType != CurrentEventListType)
                             TabPageGesture(tab1, lblFreeTimeEvents, FreeTimeEventsBox);
                         pageNo = 1;
-                        eventType = App.ServerUrl + "/api/freetimeevents/?page=";
+                        eventsUrl = App.ServerUrl + "/api/freetimeevents/?page=";
                         isLastValueEmty = false;
                         eventLists.Clear();
                         GetEventsList();
@@ -258,7 +258,7 @@ namespace ValleRo
                         if (stackList.EventListType != CurrentEventListType)
                             TabPageGesture(tab1, lblAllEvents, AllEventsBox);
                         pageNo = 1;
-                        eventType = App.ServerUrl + "/api/allevents/?page=";
+                        eventsUrl = App.ServerUrl + "/api/allevents/?page=";
                         isLastValueEmty = false;
                         eventLists.Clear();
                         // GetEventsList is called before tabSelected is set. Its paging state is
@@ -318,7 +318,7 @@ namespace ValleRo
             {
                 await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
                 _tapCount = 0;
-                return; ;
+                return;
             }
             Groups tappedGroupInfo = (Groups)e.Item;
             getEventViewModel.profileViewModel.TappedGroupId = tappedGroupInfo.GroupId;
@@ -377,7 +377,7 @@ namespace ValleRo
             if (!CrossConnectivity.Current.IsConnected)
             {
                 await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
-                return; ;
+                return;
             }
             // Once a later page has come back empty, isLastValueEmty stops further requests until
             // a tab reset clears it.
@@ -386,12 +386,12 @@ namespace ValleRo
                 try
                 {
                 getEventViewModel.IsLoading = true;
-                string requestedType = eventType;
+                string requestedUrl = eventsUrl;
                 int requestedPage = pageNo;
-                bool isEventsLoaded = await getEventViewModel.GetEvents(eventType, pageNo);
+                bool isEventsLoaded = await getEventViewModel.GetEvents(eventsUrl, pageNo);
                 // A tab change, or another load of the same page that came back first, while this
                 // request awaited makes its reply stale: it is dropped and the paging state kept.
-                if (requestedType != eventType || requestedPage != pageNo)
+                if (requestedUrl != eventsUrl || requestedPage != pageNo)
                 {
                     getEventViewModel.IsLoading = false;
                     return;
@@ -645,7 +645,7 @@ namespace ValleRo
             {
                 await App.Instance.Alert("There was a problem connecting. Please try again", "Alert", "OK");
                 _tapCount = 0;
-                return; ;
+                return;
             }
             // This opens the free-time selection page under the same single-tap lock as the other
             // navigation handlers.

@@ -149,8 +149,7 @@ namespace ValleRo
         private void TimeFormat(TimeSpan Time, Label label)
                 {
                     var Date = new DateTime(Time.Ticks);
-                    var Hour = Date.ToString("h:mm tt", CultureInfo.InvariantCulture);
-                    label.Text = Hour;
+                    label.Text = Date.ToString("h:mm tt", CultureInfo.InvariantCulture);
                 }
 
         private void TimePkrFromTime_PropertyChanged(object sender, PropertyChangedEventArgs e)
