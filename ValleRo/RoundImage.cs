@@ -8,14 +8,14 @@ namespace ValleRo
 	/// </summary>
 	public class RoundImage : Image
 	{
-		public static readonly BindableProperty BorderThicknessProperty = BindableProperty.Create(nameof(BorderThickness), typeof(int), typeof(RoundImage), default(int), BindingMode.OneWay, null, null, null, null, null);
-		public static readonly BindableProperty BorderRadiusProperty = BindableProperty.Create(nameof(BorderRadius), typeof(int), typeof(RoundImage), default(int), BindingMode.OneWay, null, null, null, null, null);
+		public static readonly BindableProperty BorderThicknessProperty = BindableProperty.Create(nameof(BorderThickness), typeof(int), typeof(RoundImage), default(int));
+		public static readonly BindableProperty BorderRadiusProperty = BindableProperty.Create(nameof(BorderRadius), typeof(int), typeof(RoundImage), default(int));
 		/// <summary>
 		/// Border defaults to white and fill to transparent, while thickness and radius default to
 		/// 0.
 		/// </summary>
-		public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(RoundImage), Color.White, BindingMode.OneWay, null, null, null, null, null);
-		public static readonly BindableProperty FillColorProperty = BindableProperty.Create(nameof(FillColor), typeof(Color), typeof(RoundImage), Color.Transparent, BindingMode.OneWay, null, null, null, null, null);
+		public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(RoundImage), Color.White);
+		public static readonly BindableProperty FillColorProperty = BindableProperty.Create(nameof(FillColor), typeof(Color), typeof(RoundImage), Color.Transparent);
 		public int BorderThickness
 		{
 			get { return (int)GetValue(BorderThicknessProperty); }
